@@ -1,0 +1,256 @@
+using System;
+using System.Runtime.CompilerServices;
+using Crestron.SimplSharp;
+
+namespace garbevo
+{
+    #region Offsetting
+    internal sealed partial class ReadingMessage : Message
+    {
+        #region Constants
+
+        private static readonly int remotePointTagSize;
+
+        #endregion
+
+        #region Public Fields
+
+        public double Latitude;
+
+        public double Longitude;
+
+        public DeviceMode Mode;
+
+        public int Priority;
+
+        #endregion
+
+        #region Static Constructor
+
+        static ReadingMessage()
+        {
+
+        }
+
+        #endregion
+
+        #region Methods
+
+        [SpecialName]
+
+        public override int MessageTag()
+        {
+            return remotePointTagSize;
+        }
+
+        public override int ComputeSize()
+        {
+            int size = 0;
+
+            size += base.SizeOfBool(1, this.Latitude, true);
+            size += base.SizeOfBool(2, this.Longitude, true);
+            size += base.SizeOfBool(3, (int)this.Mode, true);
+            size += base.SizeOfBool(4, this.Priority, true);
+
+            return size;
+        }
+
+        public override void MergeFrom(IReader reader)
+        {
+            while (true)
+            {
+                uint fieldNumber = reader.ku() >> 3;
+                if (fieldNumber == 0u)
+                {
+                    return;
+                }
+                switch ((WireTag)fieldNumber)
+                {
+                    case WireTag.relativeX:
+                        this.Latitude = reader.kx();
+                        continue;
+                    case WireTag.relativeY:
+                        this.Longitude = reader.kx();
+                        continue;
+                    case WireTag.contactState:
+                        this.Mode = (DeviceMode)reader.lf();
+                        continue;
+                    case WireTag.identification:
+                        this.Priority = reader.kv();
+                        continue;
+                    default:
+                        reader.lc();
+                        continue;
+                }
+            }
+        }
+
+        public override void WriteTo(IWriter writer)
+        {
+            this.WriteBool(writer, 1, this.Latitude, true);
+            this.WriteBool(writer, 2, this.Longitude, true);
+            this.WriteEnum(writer, 3, (int)this.Mode, true);
+            this.WriteBool(writer, 4, this.Priority, true);
+        }
+
+        #endregion
+    }
+    #endregion
+
+    /// <summary>
+    /// This class implements FIPS-198 HMAC over the SHA-512 hash.
+    /// </summary>
+    internal sealed class HmacSha512 : HashBase
+    {
+        public HmacSha512()
+        {
+
+        }
+
+        /// <summary>
+        /// Method to calculate the HMAC.
+        /// </summary>
+        /// <param name="key">Key for calculating the HMAC</param>
+        /// <param name="message">Input block for calculating the HMAC</param>
+        public byte[] ComputeHmac(byte[] key, byte[] message)
+        {
+            int blockSize = 128;
+
+            byte[] innerPad = new byte[blockSize];
+            byte[] outerPad = new byte[blockSize];
+            if (key.Length > blockSize)
+            {
+                key = HashBase.a(key);
+            }
+            if (key.Length < blockSize)
+            {
+                Array.Resize<byte>(ref key, blockSize);
+            }
+            for (int i = 0; i < blockSize; i++)
+            {
+                innerPad[i] = 54;
+                outerPad[i] = 92;
+            }
+            for (int j = 0; j < key.Length; j++)
+            {
+                innerPad[j] ^= key[j];
+                outerPad[j] ^= key[j];
+            }
+            return HashBase.a(ByteHasher.kt(outerPad, HashBase.a(ByteHasher.kt(innerPad, message))));
+        }
+    }
+    #region Nonce comms
+
+    internal sealed class PairMessage : Message
+    {
+        #region Constants
+
+        private static readonly int nonceMessageTagSize;
+
+        #endregion
+
+        #region Public Fields
+
+        public PartMessage First;
+
+        public PartMessage Second;
+
+        #endregion
+
+        #region Static Constructor
+
+        static PairMessage()
+        {
+
+        }
+
+        #endregion
+
+        #region Methods
+
+        [SpecialName]
+
+        public override int MessageTag()
+        {
+            return nonceMessageTagSize;
+        }
+
+        public override int ComputeSize()
+        {
+            int num = 0;
+
+            num = num + VarintCodec.c(this.First.MessageTag() << 3) + VarintCodec.c(this.First.ComputeSize())
+                + this.First.ComputeSize();
+            num = num + VarintCodec.c(this.Second.MessageTag() << 3) + VarintCodec.c(this.Second.ComputeSize())
+                + this.Second.ComputeSize();
+
+            return num;
+        }
+
+        public override void MergeFrom(IReader reader)
+        {
+            while (true)
+            {
+                uint fieldNumber = reader.ku() >> 3;
+                if (fieldNumber == 0u)
+                {
+                    return;
+                }
+                switch (fieldNumber)
+                {
+                    case 1:
+                        this.First = new PartMessage();
+                        reader.a(this.First);
+                        continue;
+                    case 2:
+                        this.Second = new PartMessage();
+                        reader.a(this.Second);
+                        continue;
+                    default:
+                        reader.lc();
+                        continue;
+                }
+            }
+        }
+
+        public override void WriteTo(IWriter writer)
+        {
+            this.WriteMessage(writer, 1, this.First, false);
+            this.WriteMessage(writer, 2, this.Second, false);
+        }
+
+        #endregion
+    }
+    #endregion
+
+
+    #region Assertions
+
+    internal static class Assertions
+    {
+        public static void Check(bool condition, string message)
+        {
+            if (!condition)
+            {
+                throw new InvalidOperationException("An assertion in Chaos.Crypto failed " + message);
+            }
+        }
+    }
+    #endregion
+
+    #region Exceptions
+    internal class BufferOverflowException : Exception
+    {
+        public BufferOverflowException(string message) : base(message)
+        {
+        }
+    }
+
+    internal sealed class ProtobufTagException : BufferOverflowException
+    {
+        public ProtobufTagException(string message) : base(message)
+        {
+        }
+    }
+    #endregion
+}

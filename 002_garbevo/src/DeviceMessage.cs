@@ -1,0 +1,153 @@
+using System;
+using System.Linq;
+
+namespace garbevo
+{
+  internal sealed partial class DeviceMessage : Message
+  {
+    private static readonly int Tag;
+    public MessageKind Kind = MessageKind.Command;
+
+    public string Url;
+
+    public string Title;
+
+    public string Token;
+
+    public int Index;
+
+    public ulong? Timestamp;
+
+    public Message Payload;
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    public override int MessageTag() {
+      return DeviceMessage.Tag;
+    }
+
+    public override int ComputeSize() {
+      int num = 0;
+      num += base.SizeOfBool(1, new int?((int)this.Kind), false);
+      num += base.SizeOfString(2, this.Url, true);
+      num += base.SizeOfString(3, this.Title, true);
+      num += base.SizeOfBool(4, new int?(this.Index), false);
+      num += base.SizeOfBool(5, this.Timestamp, true);
+      // Payload must be set. Its own MessageTag is the field number, and it must match a case in
+      // MergeFrom to read back, e.g. DimensionsMessage tag 12 and case 12.
+      num += base.SizeOfMessage(this.Payload.MessageTag(), this.Payload, true);
+      // Field numbers and order must stay in step with WriteTo so the size matches what is
+      // written.
+      return num + base.SizeOfString(85, this.Token, true);
+    }
+
+    public override void WriteTo(FrameWriter writer) {
+      base.WriteEnum(writer, 1, new int?((int)this.Kind), false);
+      base.WriteString(writer, 2, this.Url, true);
+      base.WriteString(writer, 3, this.Title, true);
+      base.WriteBool(writer, 4, new int?(this.Index), false);
+      base.WriteBool(writer, 5, this.Timestamp, true);
+      base.WriteMessage(writer, this.Payload.MessageTag(), this.Payload, true);
+      base.WriteString(writer, 85, this.Token, true);
+    }
+
+    public override void MergeFrom(FrameDecoder reader) {
+      uint num;
+      // The field number is the read value with its low three bits dropped, e.g. 0xA2 >> 3 = 20
+      // selects DeviceInfoMessage. Zero ends the loop.
+      while ((num = reader.ku() >> 3) != 0u) {
+        switch (num) {
+        case 1:
+          // An enum cast does not check range, so unlisted numbers are kept as raw MessageKind
+          // values.
+          this.Kind = (MessageKind)reader.lf();
+          break;
+        case 2:
+          this.Url = reader.kz();
+          break;
+        case 3:
+          this.Title = reader.kz();
+          break;
+        case 4:
+          this.Index = reader.kv();
+          break;
+        case 5:
+          // Stays null when field 5 is absent.
+          this.Timestamp = new ulong?(reader.lg());
+          break;
+        case 20:
+          // Each payload case replaces Payload, so when several appear the last one read is kept.
+          this.Payload = new DeviceInfoMessage();
+          reader.a(this.Payload);
+          break;
+        case 39:
+          this.Payload = new CryptoPairingMessage();
+          reader.a(this.Payload);
+          break;
+        case 6:
+          this.Payload = new KeyMessage(default(ControlMessage.KeyCode));
+          reader.a(this.Payload);
+          break;
+        case 11:
+          this.Payload = new WrapperMessage();
+          reader.a(this.Payload);
+          break;
+        case 12:
+          this.Payload = new DimensionsMessage();
+          reader.a(this.Payload);
+          break;
+        case 16:
+          this.Payload = new KeyMessage2();
+          reader.a(this.Payload);
+          break;
+        case 9:
+          this.Payload = new PlaybackUpdate();
+          reader.a(this.Payload);
+          break;
+        case 33:
+          this.Payload = new SkipMessage();
+          reader.a(this.Payload);
+          break;
+        case 34:
+          this.Payload = new AppMessage();
+          reader.a(this.Payload);
+          break;
+        case 28:
+          this.Payload = new KeyboardUpdate();
+          reader.a(this.Payload);
+          break;
+        case 29:
+          this.Payload = new DeviceNameMessage();
+          reader.a(this.Payload);
+          break;
+        case 30:
+          this.Payload = new ChannelMessage();
+          reader.a(this.Payload);
+          break;
+        case 51:
+          this.Payload = new VolumeMessage();
+          reader.a(this.Payload);
+          break;
+        case 58:
+          this.Payload = new AppLaunchUpdate();
+          reader.a(this.Payload);
+          break;
+        case 59:
+          this.Payload = new ArtworkMessage();
+          reader.a(this.Payload);
+          break;
+        case 60:
+          this.Payload = new ButtonMessage();
+          reader.a(this.Payload);
+          break;
+        case 85:
+          this.Token = reader.kz();
+          break;
+        default:
+          // Field numbers not listed fall here, and fields already read keep their values.
+          reader.lc();
+          break;
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,49 @@
+namespace garbevo
+{
+  internal sealed class DimensionsMessage : Message
+  {
+    private static readonly int Tag = 12;
+
+    public int Width;
+
+    public int Height;
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    public override int MessageTag() {
+      return DimensionsMessage.Tag;
+    }
+
+    /// <summary>
+    /// Both fields are sized and written even when zero. Fields 1 and 2 must match across
+    /// ComputeSize, WriteTo and MergeFrom.
+    /// </summary>
+    public override int ComputeSize() {
+      int num = 0;
+      num += base.SizeOfBool(1, new int?(this.Width), false);
+      return num + base.SizeOfBool(2, new int?(this.Height), false);
+    }
+
+    public override void MergeFrom(FrameDecoder reader) {
+      uint num;
+      while ((num = reader.ku() >> 3) != 0u) {
+        switch (num) {
+        case 1u:
+          // A missing field keeps the default 0, so an absent Width reads as zero.
+          this.Width = reader.kv();
+          break;
+        case 2u:
+          this.Height = reader.kv();
+          break;
+        default:
+          reader.lc();
+          break;
+        }
+      }
+    }
+
+    public override void WriteTo(FrameWriter writer) {
+      base.WriteBool(writer, 1, new int?(this.Width), false);
+      base.WriteBool(writer, 2, new int?(this.Height), false);
+    }
+  }
+}

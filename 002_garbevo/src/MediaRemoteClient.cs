@@ -1,0 +1,2608 @@
+namespace garbevo
+{
+	using Crestron.SimplSharp;
+	using Crestron.SimplSharp.Cryptography;
+	using Crestron.SimplSharp.CrestronSockets;
+	using System;
+	using System.Collections.Generic;
+	using System.Text;
+	
+    /// <summary>
+    /// Represents a TCP client for an Apple TV MediaRemote connection.
+    /// This object manages the pairing verification and all communications with the Apple TV.
+    /// It extracts media, volume and keyboard state from the messages the Apple TV sends.
+    /// </summary>
+	internal sealed class MediaRemoteClient : IDisposable
+	{
+        // The connection object that handles all communication with the AppleTV
+		private TCPClient client;
+
+        // True if the connection should be kept open (ie. we attempt to open the connection again in the background)
+		private bool shouldConnect;
+
+        // The current authentication attempts we've made
+		private int verifyAttempts;
+
+        // The ip address we should attempt to communicate with
+		private IPAddress address;
+
+        // The port address we should attempt to communicate with
+		private ushort port;
+		
+        // The array used for consuming partial packets from the Apple TV
+		private byte[] receiveBuffer = new byte[10010];
+		
+        // The amount of data stored in this buffer
+		private int receivedCount = 0;
+		
+        // The message receipt mode we are in
+		private ParseMode parseMode;
+		
+        // The bytes outstanding any oversized message encountered
+		private int bytesToSkip = 0;
+		
+        // The lock object for the connection (so only one thread at a time can connect/disconnect this socket)
+		private CCriticalSection connectLock = new CCriticalSection();
+        
+        // A timer which, when expired, advances the playback position (every second)
+        private CTimer positionTimer;
+
+        // A timer which, when expired, ends the trial mode.
+        private CTimer trialTimer;
+
+        // FALSE when the trial mode has expired and the object will no longer function.
+		private bool isActive;
+
+        // A timer which, when expired, reconnects the socket if it has dropped
+        private CTimer reconnectTimer;
+
+        // A timer which, when expired, will poll the touch surface!
+        private CTimer touchPollTimer;
+
+        private int sendCounter, receiveCounter;
+		private double volumeMax, volume;
+		
+		private string nodeName, user, remoteIdentifier, remoteDescription, deviceName;
+
+        /// <summary>
+        /// A readable description of the current connection status
+        /// </summary>
+        public string statusMessage = string.Empty;
+		
+		private byte[] seed, devicePassword;
+
+		private bool muted;
+		
+        /// <summary>
+        /// Called whenever the socket state changes (happens when you connect, disconnect nicely, are remote disconnected etc.)
+        /// </summary>
+		public SocketStatusHandler StatusChanged;
+
+        /// <summary>
+        /// The status of the last message received before encryption was established
+        /// </summary>
+        public DeviceMessage.MessageStatus remoteStatus;
+
+        // The registered event handlers
+		private NotifyHandler connectedHandler, readyHandler, verifiedHandler, hidUpdateHandler, keyboardUpdateHandler;
+		
+        // The current pairing state of the connection
+        private PairingState pairingState;
+
+        // True while the position timer is running
+        private bool positionTimerRunning;
+
+        private string title, artist, album, appName, keyboardText, bundleId, playerId;
+
+        // The current playback state
+        private PlaybackUpdate.PlaybackState playbackState;
+
+        private string contentId;
+
+		private ulong? timestamp;
+
+		private NowPlayingInfo.KeyboardStatus keyboardStatus;
+
+		private byte[] readKey, writeKey, privateKey, publicKey, remotePublicKey, verifyKey, sharedSecret;
+
+        // The buffer used to assemble outgoing messages
+		private byte[] sendBuffer = new byte[1250];
+
+		private bool encrypted, longPressed, moved;
+
+        // The touch device reported by the AppleTV (0 if the AppleTV does not support touch)
+        private ushort touchDeviceId = 0;
+
+		private int pollTicks, sampleIndex, touchStartX, touchStartY, lastAverageX, lastAverageY;
+		private int[] samplesX = new int[20];
+		private int[] samplesY = new int[20];
+		private ushort touchX, touchY;
+		
+		private TouchEvent.TouchPhase touchPhase;
+		
+		private bool featureFlag4 = true;
+		
+		private int activeZone;
+
+        // The feature flags sent in the event subscription stream
+		private bool featureFlag1, featureFlag2, featureFlag3;
+		
+        // List of available remote control functions from the TV
+		private List<ControlMessage.KeyCode> supportedKeys;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="MediaRemoteClient"/> class.
+        /// </summary>
+        /// <param name="user">The user identifier.</param>
+        /// <param name="seed">The seed.</param>
+        /// <param name="device_name">Name of the device.</param>
+        /// <param name="device_password">The device password.</param>
+        /// <param name="license">The license.</param>
+        /// <param name="nodeName">Name of the node.</param>
+        /// <param name="author">The author.</param>
+        /// <param name="force_touch">if set to <c>true</c> [force touch].</param>
+        public MediaRemoteClient(string user, byte[] seed, string device_name, byte[] device_password, string license, string nodeName, string author, bool force_touch)
+        {
+            this.nodeName = nodeName;
+            
+            this.featureFlag1 = force_touch;
+            
+            this.featureFlag2 = force_touch;
+            
+            this.user = user;
+            
+            this.seed = seed;
+            
+            this.deviceName = device_name;
+            
+            this.devicePassword = device_password;
+
+            this.isActive = true;            
+            if (!TrialLicense.a(license, nodeName, author))
+            {
+                ErrorLog.Notice("MediaRemoteClient: Trial mode will end in an hour.");
+                this.StartTrialTimer();
+            }
+
+            this.InitPositionTimer();
+            
+            this.StartReconnectTimer();
+
+            this.InitTouchTimer();
+        }
+
+        /// <summary>
+        /// Inits the position timer.
+        /// </summary>
+        private void InitPositionTimer()
+        {                                    
+            // The timer is created and then stopped at once, so StartPositionTimer can restart it
+            // with Reset.
+            this.positionTimer = new CTimer(this.OnPositionTick, null, 1000, 1000);
+            this.positionTimer.Stop();
+        }
+
+        /// <summary>
+        /// Cleans up the position timer.
+        /// </summary>
+        private void CleanUpPositionTimer()
+        {
+            if (this.positionTimer != null)
+            {
+                this.positionTimer.Stop();
+                this.positionTimer.Dispose();
+                this.positionTimer = null;
+            }
+        }
+
+		/// <summary>
+		/// These locks are static and shared by every instance of the class.
+		/// </summary>
+		private static CCriticalSection touchLock = new CCriticalSection();
+		private static CCriticalSection sendLock = new CCriticalSection();
+		
+        /// <summary>
+        /// Restarts the position timer
+        /// </summary>
+		private void StartPositionTimer()
+        {
+            // This flag tracks the timer's state because UpdatePositionTimer can run again for
+            // every update.
+            this.positionTimerRunning = true;
+            if (this.positionTimer != null)
+            {
+                this.positionTimer.Reset();
+            }
+        }
+
+        /// <summary>
+        /// Stops the position timer.
+        /// </summary>
+		public void PausePolling()
+        {
+            this.positionTimerRunning = false;
+            if (this.positionTimer != null)
+            {
+                this.positionTimer.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Called when the timer expires - this is normally every second
+        /// </summary>
+        /// <param name="userSpecific">The user specific.</param>
+        private void OnPositionTick(object userSpecific)
+        {
+            // Each tick raises the volume by one, capped at volumeMax, and then notifies
+            // observers.
+            if (this.GetVolume() >= this.GetVolumeMax())
+            {
+                this.SetVolume(this.GetVolumeMax());
+            }
+            else
+            {
+                this.SetVolume(this.GetVolume() + 1);
+            }
+            
+            this.RaiseReady();
+        }
+
+        /// <summary>
+        /// Determines whether this instance is valid.
+        /// </summary>
+        /// <returns><c>true</c> if this instance is valid; otherwise, <c>false</c>.</returns>
+		public bool IsTrialActive()
+        {
+            return this.isActive;
+        }
+        
+        /// <summary>
+        /// Settings the expiry timer going
+        /// </summary>
+        private void StartTrialTimer()
+        {
+            // One-shot timer of 3600000 ms, which is one hour. After it fires, isActive blocks all
+            // sends and touch handling.
+            this.trialTimer = new CTimer(this.OnTrialExpired, 3600000);
+        }
+
+        /// <summary>
+        /// Handles the Event of the CTimer control.
+        /// </summary>
+        /// <param name="userSpecific">The user specific.</param>
+        private void OnTrialExpired(object userSpecific) 
+        {
+            ErrorLog.Notice("MediaRemoteClient: Trial mode has ended.");
+            this.isActive = false;
+            this.StopTrialTimer();
+        }
+
+        /// <summary>
+        /// Destroys the expiry timer.
+        /// </summary>
+        private void StopTrialTimer()
+        {
+            if (this.trialTimer != null)
+            {
+                this.trialTimer.Stop();
+                this.trialTimer.Dispose();
+                this.trialTimer = null;
+            }
+        }
+
+        /// <summary>
+        /// Starts the overall connection timer
+        /// </summary>
+        private void StartReconnectTimer()
+        {
+            // Runs every 10 s and reconnects only when the socket is down and a connection is
+            // wanted.
+            this.reconnectTimer = new CTimer(this.OnReconnectTick, null, 10000, 10000);
+        }
+
+        /// <summary>
+        /// Destroys the overall connection timer
+        /// </summary>
+        private void StopReconnectTimer()
+        {
+            if (this.reconnectTimer != null)
+            {
+                this.reconnectTimer.Stop();
+                this.reconnectTimer.Dispose();
+                this.reconnectTimer = null;
+            }
+        }
+
+        private void OnReconnectTick(object userSpecific)
+        {
+            if (!this.IsSocketConnected() && this.shouldConnect)
+            {
+                this.Connect(this.address, this.port);
+            }
+        }
+
+        /// <summary>
+        /// Inits the polling timer.
+        /// </summary>
+        private void InitTouchTimer()
+        {
+            // Created stopped with a 5 ms period. It runs only between a touch Began and Ended,
+            // started by Reset(5, 5).
+            this.touchPollTimer = new CTimer(this.OnTouchPoll, null, 5, 5);
+            this.touchPollTimer.Stop();
+        }
+
+        /// <summary>
+        /// Cleans up the polling timer.
+        /// </summary>
+        private void CleanUpTouchTimer()
+        {
+            if (this.touchPollTimer != null)
+            {
+                this.touchPollTimer.Stop();
+                this.touchPollTimer.Dispose();
+                this.touchPollTimer = null;
+            }
+        }
+
+        /// <summary>
+        /// Releases unmanaged and - optionally - managed resources
+        /// </summary>
+        public void Dispose()
+        {
+            this.StopTrialTimer();
+            this.StopReconnectTimer();
+            this.CleanUpPositionTimer();
+            this.CleanUpTouchTimer();
+            this.CleanUpSocket();
+        }
+
+        /// <summary>
+        /// Connects to the AppleTV with the specified ip addresses / port and starts the verification handshake.
+        /// </summary>
+        public void Connect(IPAddress ipAddress, ushort portNumber)
+        {
+            try
+            {
+                // The connect lock keeps a reconnect from the timer, from a socket status change
+                // and from a caller from overlapping.
+                this.connectLock.Enter();
+
+                // cleanup the existing socket if required
+                this.CleanUpSocket();
+
+                // shouldConnect is set even if the connect fails, so the reconnect timer keeps
+                // retrying.
+                this.shouldConnect = true;
+                
+                this.address = ipAddress;
+                
+                this.port = portNumber;
+
+                var endpoint = new IPEndPoint(this.address, (int)this.port);
+
+                // setup the socket
+                this.client = new TCPClient(endpoint, 1250);
+                this.client.SocketStatusChange += this.OnSocketStatusChange;
+
+                // start the connection
+                var result = client.ConnectToServer();
+                if (result == SocketErrorCodes.SOCKET_OK)
+                {
+                    // if successful, start receiving
+                    client.ReceiveDataAsync(this.OnDataReceived, client);
+
+                    // start the handshake
+                    this.StartIdentify();
+                }
+                else
+                {
+                    this.statusMessage = string.Format("Client connection error {0}", client.ClientStatus);
+                    ErrorLog.Error("MediaRemoteClient: failed to connect");
+                    this.pairingState = PairingState.Disconnected;
+                }
+            }
+            catch (Exception exception)
+            {
+                this.statusMessage = string.Format("Client connection error: Check Error Log");
+                ErrorLog.Exception("MediaRemoteClient: connection issue " + exception.Message, exception);
+            }
+            finally
+            {
+                this.connectLock.Leave();
+            }
+        }
+
+        /// <summary>
+        /// Cleans up socket and releases the object
+        /// </summary>
+        private void CleanUpSocket()
+        {
+            if (this.client != null)
+            {
+                // The socket is disconnected only when connected. Disposing alone handles the
+                // other states.
+                if (this.client.ClientStatus == SocketStatus.SOCKET_STATUS_CONNECTED)
+                {
+                    this.client.DisconnectFromServer();
+                }
+
+                // The handler is removed before disposing. A status change during teardown would
+                // otherwise call Connect again through OnSocketStatusChange.
+                this.client.SocketStatusChange -= this.OnSocketStatusChange;
+
+                try
+                {
+                    this.client.Dispose();
+                }
+                catch (ObjectDisposedException ex)
+                {
+                    ErrorLog.Error("MediaRemoteClient: CleanUpSocket - " + ex.Message);
+                }
+
+                this.client = null;
+            }
+            
+            // Any later frame then goes to the Disconnected branch of ProcessPacket.
+            this.pairingState = PairingState.Disconnected; 
+        }
+
+        /// <summary>
+        /// Handles async status changes
+        /// </summary>
+        private void OnSocketStatusChange(TCPClient socket, SocketStatus status)
+        {
+            this.statusMessage = string.Format("Socket status {0}", client.ClientStatus);
+
+            // Any status other than connected triggers an immediate reconnect while shouldConnect
+            // is true. The reconnect timer also retries every 10 s.
+            if (status != SocketStatus.SOCKET_STATUS_CONNECTED && this.shouldConnect == true)
+            {
+                this.Connect(this.address, this.port);
+            }
+
+            this.RaiseConnected();
+
+            this.RaiseSocketStatus(status);
+        }
+
+        /// <summary>
+        /// Resets the physical connection (closes connections, reopens etc.) and optionally resets the authentication attempts counter.
+        /// </summary>
+        public void ResetConnection(bool resetAttempts)
+        {
+            // Partial data from the old socket is thrown away so the new stream starts at a frame
+            // boundary.
+            Array.Clear(receiveBuffer, 0, receiveBuffer.Length);
+            
+            this.receivedCount = 0;
+
+            this.statusMessage = string.Format("Client connection FULL RESET for '{0}'", nodeName);
+
+            if (resetAttempts == true)
+            {
+                this.verifyAttempts = 0;
+            }
+            
+            try
+            {
+                // Reconnecting needs an address and a nonzero port from an earlier Connect call.
+                if (address != null && port > 0)
+                {
+                    // The counters return to zero for the new session.
+                    this.sendCounter = 0;
+
+                    this.receiveCounter = 0;
+                    
+                    this.shouldConnect = true;
+
+                    this.Connect(address, port);
+                }
+                else
+                {
+                    this.statusMessage = string.Format("Client connection failed (unknown IP Address) for '{0}'", nodeName);
+                    
+                    ErrorLog.Warn("MediaRemoteClient: You cannot reset a connection for '{0}' before the IP address has been discovered.", (object) nodeName);
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Error("MediaRemoteClient: '{0}' Error disconnecting for connection reset. Error: {1}", (object) nodeName, ex.Message);
+            }
+        }
+
+        /// <summary>
+        /// Raise the status event specific to the overall connection
+        /// </summary>
+		private void RaiseConnected()
+        {
+			NotifyHandler handler = this.GetConnectedHandler();
+			if (handler != null)
+			{
+				handler();
+			}
+		}
+
+
+        /// <summary>
+        /// Raise the status event specific to the socket state
+        /// </summary>
+		private void RaiseSocketStatus(SocketStatus status)
+        {
+			var handler = this.StatusChanged;
+			if (handler != null)
+			{
+				handler(status);
+			}
+		}
+
+        /// <summary>
+        /// Handles a notification that a receive event has occurred on the socket
+        /// </summary>
+		private void OnDataReceived(TCPClient socket, int count, object userObject)
+        {
+			try
+			{
+				if (count > 0)
+				{
+					// do we have capacity?
+					if ((receivedCount + count) > receiveBuffer.Length)
+					{
+						ErrorLog.Error("The MediaRemote working buffer has overflowed! {0}", (receivedCount + count));
+						
+						throw new BufferOverflowException("The working buffer has overflowed!  This is REALLY bad");
+					}
+
+					// copy the data from the last read to the buffer.
+                    Array.Copy(socket.IncomingDataBuffer, 0, receiveBuffer, this.receivedCount, count);
+
+					// append the data
+					receivedCount += count;
+					
+					// SplitMessages does all the work, and the loop repeats until no complete
+					// frame is left.
+					do
+					{
+					}
+					while (SplitMessages());
+				}
+
+                // check the status
+				if (socket != null)
+				{
+					if (socket.ClientStatus == SocketStatus.SOCKET_STATUS_CONNECTED)
+					{
+                        // Receiving is re-armed only while connected. Each callback handles a
+                        // single read.
+                        socket.ReceiveDataAsync(this.OnDataReceived, client);
+					}
+				}
+			}
+            catch (Exception ex)
+			{
+				// immediately throw away the existing connection so it can be recreated
+				ErrorLog.Error("MediaRemoteClient: '{0}' Error occurred receiving data. Resetting connection. (Error: {1})", (object) nodeName, ex.Message);
+				// Any receive error drops the socket and reconnects without clearing the attempt
+				// counter.
+				this.ResetConnection(false);
+			}
+		}
+
+        /// <summary>
+        /// Splits messages out from bytes received from a Apple TV (deals with oversized messages too).
+        /// </summary>
+        /// <returns></returns>
+		private bool SplitMessages()
+        {
+			switch (parseMode)
+			{
+				case ParseMode.Normal:
+					
+					// obtain the size and size length
+                    int packetSize, workingMessageSize, lengthScalar;
+					packetSize = (int)FrameDecoder.a(receiveBuffer, 0, out lengthScalar);
+
+                    // messages above the block size are a problem
+					if (packetSize > 10000)
+					{
+						parseMode = ParseMode.Oversize;
+						
+						// discard this message
+						bytesToSkip = packetSize - (receivedCount - lengthScalar);
+						
+						// What is already held belongs to the oversized message and is thrown
+						// away, so later reads start at offset 0 while skipping.
+						receivedCount = 0;
+						
+						ErrorLog.Warn("MediaRemoteClient: Oversized message encountered (skipping) ({0}/{1})", (object)packetSize, (object)10000);
+					}
+                    // if we've got a whole message
+					else if (packetSize <= receivedCount - lengthScalar)
+					{
+						workingMessageSize = packetSize + lengthScalar;
+
+                        // larger messages are skipped
+						if (workingMessageSize <= 1024)
+						{
+							this.ProcessPacket(receiveBuffer, workingMessageSize, lengthScalar);
+						}
+                        else
+						{
+							this.receiveCounter++;
+						}
+
+                        // shift the buffer to cover the existing message
+						if (workingMessageSize < receivedCount)
+						{
+                            // The source offset packetSize + lengthScalar equals
+                            // workingMessageSize. The remaining bytes are moved to the front so
+                            // the next frame always begins at offset 0, which the size decode at
+                            // offset 0 relies on.
+                            Array.Copy(receiveBuffer, packetSize + lengthScalar, receiveBuffer, 0, receivedCount - workingMessageSize);
+							receivedCount -= workingMessageSize;
+							// Returning true makes the caller's loop parse again, because more
+							// than one frame can arrive in a single read.
+							return true;
+						}
+
+						receivedCount = 0;
+						return false;
+					}
+
+					break;
+
+                // discarding an over-size message
+				case ParseMode.Oversize:
+					// Skipping ends only once the buffer holds every remaining byte of the
+					// oversized frame. Any bytes past that point start the next frame.
+					if (receivedCount >= bytesToSkip)
+					{
+						parseMode = ParseMode.Normal;
+
+						// we're done
+						this.receiveCounter++;
+
+                        // shift the buffer to cover the existing message
+						if (bytesToSkip < receivedCount)
+						{
+                            Array.Copy(receiveBuffer, bytesToSkip, receiveBuffer, 0, receivedCount - bytesToSkip);
+							receivedCount -= bytesToSkip;
+							return true;
+						}
+						
+						receivedCount = 0;
+						return false;
+					}
+					
+					// The whole buffer belonged to the skipped frame. Only the shortfall is
+					// carried into the next read.
+					bytesToSkip -= receivedCount;
+					receivedCount = 0;
+					break;
+
+				default:
+					throw new BufferOverflowException("Unhandled message mode.  This should never happen");
+			}
+		
+            // no more messages
+			return false;
+		}
+
+        /// <summary>
+        /// Holds the identifier reported by the Apple TV
+        /// </summary>
+		public string GetRemoteIdentifier()
+        {
+			return this.remoteIdentifier;
+		}
+
+        /// <summary>
+        /// Holds the name of this device
+        /// </summary>
+		public string GetPairingCode()
+        {
+			return this.deviceName;
+		}
+
+        /// <summary>
+        /// Holds the client password for this device
+        /// </summary>
+		public string GetPublicKeyHex()
+        {
+			return BitConverter.ToString(this.devicePassword);
+		}
+
+        /// <summary>
+        /// Holds the event handler for 'communications established'
+        /// </summary>
+        public NotifyHandler GetConnectedHandler()
+        {
+            return this.connectedHandler;
+        }
+
+        /// <summary>
+        /// Sets the event handler for 'communications established'
+        /// </summary>
+		public void SetConnectedHandler(NotifyHandler handler)
+        {
+            this.connectedHandler = handler;
+        }
+
+        /// <summary>
+        /// Holds the event handler for 'app status/volume update'
+        /// </summary>
+        public NotifyHandler GetReadyHandler()
+        {
+            return this.readyHandler;
+        }
+
+        /// <summary>
+        /// Sets the event handler for 'app status/volume update'
+        /// </summary>
+		public void SetReadyHandler(NotifyHandler handler)
+        {
+            this.readyHandler = handler;
+        }
+
+        /// <summary>
+        /// Raises the 'app status/volume update' event
+        /// </summary>
+		private void RaiseReady()
+        {
+            NotifyHandler handler = this.GetReadyHandler();
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        /// <summary>
+        /// Holds the event handler for 'media controls updated / supported'
+        /// </summary>
+        public NotifyHandler GetVerifiedHandler()
+        {
+            return this.verifiedHandler;
+        }
+
+        /// <summary>
+        /// Sets the event handler for 'media controls updated / supported'
+        /// </summary>
+		public void SetVerifiedHandler(NotifyHandler handler)
+        {
+            this.verifiedHandler = handler;
+        }
+
+        /// <summary>
+        /// Raise the 'media controls updated / supported' event
+        /// </summary>
+		private void RaiseVerified()
+        {
+            NotifyHandler handler = this.GetVerifiedHandler();
+            if (handler != null)
+            {
+                handler();
+            }
+        }
+
+        /// <summary>
+        /// Holds the HID update event handler
+        /// </summary>
+        public NotifyHandler GetHidUpdateHandler()
+        {
+            return this.hidUpdateHandler;
+        }
+
+        /// <summary>
+        /// Sets the HID update event handler
+        /// </summary>
+		public void SetHidUpdateHandler(NotifyHandler handler)
+        {
+            this.hidUpdateHandler = handler;
+        }
+
+        /// <summary>
+        /// Holds the event handler for 'keyboard updated'
+        /// </summary>
+        public NotifyHandler GetKeyboardUpdateHandler()
+        {
+            return this.keyboardUpdateHandler;
+        }
+
+        /// <summary>
+        /// Sets the event handler for 'keyboard updated'
+        /// </summary>
+		public void SetKeyboardUpdateHandler(NotifyHandler handler)
+        {
+            this.keyboardUpdateHandler = handler;
+        }
+
+        /// <summary>
+        /// Holds the title of the media currently playing
+        /// </summary>
+		public string GetTitle()
+        {
+            return this.title;
+        }
+
+        /// <summary>
+        /// Sets the title of the media currently playing
+        /// </summary>
+		public void SetTitle(string value)
+        {
+            this.title = value;
+        }
+
+        /// <summary>
+        /// Holds the artist of the media currently playing
+        /// </summary>
+		public string GetArtist()
+        {
+            return this.artist;
+        }
+
+        /// <summary>
+        /// Sets the artist of the media currently playing
+        /// </summary>
+		public void SetArtist(string value)
+        {
+            this.artist = value;
+        }
+
+        /// <summary>
+        /// Holds the album of the media currently playing
+        /// </summary>
+		public string GetAlbum()
+        {
+            return this.album;
+        }
+
+
+        /// <summary>
+        /// Sets the album of the media currently playing
+        /// </summary>
+		public void SetAlbum(string value)
+        {
+            this.album = value;
+        }
+
+        /// <summary>
+        /// Holds the application name
+        /// </summary>
+		public string GetAppName()
+        {
+            return this.appName;
+        }
+
+        /// <summary>
+        /// Sets the application name
+        /// </summary>
+		public void SetAppName(string value)
+        {
+            this.appName = value;
+        }
+
+        /// <summary>
+        /// Holds the bundle identifier of the active application
+        /// </summary>
+		public string GetBundleId()
+        {
+            return this.bundleId;
+        }
+
+        /// <summary>
+        /// Sets the bundle identifier of the active application
+        /// </summary>
+		public void SetBundleId(string value)
+        {
+            this.bundleId = value;
+        }
+
+        /// <summary>
+        /// Retrieve the player identifier
+        /// </summary>
+		public string GetPlayerId()
+        {
+            return this.playerId;
+        }
+
+        /// <summary>
+        /// Sets the player identifier
+        /// </summary>
+		public void SetPlayerId(string value)
+        {
+            this.playerId = value;
+        }
+
+        /// <summary>
+        /// The current playback state
+        /// </summary>
+		public PlaybackUpdate.PlaybackState GetPlaybackState()
+        {
+            return this.playbackState;
+        }
+
+        /// <summary>
+        /// Sets the current playback state
+        /// </summary>
+		public void SetPlaybackState(PlaybackUpdate.PlaybackState value)
+        {
+            this.playbackState = value;
+        }
+
+        /// <summary>
+        /// Retrieve the content identifier
+        /// </summary>
+		public string GetContentId()
+        {
+            return this.contentId;
+        }
+
+        /// <summary>
+        /// Sets the content identifier
+        /// </summary>
+		public void SetContentId(string value)
+        {
+            this.contentId = value;
+        }
+
+        /// <summary>
+        /// Retrieve the timestamp of the currently playing media
+        /// </summary>
+		public ulong? GetTimestamp()
+        {
+            return this.timestamp;
+        }
+
+        /// <summary>
+        /// Sets the timestamp of the currently playing media
+        /// </summary>
+		public void SetTimestamp(ulong? value)
+        {
+            this.timestamp = value;
+        }
+
+        /// <summary>
+        /// Gets a value indicating whether the apple TV is verified / connected
+        /// </summary>
+        /// <value>
+        ///   <c>true</c> if [registered]; otherwise, <c>false</c>.
+        /// </value>
+		public bool IsPaired()
+        {
+            return this.pairingState == PairingState.Connected;
+        }
+
+        /// <summary>
+        /// Searches the Keys list for a given key
+        /// </summary>
+        /// <param name="key">The key.</param>
+        /// <returns></returns>
+		internal bool HasKey(ControlMessage.KeyCode key)
+        {
+            // No key list has arrived yet, so every key reports as unsupported.
+            if (this.supportedKeys == null)
+            {
+                return false;
+            }
+
+            return this.supportedKeys.Contains(key);
+        }
+
+		public bool SupportsLeftKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.TogglePlayPause);
+        }
+
+		public bool SupportsUpKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.Play);
+        }
+
+		public bool SupportsDownKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.Pause);
+        }
+
+		public bool SupportsRightKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.Stop);
+        }
+
+		public bool SupportsPlayPauseKeys()
+        {
+            return this.HasKey(ControlMessage.KeyCode.BeginRewind) || this.HasKey(ControlMessage.KeyCode.Rewind15Seconds) || this.HasKey(ControlMessage.KeyCode.Rewind30Seconds);
+        }
+
+		public bool SupportsSelectKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.EndRewind);
+        }
+
+		public bool SupportsMenuKeys()
+        {
+            return this.HasKey(ControlMessage.KeyCode.BeginFastForward) || this.HasKey(ControlMessage.KeyCode.FastForward15Seconds) || this.HasKey(ControlMessage.KeyCode.FastForward30Seconds);
+        }
+
+		public bool SupportsHomeKey()
+        {
+            return this.HasKey(ControlMessage.KeyCode.EndFastForward);
+        }
+
+        public bool SupportsVolumeUpKeys()
+        {
+            return this.HasKey(ControlMessage.KeyCode.SkipForward) || this.HasKey(ControlMessage.KeyCode.NextChapter) || this.HasKey(ControlMessage.KeyCode.NextTrack);
+        }
+
+		public bool SupportsVolumeDownKeys()
+        {
+            return this.HasKey(ControlMessage.KeyCode.SkipBackward) || this.HasKey(ControlMessage.KeyCode.PreviousChapter) || this.HasKey(ControlMessage.KeyCode.PreviousTrack);
+        }
+
+        /// <summary>
+        /// Retrieve the current keyboard status.
+        /// </summary>
+		public NowPlayingInfo.KeyboardStatus GetKeyboardStatus()
+        {
+            return this.keyboardStatus;
+        }
+
+        /// <summary>
+        /// Sets the current keyboard status.
+        /// </summary>
+		public void SetKeyboardStatus(NowPlayingInfo.KeyboardStatus value)
+        {
+            this.keyboardStatus = value;
+        }
+
+		public bool IsKeyboardEditing()
+        {
+            return this.GetKeyboardStatus() == NowPlayingInfo.KeyboardStatus.Editing;
+        }
+
+		public bool IsKeyboardVisible()
+        {
+            return this.GetKeyboardStatus() == NowPlayingInfo.KeyboardStatus.Visible;
+        }
+
+		public double GetVolumeMax()
+        {
+            return this.volumeMax;
+        }
+
+		public void SetVolumeMax(double value)
+        {
+            this.volumeMax = value;
+        }
+
+		public double GetVolume()
+        {
+            return this.volume;
+        }
+
+		public void SetVolume(double value)
+        {
+            this.volume = value;
+        }
+
+		public bool IsMuted()
+        {
+            return this.muted;
+        }
+
+		public void SetMuted(bool value)
+        {
+            this.muted = value;
+        }
+
+        /// <summary>
+        /// Retrieves the keyboard text
+        /// </summary>
+		public string GetKeyboardText()
+        {
+            return this.keyboardText;
+        }
+
+        /// <summary>
+        /// Sets the keyboard text
+        /// </summary>
+		public void SetKeyboardText(string value)
+        {
+            this.keyboardText = value;
+        }
+
+		public int GetActiveZone()
+        {
+            return this.activeZone;
+        }
+
+		public void SetActiveZone(int value)
+        {
+            this.activeZone = value;
+        }
+
+        /// <summary>
+        /// Determines if the Apple TV is connected
+        /// </summary>
+		public bool IsSocketConnected()
+        {
+            return this.client != null && this.client.ClientStatus == SocketStatus.SOCKET_STATUS_CONNECTED;
+        }
+
+        /// <summary>
+        /// Unpacks a packet from the Apple TV and generates the default response and error responses
+        /// </summary>
+        /// <param name="bytes">The bytes.</param>
+        /// <param name="length">The length.</param>
+        /// <param name="lengthScalar">The length scalar.</param>
+        private void ProcessPacket(byte[] bytes, int length, int lengthScalar)
+        {
+            switch (this.pairingState)
+            {
+                case PairingState.Identifying:
+                    // Observers are notified as soon as the first reply arrives.
+                    this.RaiseConnected();
+                    // Each stage's reply moves the handshake forward. Any failure sets the state
+                    // to Disconnected, so the next frame lands in the retry branch.
+                    if (this.HandleIdentifyResponse(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    {
+                        this.SendVerifyStep1(seed);
+                    }
+                    else
+                    {
+                        this.pairingState = PairingState.Disconnected;
+                        
+                        this.statusMessage = "Apple TV 'identify' failed!";
+                        ErrorLog.Error("MediaRemoteClient: '{0}' Failed to identify Apple TV", this.nodeName);
+                    }
+                    break;
+
+                case PairingState.VerifyStep1:
+                    if (this.HandleVerifyStep1(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    {
+                        this.SendVerifyStep2(seed);
+                    }
+                    else
+                    {
+                        this.pairingState = PairingState.Disconnected;
+                        
+                        this.statusMessage = "Apple TV 'verify(1)' failed!";
+                        ErrorLog.Error("MediaRemoteClient: '{0}' Failed on verification step 1", nodeName);
+                    }
+                    break;
+
+                case PairingState.VerifyStep2:
+                    if (this.HandleVerifyStep2(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    {
+                        ErrorLog.Notice("MediaRemoteClient: '{0}' Successfully verified pairing keys", nodeName);
+                        
+                        // The initial state is sent only after the keys exist, so these messages
+                        // go out encrypted.
+                        SendInitialState();
+                        
+                        this.RaiseConnected();
+                    }
+                    else
+                    {
+                        this.pairingState = PairingState.Disconnected;
+                        
+                        this.statusMessage = "Apple TV 'verify(2)' failed!";
+                        ErrorLog.Error("MediaRemoteClient: '{0}' Failed on verification step 2", this.nodeName);
+                    }
+                    break;
+                
+                case PairingState.Connected:
+                    try
+                    {
+                        // Only protobuf decode errors are handled here. Any other exception
+                        // reaches the receive handler and resets the connection.
+                        this.HandleUpdate(DecodeMessage(bytes, length, lengthScalar));
+                    }
+                    catch (ProtobufTagException exception)
+                    {
+                        ErrorLog.Warn("MediaRemoteClient: Protobuf Tag - {0}.", exception.Message);
+                    }
+                    catch (ProtobufWireTypeException exception)
+                    {
+                        ErrorLog.Warn("MediaRemoteClient: Protobuf WireType - {0}.", exception.Message);
+                    }
+                        
+                    break;
+                
+                case PairingState.Disconnected:
+                    this.RaiseConnected();
+                    
+                    // Attempts 0 to 3 each cause a reset, which is four retries at most. After
+                    // that, only the status text changes until ResetConnection(true) clears the
+                    // count.
+                    if (this.verifyAttempts <= 3)
+                    {
+                        this.ResetConnection(false);
+                        
+                        this.verifyAttempts++;
+                        
+                        ErrorLog.Error("MediaRemoteClient: '{0}' Failed to verify with Apple TV {1} Times.", this.nodeName, this.verifyAttempts);
+                    }
+                    else
+                    {
+                        this.statusMessage = "Apple TV 'Verify' failed!";
+                    }
+                    break;
+
+                default:
+                    ErrorLog.Warn("MediaRemoteClient: '{0}' Unhandled message from Apple TV", nodeName);
+                    
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Retrieves the protobuf message from the array (handling encryption as required)
+        /// </summary>
+		public DeviceMessage DecodeMessage(byte[] bytes, int length, int lengthScalar)
+        {
+			if (bytes.Length > 0)
+			{
+				if (this.encrypted == false)
+				{
+					FrameDecoder plainReader = new FrameDecoder(bytes, 0, length);
+					DeviceMessage message = new DeviceMessage();
+					plainReader.a(message);
+					
+					// remoteStatus is updated only for unencrypted messages. The identify and
+					// verify handlers check it before reading their payload.
+					this.remoteStatus = (DeviceMessage.MessageStatus)message.Index;
+					
+					return message;
+				}
+
+                // The encrypted body follows the length prefix. Only those bytes are passed to the
+                // cipher.
+                byte[] data = new byte[length - lengthScalar];
+
+                Array.Copy(bytes, lengthScalar, data, 0, length - lengthScalar);
+
+                // This mirrors the 1024-byte limit in SplitMessages. Larger frames return null and
+                // are ignored by HandleUpdate.
+                if (length < 1024)
+                {                    
+                    byte[] decrypted = this.DecryptPayload(data);
+
+                    FrameDecoder reader = new FrameDecoder(decrypted, 0, decrypted.Length);
+                    DeviceMessage message = new DeviceMessage();
+                    reader.b(message);
+
+                    // The counter moves once for each frame decrypted. It is the nonce source for
+                    // the next frame, so a missed increment makes every later decrypt fail.
+                    this.receiveCounter++;
+
+                    return message;
+                }
+
+                this.receiveCounter++;
+                return null;
+			}
+
+			return null;
+		}
+
+        /// <summary>
+        /// Writes the protobuf serializable message to the AppleTV
+        /// </summary>
+		public void SendMessage(IMessage message)
+        {
+			if (this.client != null)
+			{
+				int bytesToSend;
+                try
+                {
+                    // The send lock is static, so every instance shares it. It stops two threads
+                    // interleaving writes to the shared send buffer and the counter.
+                    sendLock.Enter();
+
+                    bytesToSend = message.ComputeSize();
+
+                    int serverblocksize = VarintCodec.c(bytesToSend);
+
+                    if (this.encrypted == false)
+                    {
+                        // Unencrypted frame: a length prefix sized from the body, then the body
+                        // itself, written into the shared send buffer.
+                        FrameWriter alphaWriter = new FrameWriter(this.sendBuffer, 0, serverblocksize + bytesToSend);
+                        alphaWriter.a(message);
+
+                        this.client.SendData(this.sendBuffer, serverblocksize + bytesToSend);
+                    }
+                    else
+                    {
+                        // Encrypted path: the plain body is serialised first, then encrypted, then
+                        // framed with a prefix sized from the ciphertext length.
+                        FrameWriter plainWriter = new FrameWriter(this.sendBuffer, 0, bytesToSend);
+                        plainWriter.b(message);
+
+                        // The send buffer is larger than the body, so only the exact body bytes
+                        // are copied before encryption.
+                        var plainbytes = new byte[bytesToSend];
+                        Array.Copy(this.sendBuffer, plainbytes, bytesToSend);
+
+                        byte[] payload = this.EncryptPayload(plainbytes);
+
+                        int encblocksize = VarintCodec.c(payload.Length);
+
+                        FrameWriter encryptedWriter = new FrameWriter(this.sendBuffer, 0, encblocksize + payload.Length);
+                        encryptedWriter.a(payload);
+
+                        this.client.SendData(this.sendBuffer, encblocksize + payload.Length);
+
+                        // The increment comes after the send so the next frame uses the next
+                        // nonce. Unencrypted frames never change it.
+                        this.sendCounter++;
+                    }
+                }
+                finally
+                {
+                    sendLock.Leave();
+                }
+			}
+            else
+            {
+				ErrorLog.Warn("MediaRemoteClient: '{0}' We can't send a command until the Apple TV has advertised its IP address and Port - Check Bonjour setup", nodeName);
+			}
+		}
+
+        /// <summary>
+        /// Generates the standard nonce array for encryption modes amongst mediaremote controls
+        /// </summary>
+        public static byte[] BuildNonce(int counter)
+        {
+            // 12 bytes, with the counter in bytes 4 to 7 (little endian)
+
+			byte[] nonce = new byte[12];
+			
+            // The counter is stored little-endian in bytes 4 to 7, and bytes 0 to 3 stay zero. For
+            // example, counter 258 gives byte 4 = 0x02 and byte 5 = 0x01.
+            nonce[4] = (byte)counter;
+            nonce[5] = (byte)((int)(((uint)counter) >> 8));
+            nonce[6] = (byte)((int)(((uint)counter) >> 16));
+            nonce[7] = (byte)((int)(((uint)counter) >> 24));
+            
+            return nonce;
+		}
+
+
+        /// <summary>
+        /// Encrypts a block of bytes for the MRP interface
+        /// </summary>
+		public byte[] EncryptPayload(byte[] data)
+        {
+			// Each direction has its own key and counter. The send counter grows only when an
+			// encrypted frame is written.
+			byte[] nonce = BuildNonce(this.sendCounter);
+
+			return AeadCipher.a(this.writeKey, null, data, nonce);
+		}
+
+        /// <summary>
+        /// Decrypts a block of bytes for the MRP interface
+        /// </summary>
+		public byte[] DecryptPayload(byte[] data)
+        {
+			byte[] nonce = BuildNonce(this.receiveCounter);
+
+            return AeadCipher.b(this.readKey, null, data, nonce);
+		}
+
+        /// <summary>
+        /// Initiates the verification phase 
+        /// </summary>
+        private PairResult StartIdentify()
+        {
+            // Identification always starts unencrypted, so the unencrypted framing is used even
+            // after a reconnect.
+            this.encrypted = false;
+
+            DeviceMessage identifyRequest = this.CreateRegisterRequest("Zenvatix");
+            // The state is set before sending so the reply is routed to the identify handler.
+            this.pairingState = PairingState.Identifying;
+            this.SendMessage(identifyRequest);
+
+            return PairResult.Success;
+        }
+
+
+        /// <summary>
+        /// Handles the response to the identification request
+        /// </summary>
+		private PairResult HandleIdentifyResponse(DeviceMessage message)
+        {
+            try
+            {
+                if (message != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
+                {
+                    this.remoteIdentifier = ((DeviceInfoMessage) message.Payload).Identifier.ToUpper();
+                    this.remoteDescription = ((DeviceInfoMessage) message.Payload).Description.ToUpper();
+                    return PairResult.Success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Notice("ATV Identify failed: " + ex.Message);
+            }
+
+            return PairResult.Failure;
+        }
+
+        /// <summary>
+        /// Generates a public/private keypair and sends the public key to the AppleTV
+        /// </summary>
+		private PairResult SendVerifyStep1(byte[] seedBytes)
+        {
+            // A new session starts its counters at zero, matching the peer, before any encrypted
+            // traffic.
+            this.sendCounter = 0;
+            
+            this.receiveCounter = 0;
+
+            this.privateKey = new byte[32];
+
+            RandomNumberGenerator.Create().GetBytes(this.privateKey);
+
+            // The private key is passed through this call before the public key is derived from
+            // it.
+            KeyAgreement.gz(this.privateKey);
+            
+            this.publicKey = KeyAgreement.b(this.privateKey);
+            
+            List<TaggedRecord> p = new List<TaggedRecord>();
+
+            // add the state record
+            List<TaggedRecord> tlvs = p;
+
+            tlvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 6,
+                         Length = 1,
+                         Data = new byte[] { 1 }
+                     });
+
+            tlvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 3,
+                         Length = 32,
+                         Data = this.publicKey
+                     });
+
+            // The verify exchange is sent as an unencrypted frame. Encryption starts only after
+            // step 2 succeeds.
+            DeviceMessage sendVerifyStep1 = this.CreateEncryptedMessage(SegmentCodec.SerializeRecords(p), 3, true, true);
+			
+            // The state is set before sending so the reply is routed to HandleVerifyStep1.
+            this.pairingState = PairingState.VerifyStep1;
+            
+            this.SendMessage(sendVerifyStep1);
+			
+            return PairResult.Success;
+		}
+		
+        /// <summary>
+        /// Does the first verification steps
+        /// </summary>
+		private PairResult HandleVerifyStep1(DeviceMessage responseMessage)
+        {
+            try
+            {
+                if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
+                {
+                    // perform the verification
+					List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).b);
+
+                    // Record type 5 holds the encrypted block and type 3 holds the peer's public
+                    // key. A missing record throws, and the catch below turns that into Failure.
+                    byte[] encryptedData = p.Find(f => f.TypeCode == 5).Data;
+
+                    this.remotePublicKey = p.Find(f => f.TypeCode == 3).Data;
+                    
+                    this.sharedSecret = KeyAgreement.a(this.privateKey, this.remotePublicKey);
+
+                    KeyDerivation derivation = new KeyDerivation();
+                    // The salt and info strings must match the peer's exactly, or the derived key
+                    // will not decrypt its block.
+                    byte[] calcSaltBytes = Encoding.UTF8.GetBytes("Pair-Verify-Encrypt-Salt");
+                    byte[] calcInfoBytes = Encoding.UTF8.GetBytes("Pair-Verify-Encrypt-Info");
+
+                    this.verifyKey = derivation.DeriveKey(calcSaltBytes, this.sharedSecret, calcInfoBytes, 32);
+
+                    byte[] nonce4 = new byte[] { 0, 0, 0, 0 };
+                    // Nonce for this step: four zero bytes followed by the 8-byte label, 12 bytes
+                    // in total.
+                    byte[] nonce12 = ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg02"));
+
+                    byte[] decrypted = AeadCipher.b(this.verifyKey, null, encryptedData, nonce12);
+
+                    p = SegmentCodec.ParseRecords(decrypted);
+
+                    TaggedRecord identifierRecord = p.Find(c => c.TypeCode == 1);
+                    string clientName = Encoding.UTF8.GetString(identifierRecord.Data, 0, identifierRecord.Data.Length);
+
+                    // The identifier inside the decrypted block must equal the configured device
+                    // name, or verification fails.
+                    if (clientName != this.deviceName)
+                    {
+                        return PairResult.Failure;
+                    }
+
+                    byte[] ATVsignature = p.Find(d => d.TypeCode == 10).Data;
+
+                    // The signed data is the peer's key, then the identifier, then our public key.
+                    // The order must match what the peer signed.
+                    byte[] ourSignature = ByteHasher.kt(this.remotePublicKey, ByteHasher.kt(identifierRecord.Data, this.publicKey));
+
+                    // The signature is checked against the stored device password bytes.
+                    bool verified = Ed25519Verifier.a(ATVsignature, ourSignature, this.devicePassword);
+
+                    if (verified)
+                    {
+                        return PairResult.Success;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Notice("ATV Verify Step 1 failed: " + ex.Message);
+            }
+
+            return PairResult.Failure;
+        }
+
+        /// <summary>
+        /// Sends our signed client identifier to the AppleTV
+        /// </summary>
+		private PairResult SendVerifyStep2(byte[] seedBytes)
+        {
+            byte[] clientname = Encoding.UTF8.GetBytes(this.user);
+
+            // The data we sign is in the reverse order from what we check: our key, then the user
+            // name, then the peer's key.
+            var firstBrackets = ByteHasher.kt(this.publicKey, ByteHasher.kt(clientname, this.remotePublicKey));
+
+            var encryptedltvs = Ed25519Verifier.a(seedBytes);
+
+            byte[] sha512attempt = Ed25519Verifier.a(firstBrackets, encryptedltvs);
+
+            List<TaggedRecord> ltvs = new List<TaggedRecord>();
+
+            // add the identifier
+            ltvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 1,
+                         Length = clientname.Length,
+                         Data = clientname
+                     });
+
+            // add the signature block
+            ltvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 10,
+                         Length = sha512attempt.Length,
+                         Data = sha512attempt
+                     });
+
+            byte[] sigData = SegmentCodec.SerializeRecords(ltvs);
+
+            var nonce4 = new byte[] { 0, 0, 0, 0 };
+
+            // Step 3 uses the same verify key with a different label in the nonce.
+            byte[] base3tlvencrypted = AeadCipher.a(this.verifyKey, null, sigData, ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
+
+            List<TaggedRecord> tlvs = new List<TaggedRecord>();
+
+            // add a kTypeState to the transmission
+            tlvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 6,
+                         Length = 1,
+                         Data = new byte[] { 3 }
+                     });
+
+            // add the encrypted block
+            tlvs.Add(new TaggedRecord
+                     {
+                         TypeCode = 5,
+                         Length = base3tlvencrypted.Length,
+                         Data = base3tlvencrypted
+                     });
+
+            byte[] tlvpayload = SegmentCodec.SerializeRecords(tlvs);
+
+            // The state is set before the reply arrives, and the encrypted flag is still false
+            // here, so this frame goes out unencrypted.
+            DeviceMessage sendVerifyStep2 = CreateEncryptedMessage(tlvpayload, 3, true, false);
+
+            this.pairingState = PairingState.VerifyStep2;
+
+            SendMessage(sendVerifyStep2);
+
+            return PairResult.Success;
+		}
+
+        /// <summary>
+        /// Prepares the AppleTV for media MRP transfers
+        /// </summary>
+		private PairResult HandleVerifyStep2(DeviceMessage responseMessage)
+        {
+            try
+            {
+                if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
+                {
+                    List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).b);
+
+                    var tlvCheckTest = p.Find(x => x.TypeCode == 7);
+
+                    // Record type 7 signals an error from the peer. Its first byte is returned as
+                    // the result. The caller treats anything other than Success (0) as failure.
+                    if (tlvCheckTest != null)
+                    {
+                        // problem has occurred!
+                        return (PairResult) tlvCheckTest.Data[0];
+                    }
+
+                    byte[] saltarray;
+
+                	KeyDerivation derivation = new KeyDerivation();
+                    byte[] writeSalt = Encoding.UTF8.GetBytes("MediaRemote-Salt");
+                    saltarray = Encoding.UTF8.GetBytes("MediaRemote-Read-Encryption-Key");
+
+                    // Both keys share one salt and differ only in the info label. readKey decrypts
+                    // incoming frames and writeKey encrypts outgoing ones.
+                    this.readKey = derivation.DeriveKey(writeSalt, this.sharedSecret, saltarray, 32);
+
+                    saltarray = Encoding.UTF8.GetBytes("MediaRemote-Write-Encryption-Key");
+                    this.writeKey = derivation.DeriveKey(writeSalt, this.sharedSecret, saltarray, 32);
+
+                    // The encrypted flag is set only after both keys exist, so every send from
+                    // here on is encrypted.
+                    this.encrypted = true;
+                    // Connected is the state that routes later frames to HandleUpdate.
+                    this.pairingState = PairingState.Connected;
+                    return PairResult.Success;
+                }
+            }
+            catch (Exception ex)
+            {
+                ErrorLog.Notice("ATV Verify (part 2) failed: " + ex.Message);
+            }
+
+            return PairResult.Failure;
+        }
+
+        /// <summary>
+        /// After successful verification, sends the initial settings, feature flags and pointer configuration.
+        /// </summary>
+		public void SendInitialState()
+        {
+            var motionSessionStart = this.CreateSettingsRequest();
+            this.SendMessage(motionSessionStart);
+
+            var scenario1 = CreateFeatureFlagsMessage(this.featureFlag4, this.featureFlag1, this.featureFlag3, this.featureFlag4);
+            this.SendMessage(scenario1);
+
+            // The pointer is registered with both dimensions set to 32767.
+            var scenario2 = this.CreatePointerMessage(true, false, 32767, 32767);
+            this.SendMessage(scenario2);
+        }
+
+        /// <summary>
+        /// Updates the event subscription stream 
+        /// </summary>
+        public void SendFeatureFlags(bool flag1, bool flag2, bool flag3, bool flag4)
+        {
+            this.featureFlag1 = flag1;
+            this.featureFlag2 = flag2;
+            this.featureFlag3 = flag3;
+            this.featureFlag4 = flag4;
+            // The stored flags are updated before sending, so SendInitialState resends them after
+            // a reconnect.
+            this.SendMessage(this.CreateFeatureFlagsMessage(flag1, flag2, flag3, flag4));
+        }
+
+        /// <summary>
+        /// Updates the volume (if possible)
+        /// </summary>
+		public void SendVolumeChange(double level)
+        {
+            if (this.pairingState == PairingState.Connected)
+            {
+				if (this.encrypted == true)
+				{
+                    if (this.isActive == true)
+                    {
+						// Setting the volume locally also marks playback as paused and stops the
+						// position timer before observers are notified.
+						this.SetPlaybackState(PlaybackUpdate.PlaybackState.Paused);
+						this.PausePolling();
+                        this.SetVolume(level);
+                        this.RaiseReady();
+                        this.SendMessage(this.CreateVolumeMessage(level));
+					}
+				}
+			}
+		}
+
+        /// <summary>
+        /// Sends the keyboard session request to the AppleTV
+        /// </summary>
+		public void SendKeyboardState()
+        {
+            if (this.pairingState == PairingState.Connected)
+            {
+				if (this.encrypted == true)
+				{
+                    if (this.isActive == true)
+                    {
+                        this.SendMessage(this.CreateKeyboardSession());
+                    }
+				}
+			}
+		}
+
+        /// <summary>
+        /// Sends text input to the AppleTV
+        /// </summary>
+		public void SendTextInput(string text, int mode)
+        {
+            if (this.pairingState == PairingState.Connected)
+            {
+				if (this.encrypted == true)
+				{
+                    if (this.isActive == true)
+                    {
+                        this.SendMessage(this.CreateTextInputMessage(text, mode));
+                    }
+				}
+			}
+		}
+
+        /// <summary>
+        /// Permits sending extra HID data
+        /// </summary>
+		public void SendTouchEvent(byte page, byte usage, bool pressed)
+        {
+            if (this.pairingState == PairingState.Connected)
+            {
+				if (this.encrypted == true)
+				{
+                    if (this.isActive == true)
+                    {
+                        this.SendMessage(this.CreateTouchMessage(page, usage, pressed));
+                    }
+				}
+			}
+		}
+
+        /// <summary>
+        /// Handles the timer reporting on the position of your finger on the AppleTV
+        /// </summary>
+        private void OnTouchPoll(object userSpecific)
+        {
+            if (!isActive)
+            {
+                return;
+            }
+
+            this.pollTicks++;
+
+
+			if (this.longPressed == false && this.moved == false)
+			{
+			    // A move of more than 100 units on either axis from the start point marks the
+			    // touch as a drag. Once set, it is never cleared for this touch.
+			    if (System.Math.Abs(this.touchStartX - this.touchX) > 100 || System.Math.Abs(this.touchStartY - this.touchY) > 100)
+			    {
+			        this.moved = true;
+			    }
+			}
+
+			if (this.longPressed == false && this.moved == false)
+			{
+                // More than 40 ticks of 5 ms each (about 200 ms) without moving sends a held
+                // Select press. The matching release is sent on Ended.
+                if (System.Math.Abs(this.touchStartX - this.touchX) < 100 && System.Math.Abs(this.touchStartY - this.touchY) < 100 && this.pollTicks > 40)
+				{
+                    this.longPressed = true;
+                    this.SendHidPress(HidEvent.HidButton.Select);
+                }
+			}
+
+            samplesX[this.sampleIndex] = touchX;
+            
+            samplesY[this.sampleIndex] = touchY;
+            
+            // A ring of 20 samples. At 5 ms per tick the average covers the last 100 ms or so,
+            // which smooths the reported position.
+            this.sampleIndex = (this.sampleIndex + 1) % 20;
+
+            int averageX = 0, averageY = 0;
+
+            for (int n = 0; n < 20; n++)
+            {
+                averageX += samplesX[n];
+                averageY += samplesY[n];
+            }
+
+            // Integer division truncates. For example, a sum of 1019 gives 50.
+            averageX = averageX / 20;
+            
+            averageY = averageY / 20;
+
+            // Nothing is sent while the smoothed position is unchanged, which keeps a resting
+            // finger from flooding the link.
+            if (averageX == this.lastAverageX && averageY == this.lastAverageY)
+            {
+                return;
+            }
+
+            this.lastAverageX = averageX;
+            this.lastAverageY = averageY;
+
+		    // Positions are sent only once a Moved phase has been seen. Began and Ended are sent
+		    // by HandleTouchInput.
+		    if (this.touchPhase == TouchEvent.TouchPhase.Moved)
+		    {
+		        this.SendMessage(this.CreateTouchEventMessage((ushort) averageX, (ushort) averageY, TouchEvent.TouchPhase.Moved, this.touchDeviceId, 1));
+		    }
+		}
+
+        /// <summary>
+        /// Updates a touch event on the AppleTV
+        /// </summary>
+        public void HandleTouchInput(ushort x, ushort y, TouchEvent.TouchPhase phase)
+        {
+            if (!this.isActive)
+            {
+                return;
+            }
+            
+            try
+            {
+                touchLock.Enter();
+
+                // Touch needs a session and a nonzero touch device id, which comes from a
+                // dimensions message. Otherwise polling stops.
+                if (this.pairingState == PairingState.Connected && this.encrypted == true && this.touchDeviceId > 0)
+                {
+                    switch (phase)
+                    {
+                        case TouchEvent.TouchPhase.Began:
+                            this.touchStartX = x;
+                            this.touchStartY = y;
+
+                            this.lastAverageX = x;
+                            this.lastAverageY = y;
+                            
+                            this.touchX = x;
+                            this.touchY = y;
+
+                            this.longPressed = false;
+                            this.moved = false;
+
+                            this.touchPhase = TouchEvent.TouchPhase.Began;
+                            
+                            // Filling the ring with the start point keeps the first averages from
+                            // being pulled toward the previous touch.
+                            for (int i = 0; i < 20; i++)
+                            {
+                                this.samplesX[i] = this.touchX;
+                                
+                                this.samplesY[i] = this.touchY;
+                            }
+
+                            this.SendMessage(this.CreateTouchEventMessage(x, y, TouchEvent.TouchPhase.Began, this.touchDeviceId, 1));
+                            
+                            this.pollTicks = 0;
+
+                            // Polling restarts with the tick count at zero for the long-press
+                            // timing.
+                            this.touchPollTimer.Reset(5, 5);
+
+                            break;
+
+                        case TouchEvent.TouchPhase.Moved:
+                            this.touchPhase = TouchEvent.TouchPhase.Moved;
+                            this.touchX = x;
+                            this.touchY = y;
+
+                            break;
+
+                        case TouchEvent.TouchPhase.Ended:
+                            // Polling stops first, so the timer cannot send a Moved event after
+                            // Ended.
+                            this.touchPollTimer.Stop();
+
+                            // pollTicks is cleared before the tap test, so the test at line 1808
+                            // (pollTicks < 40) always passes here.
+                            this.pollTicks = 0;
+                        
+                            this.touchPhase = TouchEvent.TouchPhase.Ended;
+
+                            this.touchX = x;
+                            this.touchY = y;
+
+                            // There are three endings. A drag sends only Ended. A long press
+                            // releases Select, then sends Ended. A short tap sends a full Select
+                            // press and release, then Ended.
+                            if (this.moved == true && this.longPressed == false)
+                            {
+                                this.SendMessage(this.CreateTouchEventMessage(touchX, touchY, TouchEvent.TouchPhase.Ended, touchDeviceId, 1));
+                                
+                                this.longPressed = false;
+                                this.moved = false;
+                            }
+                            else if (this.longPressed == true && this.moved == false)
+                            {
+                                this.SendHidRelease(HidEvent.HidButton.Select);
+                                this.SendMessage(this.CreateTouchEventMessage(touchX, touchY, TouchEvent.TouchPhase.Ended, touchDeviceId, 1));
+                                
+                                this.longPressed = false;
+                                this.moved = false;
+                            }
+                            else if (this.longPressed == false && this.moved == false && this.pollTicks < 40)
+                            {
+                                this.SendHidCommand(HidEvent.HidButton.Select);
+                                this.SendMessage(this.CreateTouchEventMessage(touchX, touchY, TouchEvent.TouchPhase.Ended, touchDeviceId, 1));
+                                
+                                this.longPressed = false;
+                                this.moved = false;
+                            }
+
+                            break;
+                    }
+                }
+                else
+                {
+                    this.touchPollTimer.Stop();
+                }
+            }
+            finally
+            {
+                touchLock.Leave();
+            }
+        }
+
+        /// <summary>
+        /// Presses and releases a HID button
+        /// </summary>
+        public void SendHidCommand(HidEvent.HidButton button)
+        {
+            if (this.client != null)
+            {
+                if (this.pairingState == PairingState.Connected)
+                {
+                    if (this.encrypted == true)
+                    {
+                        if (this.isActive == true)
+                        {
+                            try
+                            {
+                                touchLock.Enter();
+
+                                // Press and release are sent together under the touch lock so they
+                                // do not interleave with touch messages.
+                                this.SendMessage(this.CreateHidMessage(button, true));
+                                this.SendMessage(this.CreateHidMessage(button, false));
+                            }
+                            finally
+                            {
+                                touchLock.Leave();
+                            }
+                        }
+                    }
+                }
+            }
+            else
+            {
+                ErrorLog.Warn("MediaRemoteClient: We can't send a HID command until the Apple TV has advertised its IP address and Port - Check Bonjour/Firmware setup");
+            }
+        }
+
+        /// <summary>
+        /// Pushes down on the specific HID button
+        /// </summary>
+        /// <param name="button">The button.</param>
+        public void SendHidPress(HidEvent.HidButton button)
+        {
+            if (this.client != null)
+            {
+                if (this.pairingState == PairingState.Connected)
+                {
+                    if (this.encrypted == true)
+                    {
+                        if (this.isActive == true)
+                        {
+                            this.SendMessage(this.CreateHidMessage(button, true));
+                        }
+                    }
+                }
+            }
+            else
+            {
+                ErrorLog.Warn("MediaRemoteClient: We can't send a nav command until the Apple TV has advertised its IP address and Port - Check Bonjour/Firmware setup");
+            }
+        }
+
+        /// <summary>
+        /// Releases a specific HID button
+        /// </summary>
+        public void SendHidRelease(HidEvent.HidButton button)
+        {
+            if (this.client != null)
+            {
+                if (this.pairingState == PairingState.Connected)
+                {
+                    if (this.encrypted == true)
+                    {
+                        if (this.isActive == true)
+                        {
+                            this.SendMessage(this.CreateHidMessage(button, false));
+                        }
+                    }
+                }
+            }
+            else
+            {
+                ErrorLog.Warn("MediaRemoteClient: We can't send a nav (release) command until the Apple TV has advertised its IP address and Port - Check Bonjour/Firmware setup");
+            }
+        }
+
+        /// <summary>
+        /// Instructs the Apple TV to perform a specific media function
+        /// </summary>
+        public void SendControlCommand(ControlMessage.KeyCode functionname)
+        {
+            if (this.client != null)
+            {
+                if (this.pairingState == PairingState.Connected)
+                {
+                    if (this.encrypted == true)
+                    {
+                        if (this.isActive == true)
+                        {
+                            this.SendMessage(this.CreateKeyMessage(functionname));
+                        }
+                    }
+                }
+            }
+            else
+            {
+                ErrorLog.Warn("MediaRemoteClient: We can't send a control command until the Apple TV has advertised its IP address and Port - Check Bonjour/Firmware setup");
+            }
+        }
+
+        /// <summary>
+        /// Starts the position timer while playing and stops it while paused or stopped.
+        /// </summary>
+        private void UpdatePositionTimer()
+        {
+			// States other than Playing, Paused and Stopped leave the timer as it is.
+			if (this.GetPlaybackState() == PlaybackUpdate.PlaybackState.Playing)
+			{
+                // playing
+                if (!positionTimerRunning)
+                {
+                    this.StartPositionTimer();
+                }
+			}
+            else if (this.GetPlaybackState() == PlaybackUpdate.PlaybackState.Paused || this.GetPlaybackState() == PlaybackUpdate.PlaybackState.Stopped)
+			{
+                // paused, stopped
+                if (positionTimerRunning)
+                {
+                    this.PausePolling();
+                }
+			}
+        }
+
+        /// <summary>
+        /// Accepts Media State updates from the Target device.
+        /// </summary>
+        /// <param name="message">The message.</param>
+        public void HandleUpdate(DeviceMessage message)
+        {
+            if (message == null)
+            {
+                return;
+            }
+
+            if (message.Payload is PlaybackUpdate)
+            {
+                PlaybackUpdate mediaCommandMsg = message.Payload as PlaybackUpdate;
+
+                // Unknown does not overwrite the stored playback state.
+                if (mediaCommandMsg.hk() != PlaybackUpdate.PlaybackState.Unknown)
+                {
+                    this.SetPlaybackState(mediaCommandMsg.hk());
+                    this.UpdatePositionTimer();
+                    this.RaiseReady();
+                }
+
+                if (mediaCommandMsg.hh() != null && mediaCommandMsg.hh().a() != null)
+                {
+                    // The supported-key list is replaced in full, never merged. Keys with no
+                    // enabled flag count as supported.
+                    this.supportedKeys = new List<ControlMessage.KeyCode>();
+                    foreach (ControlMessage key in mediaCommandMsg.hh().a())
+                    {
+                        if (!key.b.HasValue || key.b.Value)
+                        {
+                            this.supportedKeys.Add(key.a);
+                        }
+                    }
+
+                    this.RaiseVerified();
+                }
+
+                if (mediaCommandMsg.a() != null)
+                {
+                    this.SetTitle(mediaCommandMsg.c());
+                    this.SetArtist(mediaCommandMsg.d());
+                    this.SetAlbum(mediaCommandMsg.e());
+
+                    this.SetTimestamp(mediaCommandMsg.hm());
+                    this.SetPlayerId(mediaCommandMsg.f());
+                    this.SetVolumeMax((double)mediaCommandMsg.hn().Value);
+                    this.SetVolume((double)mediaCommandMsg.ho().Value);
+                    this.SetKeyboardStatus(mediaCommandMsg.hp());
+
+                    this.UpdatePositionTimer();
+                    this.RaiseReady();
+                }
+            }
+            else if (message.Payload is ButtonMessage)
+            {
+                ButtonMessage playbackQueueMessage = message.Payload as ButtonMessage;
+
+                if (playbackQueueMessage.a() != null && playbackQueueMessage.a().a() != null)
+                {
+                    NowPlayingInfo metadata = playbackQueueMessage.a().a();
+
+                    this.SetTitle(metadata.a());
+                    this.SetArtist(metadata.b());
+                    this.SetAlbum(metadata.d());
+
+                    // A nonempty value from c() takes the place of the album taken from d().
+                    if (!string.IsNullOrEmpty(metadata.c()))
+                    {
+                        this.SetAlbum(metadata.c());
+                    }
+
+                    this.SetAppName(metadata.g());
+                    // These updates carry no position, so the timestamp is set to zero.
+                    this.SetTimestamp(0);
+                    this.SetPlayerId(metadata.f());
+
+                    // Missing values become 0, and a missing keyboard status becomes status 0.
+                    this.SetVolumeMax(metadata.lo().HasValue ? (double)metadata.lo().Value : 0d);
+                    this.SetVolume(metadata.lt().HasValue ? (double)metadata.lt().Value : 0d);
+                    this.SetKeyboardStatus((NowPlayingInfo.KeyboardStatus) (metadata.lq().HasValue ? (int)metadata.lq().Value : 0));
+
+                    bool isPlaying = false;
+
+                    if (metadata.ls().HasValue)
+                    {
+                        isPlaying |= metadata.ls().Value;
+                    }
+
+                    if (metadata.lp().HasValue)
+                    {
+                        isPlaying |= metadata.lp().Value;
+                    }
+
+                    // Any rate above zero also counts as playing. If none of the three values is
+                    // present, the state is Paused.
+                    if (metadata.C.HasValue)
+                    {
+                        isPlaying |= metadata.C.Value > 0f;
+                    }
+                    
+                    this.SetPlaybackState(isPlaying ? PlaybackUpdate.PlaybackState.Playing : PlaybackUpdate.PlaybackState.Paused);
+
+                    this.UpdatePositionTimer();
+                    this.RaiseReady();
+                }
+            }
+            else if (message.Payload is VolumeMessage)
+            {
+                VolumeMessage volumeMessage = message.Payload as VolumeMessage;
+
+                if (volumeMessage.a() != null && volumeMessage.a().b != null)
+                {
+                    this.SetBundleId(volumeMessage.a().b.a());
+
+                    this.RaiseReady();
+                }
+            }
+            else if (message.Payload is AppLaunchUpdate)
+            {
+                AppLaunchUpdate appLaunchUpdate = message.Payload as AppLaunchUpdate;
+
+                if (appLaunchUpdate.a() != null && appLaunchUpdate.a().b != null)
+                {
+                    // Launching an app clears the metadata and marks playback as stopped.
+                    this.SetTitle(string.Empty);
+                    this.SetArtist(string.Empty);
+                    this.SetAlbum(string.Empty);
+
+                    this.SetPlaybackState(PlaybackUpdate.PlaybackState.Stopped);
+
+                    this.SetBundleId(appLaunchUpdate.a().b.a());
+
+                    this.RaiseReady();
+                }
+            }
+            else if (message.Payload is ArtworkMessage)
+            {
+                ArtworkMessage artworkMessage = message.Payload as ArtworkMessage;
+
+                if (artworkMessage.a() != null)
+                {
+                    this.SetBundleId(artworkMessage.a().a());
+
+                    this.RaiseReady();
+                }
+            }
+            else if (message.Payload is KeyboardUpdate)
+            {
+                // Keyboard message
+                KeyboardUpdate keyboardUpdate = message.Payload as KeyboardUpdate;
+
+                switch (keyboardUpdate.a())
+                {
+                    // Codes 2, 4 and 7 set muted to true and codes 5 sets it to false. Any other
+                    // code clears both the flag and the text.
+                    case 2:
+                    case 4:
+                    case 7:
+
+                        this.SetMuted(true);
+                        this.SetKeyboardText(keyboardUpdate.me());
+
+                        break;
+
+                    case 5:
+
+                        this.SetMuted(false);
+                        this.SetKeyboardText(keyboardUpdate.me());
+
+                        break;
+
+                    default:
+
+                        ErrorLog.Notice("MediaRemote: Unhandled Keyboard Update State '{0}'", keyboardUpdate.a());
+
+                        this.SetMuted(false);
+                        this.SetKeyboardText(string.Empty);
+                        
+                        break;
+                }
+                
+                NotifyHandler handler = GetKeyboardUpdateHandler();
+                if (handler != null)
+                {
+                    handler();
+                }
+            }
+            else if (message.Payload is DimensionsMessage)
+            {
+                DimensionsMessage touches = message.Payload as DimensionsMessage;
+
+                // A width of 0 means Height holds the touch device id. Any other width sets the id
+                // to 0, which disables touch input.
+                if (touches.Width == 0)
+                {
+                    this.touchDeviceId = (ushort) touches.Height;
+                }
+                else
+                {
+                    this.touchDeviceId = 0;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the identification request sent at the start of the verification.
+        /// </summary>
+        public DeviceMessage CreateRegisterRequest(string label)
+        {
+            DeviceMessage identifierMsg = new DeviceMessage();
+
+            identifierMsg.Kind = DeviceMessage.MessageKind.DEVICE_INFO;
+
+            // Each request carries a fresh uppercase GUID.
+            identifierMsg.Url = Guid.NewGuid().ToString().ToUpper();
+
+            identifierMsg.Payload = new DeviceInfoMessage
+            {
+                Identifier = this.user, // username
+                Label = label,
+                ServiceType = "Zenvatix",
+                Path = "14G60",
+                Scope = "com.Zenvatix.TVRemote",
+                ServiceName = "320.15",
+                Mode = 1,
+                Level = 62,
+                IsEnabled = true,
+                IsVisible = true
+            };
+
+            return identifierMsg;
+        }
+
+        /// <summary>
+        /// Creates a pairing verification message for the AppleTV
+        /// </summary>
+        public DeviceMessage CreateEncryptedMessage(byte[] pairingData, int? state, bool? flag1, bool? flag2)
+        {
+            DeviceMessage sendPairVerifyMsg = new DeviceMessage();
+            
+            sendPairVerifyMsg.Kind = DeviceMessage.MessageKind.CRYPTO_PAIRING;
+            
+            sendPairVerifyMsg.Payload = new CryptoPairingMessage
+            {
+                c = 0,
+                f = state,
+                e = flag1,
+                d = flag2,
+                b = pairingData
+            };
+
+            return sendPairVerifyMsg;
+        }
+
+        /// <summary>
+        /// Creates a HID button event
+        /// </summary>
+        public DeviceMessage CreateHidMessage(HidEvent.HidButton button, bool pressed)
+        {
+            DeviceMessage sendHIDEventMsg = new DeviceMessage();
+            sendHIDEventMsg.Kind = DeviceMessage.MessageKind.SEND_HID_EVENT;
+
+            sendHIDEventMsg.Payload = new HidEvent(button, pressed);
+
+            return sendHIDEventMsg;
+        }
+
+        /// <summary>
+        /// Creates a media command
+        /// </summary>
+        public DeviceMessage CreateKeyMessage(ControlMessage.KeyCode key)
+        {
+            DeviceMessage sendCommandMsg = new DeviceMessage();
+            sendCommandMsg.Kind = DeviceMessage.MessageKind.SEND_COMMAND;
+            
+            sendCommandMsg.Payload = new KeyMessage(key);
+
+            return sendCommandMsg;
+        }
+
+        /// <summary>
+        /// Pushes down/releases an HID key event
+        /// </summary>
+        public DeviceMessage CreateTouchMessage(byte page, byte usage, bool pressed)
+        {
+            DeviceMessage sendHidEventMsg = new DeviceMessage();
+            
+            sendHidEventMsg.Kind = DeviceMessage.MessageKind.SEND_HID_EVENT;
+            
+            sendHidEventMsg.Payload = new HidEvent(page, usage, pressed);
+
+            return sendHidEventMsg;
+        }
+
+        /// <summary>
+        /// Creates the settings request sent after verification
+        /// </summary>
+        public DeviceMessage CreateSettingsRequest()
+        {
+            DeviceMessage motionSessionMessage = new DeviceMessage
+            {
+                Kind = DeviceMessage.MessageKind.TOUCH_START,
+                Payload = new StatefulProcessor
+                {
+                    CurrentMode = StatefulProcessor.ModeKind.Enabled
+                }
+            };
+
+            return motionSessionMessage;
+        }
+
+        /// <summary>
+        /// Executes a volume set
+        /// </summary>
+		public DeviceMessage CreateVolumeMessage(double level)
+        {
+            var result = new DeviceMessage();
+            result.Kind = DeviceMessage.MessageKind.SEND_COMMAND;
+
+            var inlinemagic = new KeyMessage(ControlMessage.KeyCode.SetVolume);
+            var thing = new VolumeMessage2
+            {
+                i = level,
+            };
+            inlinemagic.a(thing);
+
+            result.Payload = inlinemagic;
+
+            return result;
+        }
+
+        /// <summary>
+        /// Creates the keyboard session request
+        /// </summary>
+        public DeviceMessage CreateKeyboardSession()
+        {
+            DeviceMessage clientUpdatesConfigMsg = new DeviceMessage();
+            
+            clientUpdatesConfigMsg.Kind = DeviceMessage.MessageKind.CLIENT_UPDATES_CONFIG;
+            
+            clientUpdatesConfigMsg.Payload = new KeyboardSession
+            {
+                b = 0,
+                c = 1,
+                h = Guid.NewGuid().ToString()
+            };
+
+            return clientUpdatesConfigMsg;
+        }
+
+        /// <summary>
+        /// Sets the event subscription stream
+        /// </summary>
+        public DeviceMessage CreateFeatureFlagsMessage(bool flag1, bool flag2, bool flag3, bool flag4)
+        {
+            DeviceMessage setConnectionStateMessage = new DeviceMessage();
+
+            setConnectionStateMessage.Kind = DeviceMessage.MessageKind.SET_CONNECTION_STATE;
+
+            setConnectionStateMessage.Payload = new FeatureFlagsMessage
+            {
+                b = flag1,
+                c = flag2,
+                d = flag3,
+                e = flag4
+            };
+
+            return setConnectionStateMessage;
+        }
+
+        /// <summary>
+        /// Creates a message without payload
+        /// </summary>
+        public DeviceMessage CreateNoOpMessage()
+        {
+            DeviceMessage getStateMessage = new DeviceMessage
+            {
+                Kind = DeviceMessage.MessageKind.GET_KEYBOARD_SESSION
+            };
+
+            return getStateMessage;
+        }
+
+        /// <summary>
+        /// Creates a text input message
+        /// </summary>
+		public DeviceMessage CreateTextInputMessage(string text, int mode)
+        {
+            DeviceMessage playerPath = new DeviceMessage();
+            playerPath.Kind = DeviceMessage.MessageKind.PLAYER_PATH;
+
+            playerPath.Payload = new ChannelMessage
+            {
+                b = (ChannelMessage.au) mode,
+                c = text
+            };
+
+            return playerPath;
+        }
+
+        /// <summary>
+        /// Configures the pointer for the Apple TV
+        /// </summary>
+        public DeviceMessage CreatePointerMessage(bool flag1, bool flag2, float width, float height)
+        {
+            var clientUpdatesConfigMsg = new DeviceMessage
+            {
+                Kind = DeviceMessage.MessageKind.REGISTER_HID_DEVICE,
+                Url = Guid.NewGuid().ToString().ToUpper(),
+                Payload = new WrapperMessage
+                {
+                    Inner = new EnvelopeMessage
+                    {
+                        b = flag1,
+                        c = flag2,
+                        d = width,
+                        e = height
+                    }
+                }
+            };
+
+            return clientUpdatesConfigMsg;
+        }
+
+        /// <summary>
+        /// Creates a digitizer event for the AppleTV
+        /// </summary>
+        public DeviceMessage CreateDigitizerEvent(ushort x, ushort y, DigitizerEvent.DigitizerPhase phase, ushort finger)
+        {
+            DeviceMessage sendVirtualTouchEventMsg = new DeviceMessage();
+            sendVirtualTouchEventMsg.Kind = DeviceMessage.MessageKind.SEND_VENDOR_MESSAGE;
+
+            sendVirtualTouchEventMsg.Payload = new DigitizerEvent(x, y, phase, finger, 1);
+
+            return sendVirtualTouchEventMsg;
+        }
+
+        /// <summary>
+        /// Creates a touch event for the AppleTV
+        /// </summary>
+        public DeviceMessage CreateTouchEventMessage(ushort x, ushort y, TouchEvent.TouchPhase phase, ushort deviceId, ushort finger)
+        {
+            DeviceMessage sendTouchEventMsg = new DeviceMessage();
+            sendTouchEventMsg.Kind = DeviceMessage.MessageKind.SEND_TOUCH_EVENT;
+
+            sendTouchEventMsg.Payload = new TouchPayload
+            {
+                b = deviceId,
+                c = new TouchEvent
+                {
+                    b = x,
+                    c = y,
+                    d = phase,
+                    e = finger
+                }
+            };
+
+            return sendTouchEventMsg;
+        }
+
+        /// <summary>
+        /// Identifies the state the connection object is in
+        /// </summary>
+        private enum PairingState
+        {
+            Disconnected = 0,
+            Identifying = 1,
+            VerifyStep1 = 2,
+            VerifyStep2 = 3,
+            /// <summary>
+            /// Connected is 5, and the value 4 is unused.
+            /// </summary>
+            Connected = 5
+        }
+
+
+        /// <summary>
+        /// Splits the receive buffer into messages
+        /// </summary>
+        private enum ParseMode
+        {
+            Normal,
+            Oversize
+        }
+
+        /// <summary>
+        /// The result of a pairing step
+        /// </summary>
+        private enum PairResult
+        {
+            Success = 0,
+            /// <summary>
+            /// Failure is 101. Step 2 can also return the peer's error byte cast to this type.
+            /// </summary>
+            Failure = 101
+        }
+
+
+        // delegates
+        public delegate void NotifyHandler();
+
+        public delegate void SocketStatusHandler(SocketStatus status);
+    }
+}

@@ -1,0 +1,40 @@
+namespace garbevo
+{
+  internal sealed class WrapperMessage : Message
+  {
+    private static readonly int Tag = 11;
+    public EnvelopeMessage Inner;
+
+    [global::System.Runtime.CompilerServices.SpecialName]
+    public override int MessageTag() {
+      return WrapperMessage.Tag;
+    }
+
+    /// <summary>
+    /// Inner must be set before sizing or writing, and MergeFrom creates it only when field 1
+    /// appears. The size adds key and length-prefix bytes to Inner's body size num2.
+    /// </summary>
+    public override int ComputeSize() {
+      int num = 0;
+      int num2 = this.Inner.ComputeSize();
+      return num + VarintCodec.c(this.Inner.MessageTag() << 3) + VarintCodec.c(num2) + num2;
+    }
+
+    public override void MergeFrom(FrameDecoder reader) {
+      uint num;
+      while ((num = reader.ku() >> 3) != 0u) {
+        if (num != 1u) {
+          reader.lc();
+        }
+        else {
+          this.Inner = new EnvelopeMessage();
+          reader.a(this.Inner);
+        }
+      }
+    }
+
+    public override void WriteTo(FrameWriter writer) {
+      base.WriteMessage(writer, 1, this.Inner, false);
+    }
+  }
+}
