@@ -9,8 +9,8 @@ namespace garbevo
 
         public KeyDerivation()
         {
-            var hmac = new Hmac();
-            pairFunction = (a, b) => hmac.a(a, b);
+            var hmac = new HmacSha512();
+            pairFunction = (a, b) => hmac.ComputeHmac(a, b);
         }
 
         public byte[] Apply(byte[] key, byte[] message)

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.CompilerServices;
 using Crestron.SimplSharp;
+using DeviceMode = garbevo.ReadingMessage.TouchPhase;
 
 namespace garbevo
 {
@@ -47,19 +48,19 @@ namespace garbevo
         {
             int size = 0;
 
-            size += base.SizeOfBool(1, this.Latitude, true);
-            size += base.SizeOfBool(2, this.Longitude, true);
-            size += base.SizeOfBool(3, (int)this.Mode, true);
-            size += base.SizeOfBool(4, this.Priority, true);
+            size += base.SizeOfDouble(1, this.Latitude, true);
+            size += base.SizeOfDouble(2, this.Longitude, true);
+            size += base.SizeOfEnum(3, (int)this.Mode, true);
+            size += base.SizeOfInt32(4, this.Priority, true);
 
             return size;
         }
 
-        public override void MergeFrom(IReader reader)
+        public override void MergeFrom(FrameDecoder reader)
         {
             while (true)
             {
-                uint fieldNumber = reader.ku() >> 3;
+                uint fieldNumber = reader.ReadTag() >> 3;
                 if (fieldNumber == 0u)
                 {
                     return;
@@ -76,21 +77,21 @@ namespace garbevo
                         this.Mode = (DeviceMode)reader.lf();
                         continue;
                     case WireTag.identification:
-                        this.Priority = reader.kv();
+                        this.Priority = reader.ReadInt32();
                         continue;
                     default:
-                        reader.lc();
+                        reader.SkipField();
                         continue;
                 }
             }
         }
 
-        public override void WriteTo(IWriter writer)
+        public override void WriteTo(FrameWriter writer)
         {
-            this.WriteBool(writer, 1, this.Latitude, true);
-            this.WriteBool(writer, 2, this.Longitude, true);
+            this.WriteDouble(writer, 1, this.Latitude, true);
+            this.WriteDouble(writer, 2, this.Longitude, true);
             this.WriteEnum(writer, 3, (int)this.Mode, true);
-            this.WriteBool(writer, 4, this.Priority, true);
+            this.WriteInt32(writer, 4, this.Priority, true);
         }
 
         #endregion
@@ -179,19 +180,19 @@ namespace garbevo
         {
             int num = 0;
 
-            num = num + VarintCodec.c(this.First.MessageTag() << 3) + VarintCodec.c(this.First.ComputeSize())
+            num = num + VarintCodec.SizeOfLength(this.First.MessageTag() << 3) + VarintCodec.SizeOfLength(this.First.ComputeSize())
                 + this.First.ComputeSize();
-            num = num + VarintCodec.c(this.Second.MessageTag() << 3) + VarintCodec.c(this.Second.ComputeSize())
+            num = num + VarintCodec.SizeOfLength(this.Second.MessageTag() << 3) + VarintCodec.SizeOfLength(this.Second.ComputeSize())
                 + this.Second.ComputeSize();
 
             return num;
         }
 
-        public override void MergeFrom(IReader reader)
+        public override void MergeFrom(FrameDecoder reader)
         {
             while (true)
             {
-                uint fieldNumber = reader.ku() >> 3;
+                uint fieldNumber = reader.ReadTag() >> 3;
                 if (fieldNumber == 0u)
                 {
                     return;
@@ -207,13 +208,13 @@ namespace garbevo
                         reader.a(this.Second);
                         continue;
                     default:
-                        reader.lc();
+                        reader.SkipField();
                         continue;
                 }
             }
         }
 
-        public override void WriteTo(IWriter writer)
+        public override void WriteTo(FrameWriter writer)
         {
             this.WriteMessage(writer, 1, this.First, false);
             this.WriteMessage(writer, 2, this.Second, false);

@@ -21,24 +21,24 @@ namespace garbevo
 
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfBool(1, this.Count, true);
+      num += base.SizeOfInt32(1, this.Count, true);
       return num;
     }
 
     public override void MergeFrom(FrameDecoder reader) {
       uint num;
-      while ((num = reader.ku() >> 3) != 0u) {
+      while ((num = reader.ReadTag() >> 3) != 0u) {
         if (num != 1u) {
-          reader.lc();
+          reader.SkipField();
         }
         else {
-          this.Count = new int?(reader.kv());
+          this.Count = new int?(reader.ReadInt32());
         }
       }
     }
 
     public override void WriteTo(FrameWriter writer) {
-      base.WriteBool(writer, 1, this.Count, true);
+      base.WriteInt32(writer, 1, this.Count, true);
     }
 
     /// <summary>

@@ -49,8 +49,8 @@ namespace garbevo
             num += SizeOfString(4, Path, false);
             num += SizeOfString(5, Scope, false);
             num += SizeOfString(6, ServiceName, true);
-            num += SizeOfBool(7, Mode, false);
-            num += SizeOfBool(8, Level, false);
+            num += SizeOfInt32(7, Mode, false);
+            num += SizeOfInt32(8, Level, false);
             num += SizeOfBool(9, IsEnabled, false);
             num += SizeOfBool(10, IsVisible, false);
             return num;
@@ -142,8 +142,8 @@ namespace garbevo
             this.WriteString(writer, 4, Path, true);
             this.WriteString(writer, 5, Scope, false);
             this.WriteString(writer, 6, ServiceName, true);
-            this.WriteBool(writer, 7, Mode, false);
-            this.WriteBool(writer, 8, Level, false);
+            this.WriteInt32(writer, 7, Mode, false);
+            this.WriteInt32(writer, 8, Level, false);
             this.WriteBool(writer, 9, IsEnabled, false);
             this.WriteBool(writer, 10, IsVisible, false);
         }

@@ -27,11 +27,11 @@ namespace garbevo
 
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfBool(1, new int?((int)this.Kind), false);
+      num += base.SizeOfEnum(1, new int?((int)this.Kind), false);
       num += base.SizeOfString(2, this.Url, true);
       num += base.SizeOfString(3, this.Title, true);
-      num += base.SizeOfBool(4, new int?(this.Index), false);
-      num += base.SizeOfBool(5, this.Timestamp, true);
+      num += base.SizeOfInt32(4, new int?(this.Index), false);
+      num += base.SizeOfUInt64(5, this.Timestamp, true);
       // Payload must be set. Its own MessageTag is the field number, and it must match a case in
       // MergeFrom to read back, e.g. DimensionsMessage tag 12 and case 12.
       num += base.SizeOfMessage(this.Payload.MessageTag(), this.Payload, true);
@@ -44,8 +44,8 @@ namespace garbevo
       base.WriteEnum(writer, 1, new int?((int)this.Kind), false);
       base.WriteString(writer, 2, this.Url, true);
       base.WriteString(writer, 3, this.Title, true);
-      base.WriteBool(writer, 4, new int?(this.Index), false);
-      base.WriteBool(writer, 5, this.Timestamp, true);
+      base.WriteInt32(writer, 4, new int?(this.Index), false);
+      base.WriteUInt64(writer, 5, this.Timestamp, true);
       base.WriteMessage(writer, this.Payload.MessageTag(), this.Payload, true);
       base.WriteString(writer, 85, this.Token, true);
     }
@@ -54,7 +54,7 @@ namespace garbevo
       uint num;
       // The field number is the read value with its low three bits dropped, e.g. 0xA2 >> 3 = 20
       // selects DeviceInfoMessage. Zero ends the loop.
-      while ((num = reader.ku() >> 3) != 0u) {
+      while ((num = reader.ReadTag() >> 3) != 0u) {
         switch (num) {
         case 1:
           // An enum cast does not check range, so unlisted numbers are kept as raw MessageKind
@@ -62,13 +62,13 @@ namespace garbevo
           this.Kind = (MessageKind)reader.lf();
           break;
         case 2:
-          this.Url = reader.kz();
+          this.Url = reader.ReadString();
           break;
         case 3:
-          this.Title = reader.kz();
+          this.Title = reader.ReadString();
           break;
         case 4:
-          this.Index = reader.kv();
+          this.Index = reader.ReadInt32();
           break;
         case 5:
           // Stays null when field 5 is absent.
@@ -140,11 +140,11 @@ namespace garbevo
           reader.a(this.Payload);
           break;
         case 85:
-          this.Token = reader.kz();
+          this.Token = reader.ReadString();
           break;
         default:
           // Field numbers not listed fall here, and fields already read keep their values.
-          reader.lc();
+          reader.SkipField();
           break;
         }
       }

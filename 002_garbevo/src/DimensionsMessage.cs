@@ -19,31 +19,31 @@ namespace garbevo
     /// </summary>
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfBool(1, new int?(this.Width), false);
-      return num + base.SizeOfBool(2, new int?(this.Height), false);
+      num += base.SizeOfInt32(1, new int?(this.Width), false);
+      return num + base.SizeOfInt32(2, new int?(this.Height), false);
     }
 
     public override void MergeFrom(FrameDecoder reader) {
       uint num;
-      while ((num = reader.ku() >> 3) != 0u) {
+      while ((num = reader.ReadTag() >> 3) != 0u) {
         switch (num) {
         case 1u:
           // A missing field keeps the default 0, so an absent Width reads as zero.
-          this.Width = reader.kv();
+          this.Width = reader.ReadInt32();
           break;
         case 2u:
-          this.Height = reader.kv();
+          this.Height = reader.ReadInt32();
           break;
         default:
-          reader.lc();
+          reader.SkipField();
           break;
         }
       }
     }
 
     public override void WriteTo(FrameWriter writer) {
-      base.WriteBool(writer, 1, new int?(this.Width), false);
-      base.WriteBool(writer, 2, new int?(this.Height), false);
+      base.WriteInt32(writer, 1, new int?(this.Width), false);
+      base.WriteInt32(writer, 2, new int?(this.Height), false);
     }
   }
 }

@@ -119,7 +119,7 @@ namespace garbevo
 					offset = (ushort)(offset + 16);
 					break;
 				}
-				case DnsRecordType.RR_PTR:
+				case DnsRecordType.Ptr:
 				{
 					var ptr = (PtrRecord)record;
 					byte[] target;
@@ -134,7 +134,7 @@ namespace garbevo
 					WriteName(buffer, ref offset, target, offsets);
 					break;
 				}
-				case DnsRecordType.RR_TXT:
+				case DnsRecordType.Txt:
 				{
 					var txt = (TxtRecord)record;
 					foreach (var keyValuePair in txt.Attributes)
@@ -157,7 +157,7 @@ namespace garbevo
 					WriteName(buffer, ref offset, srv.Target, offsets);
 					break;
 				}
-				case DnsRecordType.RR_OPT:
+				case DnsRecordType.Opt:
 				{
 					var opt = (OptRecord)record;
 					foreach (var option in opt.Options)
@@ -169,7 +169,7 @@ namespace garbevo
 					}
 					break;
 				}
-				case DnsRecordType.RR_NSEC:
+				case DnsRecordType.Nsec:
 				{
 					var nsec = (NsecRecord)record;
 					WriteName(buffer, ref offset, record.Name, offsets);
@@ -355,7 +355,7 @@ namespace garbevo
 						offset = (ushort)(offset + 16);
 						break;
 					}
-					case DnsRecordType.RR_PTR:
+					case DnsRecordType.Ptr:
 					{
 						record = new PtrRecord(name, null);
 						var targetBuffer = new byte[512];
@@ -366,7 +366,7 @@ namespace garbevo
 						((PtrRecord)record).TargetName = target;
 						break;
 					}
-					case DnsRecordType.RR_TXT:
+					case DnsRecordType.Txt:
 					{
 						ushort consumed = 0;
 						record = new TxtRecord(name);
@@ -402,7 +402,7 @@ namespace garbevo
 						((SrvRecord)record).Weight = weight;
 						break;
 					}
-					case DnsRecordType.RR_NSEC:
+					case DnsRecordType.Nsec:
 					{
 						record = new NsecRecord(name, null);
 						var nextNameBuffer = new byte[512];
@@ -415,7 +415,7 @@ namespace garbevo
 						offset = (ushort)(offset + bitmapLength);
 						break;
 					}
-					case DnsRecordType.RR_OPT:
+					case DnsRecordType.Opt:
 					{
 						record = new OptRecord(null);
 						while (dataLength > 0)

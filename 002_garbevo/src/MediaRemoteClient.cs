@@ -6,6 +6,7 @@ namespace garbevo
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
+	using TouchEvent = garbevo.ReadingMessage;
 	
     /// <summary>
     /// Represents a TCP client for an Apple TV MediaRemote connection.
@@ -158,7 +159,7 @@ namespace garbevo
             this.devicePassword = device_password;
 
             this.isActive = true;            
-            if (!TrialLicense.a(license, nodeName, author))
+            if (!LicenceVerifier.VerifyLicence(license, nodeName, author))
             {
                 ErrorLog.Notice("MediaRemoteClient: Trial mode will end in an hour.");
                 this.StartTrialTimer();
@@ -1301,14 +1302,14 @@ namespace garbevo
 
                     bytesToSend = message.ComputeSize();
 
-                    int serverblocksize = VarintCodec.c(bytesToSend);
+                    int serverblocksize = VarintCodec.SizeOfLength(bytesToSend);
 
                     if (this.encrypted == false)
                     {
                         // Unencrypted frame: a length prefix sized from the body, then the body
                         // itself, written into the shared send buffer.
                         FrameWriter alphaWriter = new FrameWriter(this.sendBuffer, 0, serverblocksize + bytesToSend);
-                        alphaWriter.a(message);
+                        alphaWriter.Write(message);
 
                         this.client.SendData(this.sendBuffer, serverblocksize + bytesToSend);
                     }
@@ -1326,10 +1327,10 @@ namespace garbevo
 
                         byte[] payload = this.EncryptPayload(plainbytes);
 
-                        int encblocksize = VarintCodec.c(payload.Length);
+                        int encblocksize = VarintCodec.SizeOfLength(payload.Length);
 
                         FrameWriter encryptedWriter = new FrameWriter(this.sendBuffer, 0, encblocksize + payload.Length);
-                        encryptedWriter.a(payload);
+                        encryptedWriter.Write(payload);
 
                         this.client.SendData(this.sendBuffer, encblocksize + payload.Length);
 
@@ -1378,7 +1379,7 @@ namespace garbevo
 			// encrypted frame is written.
 			byte[] nonce = BuildNonce(this.sendCounter);
 
-			return AeadCipher.a(this.writeKey, null, data, nonce);
+			return AeadCipher.Seal(this.writeKey, null, data, nonce);
 		}
 
         /// <summary>
@@ -1388,7 +1389,7 @@ namespace garbevo
         {
 			byte[] nonce = BuildNonce(this.receiveCounter);
 
-            return AeadCipher.b(this.readKey, null, data, nonce);
+            return AeadCipher.Open(this.readKey, null, data, nonce);
 		}
 
         /// <summary>
@@ -1516,7 +1517,7 @@ namespace garbevo
                     // in total.
                     byte[] nonce12 = ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg02"));
 
-                    byte[] decrypted = AeadCipher.b(this.verifyKey, null, encryptedData, nonce12);
+                    byte[] decrypted = AeadCipher.Open(this.verifyKey, null, encryptedData, nonce12);
 
                     p = SegmentCodec.ParseRecords(decrypted);
 
@@ -1591,7 +1592,7 @@ namespace garbevo
             var nonce4 = new byte[] { 0, 0, 0, 0 };
 
             // Step 3 uses the same verify key with a different label in the nonce.
-            byte[] base3tlvencrypted = AeadCipher.a(this.verifyKey, null, sigData, ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
+            byte[] base3tlvencrypted = AeadCipher.Seal(this.verifyKey, null, sigData, ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
 
             List<TaggedRecord> tlvs = new List<TaggedRecord>();
 

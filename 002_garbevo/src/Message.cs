@@ -1,3 +1,5 @@
+namespace garbevo
+{
 /// <summary>
 /// Base for tagged binary messages: subclasses report size through ComputeSize and emit fields
 /// through WriteTo using the SizeOf and Write helpers, which must agree field by field.
@@ -275,4 +277,5 @@ internal abstract class Message : IMessage
         }
         return;
     }
+}
 }

@@ -18,28 +18,28 @@ namespace garbevo
         public override int ComputeSize()
         {
             int size = 0;
-            size += this.SizeOfBool(1, new int?((int) this.CurrentMode), false);
+            size += this.SizeOfEnum(1, new int?((int) this.CurrentMode), false);
             return size;
         }
 
-        public override void MergeFrom(IReader reader)
+        public override void MergeFrom(FrameDecoder reader)
         {
             while (true)
             {
                 // Shifting right by three drops the low three bits, so any value from 8 to 15
                 // lands on case 1, and 0 to 7 land on case 0 and end the loop.
-                switch (reader.ku() >> 3)
+                switch (reader.ReadTag() >> 3)
                 {
                     case 1: 
                     {
                         this.CurrentMode = (ModeKind) reader.lf();
                         break;
                     }
-                    // Unmatched numbers go to reader.lc() and the loop continues, so other fields
+                    // Unmatched numbers go to reader.SkipField() and the loop continues, so other fields
                     // do not stop the read.
                     default: 
                     {
-                        reader.lc();
+                        reader.SkipField();
                         break;
                     }
 
@@ -51,7 +51,7 @@ namespace garbevo
             }
         }
 
-        public override void WriteTo(IWriter writer)
+        public override void WriteTo(FrameWriter writer)
         {
             this.WriteEnum(writer, 1, new int?((int) this.CurrentMode), false);
         }

@@ -17,14 +17,14 @@ namespace garbevo
     public override int ComputeSize() {
       int num = 0;
       int num2 = this.Inner.ComputeSize();
-      return num + VarintCodec.c(this.Inner.MessageTag() << 3) + VarintCodec.c(num2) + num2;
+      return num + VarintCodec.SizeOfLength(this.Inner.MessageTag() << 3) + VarintCodec.SizeOfLength(num2) + num2;
     }
 
     public override void MergeFrom(FrameDecoder reader) {
       uint num;
-      while ((num = reader.ku() >> 3) != 0u) {
+      while ((num = reader.ReadTag() >> 3) != 0u) {
         if (num != 1u) {
-          reader.lc();
+          reader.SkipField();
         }
         else {
           this.Inner = new EnvelopeMessage();

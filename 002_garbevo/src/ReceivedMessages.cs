@@ -1,0 +1,576 @@
+using System.Collections.Generic;
+
+namespace garbevo
+{
+    /// <summary>Messages that carry no field the client reads: notification, voice input device ones.</summary>
+    internal class SkipMessage : Message
+    {
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            while (reader.ReadTag() >> 3 != 0u)
+            {
+                reader.SkipField();
+            }
+        }
+    }
+
+    internal sealed class KeyMessage2 : SkipMessage
+    {
+    }
+
+    internal sealed class AppMessage : SkipMessage
+    {
+    }
+
+    /// <summary>One supported command: the command (field 1) and its enabled flag (field 2).</summary>
+    internal sealed class ControlMessage : Message
+    {
+        /// <summary>MRP command numbers; SetVolume is the seek to a playback position.</summary>
+        public enum KeyCode
+        {
+            Unknown = 0,
+            Play = 1,
+            Pause = 2,
+            TogglePlayPause = 3,
+            Stop = 4,
+            NextTrack = 5,
+            PreviousTrack = 6,
+            BeginFastForward = 9,
+            EndFastForward = 10,
+            BeginRewind = 11,
+            EndRewind = 12,
+            Rewind15Seconds = 13,
+            FastForward15Seconds = 14,
+            Rewind30Seconds = 15,
+            FastForward30Seconds = 16,
+            SkipForward = 18,
+            SkipBackward = 19,
+            NextChapter = 25,
+            PreviousChapter = 26,
+            SetVolume = 45
+        }
+
+        public KeyCode a;
+        public bool? b;
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                switch (num)
+                {
+                    case 1: a = (KeyCode)reader.lf(); break;
+                    case 2: b = reader.ReadBool(); break;
+                    default: reader.SkipField(); break;
+                }
+            }
+        }
+    }
+
+    /// <summary>The supported-commands list (repeated field 1).</summary>
+    internal sealed class SupportedCommandsMessage : Message
+    {
+        private readonly List<ControlMessage> commands = new List<ControlMessage>();
+
+        public IEnumerable<ControlMessage> a()
+        {
+            return commands;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 1u)
+                {
+                    var command = new ControlMessage();
+                    reader.a(command);
+                    commands.Add(command);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>Now-playing info of a set-state message.</summary>
+    internal sealed class NowPlayingStateMessage : Message
+    {
+        public string Album, Artist, Title;
+        public double? Duration, ElapsedTime, Timestamp;
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                switch (num)
+                {
+                    case 1: Album = reader.ReadString(); break;
+                    case 2: Artist = reader.ReadString(); break;
+                    case 3: Duration = reader.kx(); break;
+                    case 4: ElapsedTime = reader.kx(); break;
+                    case 8: Timestamp = reader.kx(); break;
+                    case 9: Title = reader.ReadString(); break;
+                    default: reader.SkipField(); break;
+                }
+            }
+        }
+    }
+
+    /// <summary>A playback queue (content items, repeated field 2).</summary>
+    internal sealed class PlaybackQueueMessage : Message
+    {
+        public ContentItemMessage FirstItem;
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 2u)
+                {
+                    var item = new ContentItemMessage();
+                    reader.a(item);
+                    FirstItem = FirstItem ?? item;
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>Set state (field 9): now-playing info, supported commands, queue, player, state.</summary>
+    internal sealed class PlaybackUpdate : Message
+    {
+        public enum PlaybackState
+        {
+            Unknown = 0,
+            Playing = 1,
+            Paused = 2,
+            Stopped = 3,
+            Interrupted = 4,
+            Seeking = 5
+        }
+
+        private NowPlayingStateMessage info;
+        private SupportedCommandsMessage commands;
+        private PlaybackQueueMessage queue;
+        private string displayId;
+        private PlaybackState state;
+
+        public PlaybackState hk()
+        {
+            return state;
+        }
+
+        public SupportedCommandsMessage hh()
+        {
+            return commands;
+        }
+
+        public NowPlayingStateMessage a()
+        {
+            return info;
+        }
+
+        public string c()
+        {
+            return info.Title;
+        }
+
+        public string d()
+        {
+            return info.Artist;
+        }
+
+        public string e()
+        {
+            return info.Album;
+        }
+
+        public string f()
+        {
+            return displayId;
+        }
+
+        public ulong? hm()
+        {
+            return info.Timestamp.HasValue ? (ulong?)info.Timestamp.Value : null;
+        }
+
+        public double? hn()
+        {
+            return info.Duration;
+        }
+
+        public double? ho()
+        {
+            return info.ElapsedTime;
+        }
+
+        /// <summary>The media type of the queue's first item, none when there is no queue.</summary>
+        public NowPlayingInfo.KeyboardStatus hp()
+        {
+            if (queue == null || queue.FirstItem == null || queue.FirstItem.a() == null)
+            {
+                return NowPlayingInfo.KeyboardStatus.None;
+            }
+            return (NowPlayingInfo.KeyboardStatus)(queue.FirstItem.a().lq() ?? 0);
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                switch (num)
+                {
+                    case 1: info = new NowPlayingStateMessage(); reader.a(info); break;
+                    case 2: commands = new SupportedCommandsMessage(); reader.a(commands); break;
+                    case 3: queue = new PlaybackQueueMessage(); reader.a(queue); break;
+                    case 4: displayId = reader.ReadString(); break;
+                    case 6: state = (PlaybackState)reader.lf(); break;
+                    default: reader.SkipField(); break;
+                }
+            }
+        }
+    }
+
+    /// <summary>Content item metadata: the now-playing details of one item.</summary>
+    internal sealed class NowPlayingInfo : Message
+    {
+        /// <summary>The media type: Editing is audio, Visible is video.</summary>
+        public enum KeyboardStatus
+        {
+            None = 0,
+            Editing = 1,
+            Visible = 2
+        }
+
+        private string title, artist, seriesName, albumName, contentId, radioStationName;
+        private double? duration, elapsedTime;
+        private int? mediaType;
+        private bool? isCurrentlyPlaying;
+        public float? C;
+        public string ArtworkUrl;
+
+        public string a()
+        {
+            return title;
+        }
+
+        public string b()
+        {
+            return artist;
+        }
+
+        public string c()
+        {
+            return seriesName;
+        }
+
+        public string d()
+        {
+            return albumName;
+        }
+
+        public string f()
+        {
+            return contentId;
+        }
+
+        public string g()
+        {
+            return radioStationName;
+        }
+
+        public double? lo()
+        {
+            return duration;
+        }
+
+        public double? lt()
+        {
+            return elapsedTime;
+        }
+
+        public int? lq()
+        {
+            return mediaType;
+        }
+
+        public bool? ls()
+        {
+            return isCurrentlyPlaying;
+        }
+
+        public bool? lp()
+        {
+            return isCurrentlyPlaying;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                switch (num)
+                {
+                    case 1: title = reader.ReadString(); break;
+                    case 6: albumName = reader.ReadString(); break;
+                    case 7: artist = reader.ReadString(); break;
+                    case 14: duration = reader.kx(); break;
+                    case 27: isCurrentlyPlaying = reader.ReadBool(); break;
+                    case 35: elapsedTime = reader.kx(); break;
+                    case 39: C = reader.ReadFloat(); break;
+                    case 44: contentId = reader.ReadString(); break;
+                    case 52: radioStationName = reader.ReadString(); break;
+                    case 63: seriesName = reader.ReadString(); break;
+                    case 64: mediaType = reader.lf(); break;
+                    case 70: ArtworkUrl = reader.ReadString(); break;
+                    default: reader.SkipField(); break;
+                }
+            }
+        }
+    }
+
+    /// <summary>A content item; a() is its metadata (field 2).</summary>
+    internal sealed class ContentItemMessage : Message
+    {
+        private NowPlayingInfo metadata;
+
+        public NowPlayingInfo a()
+        {
+            return metadata;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 2u)
+                {
+                    metadata = new NowPlayingInfo();
+                    reader.a(metadata);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>Update content item (field 60); a() is the first content item.</summary>
+    internal sealed class ButtonMessage : Message
+    {
+        private ContentItemMessage item;
+
+        public ContentItemMessage a()
+        {
+            return item;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 1u && item == null)
+                {
+                    item = new ContentItemMessage();
+                    reader.a(item);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>A now-playing client; a() is its bundle identifier (field 2).</summary>
+    internal sealed class NowPlayingClientMessage : Message
+    {
+        private string bundleId;
+
+        public string a()
+        {
+            return bundleId;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 2u)
+                {
+                    bundleId = reader.ReadString();
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>A player path; b is its client (field 2).</summary>
+    internal sealed class PlayerPathMessage : Message
+    {
+        public NowPlayingClientMessage b;
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 2u)
+                {
+                    b = new NowPlayingClientMessage();
+                    reader.a(b);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>A message whose field 1 is a player path: set now-playing player, remove player.</summary>
+    internal class PlayerPathHolder : Message
+    {
+        private PlayerPathMessage path;
+
+        public PlayerPathMessage a()
+        {
+            return path;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 1u)
+                {
+                    path = new PlayerPathMessage();
+                    reader.a(path);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>Set now-playing player (field 51).</summary>
+    internal sealed class VolumeMessage : PlayerPathHolder
+    {
+    }
+
+    /// <summary>Remove player (field 58).</summary>
+    internal sealed class AppLaunchUpdate : PlayerPathHolder
+    {
+    }
+
+    /// <summary>Update client (field 59); a() is the client.</summary>
+    internal sealed class ArtworkMessage : Message
+    {
+        private NowPlayingClientMessage client;
+
+        public NowPlayingClientMessage a()
+        {
+            return client;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 1u)
+                {
+                    client = new NowPlayingClientMessage();
+                    reader.a(client);
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+
+    /// <summary>Keyboard (field 28): the keyboard state and the text of its editing attributes.</summary>
+    internal sealed class KeyboardUpdate : Message
+    {
+        private int state;
+        private string text = string.Empty;
+
+        public int a()
+        {
+            return state;
+        }
+
+        public string me()
+        {
+            return text;
+        }
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                switch (num)
+                {
+                    case 1:
+                        state = reader.lf();
+                        break;
+                    case 3:
+                        var attributes = new TextAttributesMessage();
+                        reader.a(attributes);
+                        text = attributes.Text;
+                        break;
+                    default:
+                        reader.SkipField();
+                        break;
+                }
+            }
+        }
+    }
+
+    /// <summary>Text editing attributes; Text is their title (field 1).</summary>
+    internal sealed class TextAttributesMessage : Message
+    {
+        public string Text = string.Empty;
+
+        public override void MergeFrom(FrameDecoder reader)
+        {
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 1u)
+                {
+                    Text = reader.ReadString();
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Crestron.Logos.SplusObjects;
+using UserModule_APPLE_TV_CLIENT__ZENVATIX__V2_50;
+
+namespace SimplProgram
+{
+    /// <summary>
+    /// The host's part of a SIMPL program: creates the Apple TV user module, starts it, and drives
+    /// its signals by the names of the module's join constants (NAVUP, SETPOSITION#, KEYBOARDTEXT$).
+    /// </summary>
+    public class SimplHost
+    {
+        private readonly UserModuleClass_APPLE_TV_CLIENT__ZENVATIX__V2_50 module;
+        private readonly Dictionary<string, uint> joins = new Dictionary<string, uint>();
+        private readonly Dictionary<string, string> outputNames = new Dictionary<string, string>();
+        private readonly string appleTvName;
+
+        /// <summary>The last value written to each output, by name.</summary>
+        public readonly ConcurrentDictionary<string, string> Outputs = new ConcurrentDictionary<string, string>();
+
+        /// <summary>Every output write, as (name, value).</summary>
+        public event Action<string, string> OutputChanged;
+
+        public SimplHost(string appleTvName)
+        {
+            this.appleTvName = appleTvName;
+            module = new UserModuleClass_APPLE_TV_CLIENT__ZENVATIX__V2_50("ATVCLIENT", "S-1", CrestronStringEncoding.eEncodingASCII);
+            var constants = typeof(UserModuleClass_APPLE_TV_CLIENT__ZENVATIX__V2_50)
+                .GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.IsLiteral);
+            foreach (var field in constants)
+            {
+                var parts = field.Name.Replace("__POUND__", "#").Replace("__DOLLAR__", "$").Split(new[] { "__" }, StringSplitOptions.RemoveEmptyEntries);
+                var join = (uint)field.GetValue(null);
+                if (parts[1].EndsWith("Output"))
+                {
+                    outputNames[parts[1] + join] = parts[0];
+                }
+                else
+                {
+                    joins[parts[0]] = join;
+                }
+            }
+            module.OutputChanged += OnOutput;
+        }
+
+        /// <summary>The three initialise steps of the host, with APPLETVNAME set.</summary>
+        public void Start()
+        {
+            module.LogosSplusInitialize();
+            module.SetParameter(joins["APPLETVNAME"], appleTvName);
+            module.LogosSimplSharpInitialize();
+            module.FunctionMain(null);
+        }
+
+        /// <summary>Runs one "push NAME", "release NAME" or "set NAME value" line; returns an error or null.</summary>
+        public string Execute(string line)
+        {
+            var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length < 2 || !joins.ContainsKey(words[1]))
+            {
+                return "error: expected push NAME, release NAME or set NAME value, with a known input name";
+            }
+            var join = joins[words[1]];
+            try
+            {
+                switch (words[0])
+                {
+                    case "push":
+                        module.PushDigital(join);
+                        return null;
+                    case "release":
+                        module.ReleaseDigital(join);
+                        return null;
+                    case "set":
+                        module.SetAnalogSerial(join, words.Length > 2 ? words[2] : string.Empty);
+                        return null;
+                }
+            }
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is NullReferenceException)
+            {
+                return "error: " + words[1] + " does not take that";
+            }
+            return "error: unknown action " + words[0];
+        }
+
+        private void OnOutput(bool digital, uint join, string value)
+        {
+            var name = outputNames[(digital ? "DigitalOutput" : "AnalogSerialOutput") + join];
+            Outputs[name] = value;
+            var handler = OutputChanged;
+            if (handler != null)
+            {
+                handler(name, value);
+            }
+        }
+    }
+}
