@@ -1683,7 +1683,7 @@ namespace garbevo
             var motionSessionStart = this.CreateSettingsRequest();
             this.SendMessage(motionSessionStart);
 
-            var scenario1 = CreateFeatureFlagsMessage(this.featureFlag4, this.featureFlag1, this.featureFlag3, this.featureFlag4);
+            var scenario1 = CreateFeatureFlagsMessage(this.featureFlag1, this.featureFlag2, this.featureFlag3, this.featureFlag4);
             this.SendMessage(scenario1);
 
             // The pointer is registered with both dimensions set to 32767.
@@ -2148,8 +2148,8 @@ namespace garbevo
 
                     this.SetTimestamp(mediaCommandMsg.hm());
                     this.SetPlayerId(mediaCommandMsg.f());
-                    this.SetVolumeMax((double)mediaCommandMsg.hn().Value);
-                    this.SetVolume((double)mediaCommandMsg.ho().Value);
+                    this.SetVolumeMax(mediaCommandMsg.hn().HasValue ? (double)mediaCommandMsg.hn().Value : 0d);
+                    this.SetVolume(mediaCommandMsg.ho().HasValue ? (double)mediaCommandMsg.ho().Value : 0d);
                     this.SetKeyboardStatus(mediaCommandMsg.hp());
 
                     this.UpdatePositionTimer();
@@ -2175,6 +2175,7 @@ namespace garbevo
                     }
 
                     this.SetAppName(metadata.g());
+                    this.SetContentId(metadata.ArtworkUrl);
                     // These updates carry no position, so the timestamp is set to zero.
                     this.SetTimestamp(0);
                     this.SetPlayerId(metadata.f());

@@ -1,0 +1,99 @@
+using System.Collections.Generic;
+using System.Linq;
+using garbevo;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The TLV, tagged-message and mDNS codecs.</summary>
+    public class CodecTests
+    {
+        [Fact]
+        public void TlvSplitsARecordOver255BytesAndJoinsItBack()
+        {
+            var big = Enumerable.Range(0, 300).Select(i => (byte)i).ToArray();
+            var records = new List<TaggedRecord>
+            {
+                new TaggedRecord { TypeCode = 6, Length = 1, Data = new byte[] { 3 } },
+                new TaggedRecord { TypeCode = 5, Length = big.Length, Data = big }
+            };
+            var bytes = SegmentCodec.SerializeRecords(records);
+            Assert.Equal(3 + 257 + 47, bytes.Length);
+            var parsed = SegmentCodec.ParseRecords(bytes);
+            Assert.Equal(2, parsed.Count);
+            Assert.Equal(big, parsed.Find(r => r.TypeCode == 5).Data);
+            Assert.Equal(300, parsed.Find(r => r.TypeCode == 5).Length);
+        }
+
+        [Fact]
+        public void DeviceMessageWithNestedPayloadRoundTrips()
+        {
+            var message = new DeviceMessage
+            {
+                Kind = DeviceMessage.MessageKind.CRYPTO_PAIRING,
+                Url = "ID-1",
+                Timestamp = 300,
+                Payload = new CryptoPairingMessage { b = new byte[] { 6, 1, 1 }, c = 0, d = true, e = false, f = 3 }
+            };
+            int size = message.ComputeSize();
+            var buffer = new byte[VarintCodec.SizeOfLength(size) + size];
+            new FrameWriter(buffer, 0, buffer.Length).Write(message);
+
+            var decoded = new DeviceMessage();
+            new FrameDecoder(buffer, 0, buffer.Length).a(decoded);
+            Assert.Equal(DeviceMessage.MessageKind.CRYPTO_PAIRING, decoded.Kind);
+            Assert.Equal("ID-1", decoded.Url);
+            Assert.Equal(300UL, decoded.Timestamp);
+            var pairing = Assert.IsType<CryptoPairingMessage>(decoded.Payload);
+            Assert.Equal(new byte[] { 6, 1, 1 }, pairing.b);
+            Assert.Equal(3, pairing.f);
+            Assert.True(pairing.d);
+            Assert.False(pairing.e);
+        }
+
+        [Fact]
+        public void DecoderStopsAtTheFrameLimitAndRejectsOverruns()
+        {
+            // Field 2 (string) claims 5 bytes but the frame holds 2.
+            var truncated = new byte[] { 0x12, 0x05, 0x41, 0x42 };
+            Assert.Throws<BufferOverflowException>(() => new DeviceMessage().MergeFrom(new FrameDecoder(truncated, 0, truncated.Length)));
+            // Bytes past the given length are not read: field 4 (Index) lies outside.
+            var frame = new byte[] { 0x08, 0x01, 0x20, 0x07 };
+            var message = new DeviceMessage();
+            message.MergeFrom(new FrameDecoder(frame, 0, 2));
+            Assert.Equal(0, message.Index);
+            Assert.Equal((DeviceMessage.MessageKind)1, message.Kind);
+        }
+
+        [Fact]
+        public void MdnsAnnouncementDecodesToNameAddressAndPort()
+        {
+            var instance = MdnsPacket.EncodeName("Den._mediaremotetv._tcp.local");
+            var host = MdnsPacket.EncodeName("den.local");
+            var packet = new MdnsPacket { Flags = MdnsPacket.ResponseFlag };
+            packet.Answers.Add(new PtrRecord(MdnsPacket.EncodeName("_mediaremotetv._tcp.local"), new DnsRecord(instance)));
+            packet.AdditionalRecords.Add(new SrvRecord(instance, 49152, host));
+            var txt = new TxtRecord(instance);
+            txt.Add("Name", "Den");
+            packet.AdditionalRecords.Add(txt);
+            packet.AdditionalRecords.Add(new ARecord(host, new byte[] { 127, 0, 0, 9 }));
+            var bytes = packet.Encode();
+
+            var decoded = new MdnsPacket();
+            Assert.True(decoded.Decode(bytes, (ushort)bytes.Length));
+            var targets = decoded.GetPointerTargets("_mediaremotetv._tcp.local");
+            Assert.Equal(new[] { "Den._mediaremotetv._tcp.local" }, targets);
+            Assert.Equal("Den", decoded.GetTextAttributes(targets[0])["Name"]);
+            Assert.Equal("127.0.0.9", decoded.GetAddress(targets[0]).ToString());
+            Assert.Equal(49152, decoded.GetPort(targets[0]));
+            Assert.False(new MdnsPacket().Decode(bytes, (ushort)(bytes.Length - 1)));
+        }
+
+        [Fact]
+        public void LicenceCheckRefusesAWrongKey()
+        {
+            Assert.False(LicenceVerifier.VerifyLicence("1A2B3C4D", "Living Room", "ACEG-JLNP-RTVX-BDFH-ACEG-JLNP-RTVX-BDFH"));
+            Assert.False(LicenceVerifier.VerifyLicence("1A2B3C4D", "Living Room", string.Empty));
+        }
+    }
+}
