@@ -218,7 +218,7 @@ namespace AppleTvStandIn
             {
                 message = StateMessage(key, value);
             }
-            catch (FormatException ex)
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentException)
             {
                 return "error: " + ex.Message;
             }
@@ -265,10 +265,17 @@ namespace AppleTvStandIn
             {
                 if (key == "state" || key == "elapsed")
                 {
-                    elapsedBase = key == "elapsed" ? double.Parse(value, System.Globalization.CultureInfo.InvariantCulture) : Elapsed();
+                    elapsedBase = key != "elapsed" ? Elapsed() : value.Length == 0 ? 0 : double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
                     playingSince = DateTime.UtcNow;
                 }
-                state[key] = value;
+                if (value.Length == 0)
+                {
+                    state.Remove(key);
+                }
+                else
+                {
+                    state[key] = value;
+                }
                 switch (key)
                 {
                     case "state":

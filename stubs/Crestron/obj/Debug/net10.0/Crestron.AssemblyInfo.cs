@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Crestron.StandIn")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+52afc13de79b6125a48f9c52cffa478b1402ba1e")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+cd41a55bfdea033cf52081f0eceb213cda11b071")]
 [assembly: System.Reflection.AssemblyProductAttribute("Crestron.StandIn")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Crestron.StandIn")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
