@@ -25,10 +25,10 @@ namespace Tests
             fixture.Do("set SETPOSITION# 16384");
             fixture.WaitReceived(mark, "command=45 (SeekToPlaybackPosition) position=50.001");
             fixture.WaitOutput("ELAPSEDTIME#", "50");
-            Assert.Equal("1", fixture.Output("NOWPLAYINGISPAUSED"));
-            Assert.Equal("16384", fixture.Output("POSITION#"));
+            fixture.WaitOutput("NOWPLAYINGISPAUSED", "1");
+            fixture.WaitOutput("POSITION#", "16384");
             Thread.Sleep(1300);
-            Assert.Equal("50", fixture.Output("ELAPSEDTIME#"));
+            fixture.WaitOutput("ELAPSEDTIME#", "50");
         }
 
         [Fact]
@@ -67,7 +67,7 @@ namespace Tests
 
             fixture.Send("keyboardtext=Search", "keyboard=begin");
             fixture.WaitOutput("KEYBOARDACTIVE", "1");
-            Assert.Equal("Search", fixture.Output("KEYBOARDFBTEXT$"));
+            fixture.WaitOutput("KEYBOARDFBTEXT$", "Search");
             fixture.Send("keyboard=end");
             fixture.WaitOutput("KEYBOARDACTIVE", "0");
         }

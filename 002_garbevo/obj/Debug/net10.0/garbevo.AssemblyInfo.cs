@@ -13,7 +13,7 @@ using System.Reflection;
 [assembly: System.Reflection.AssemblyCompanyAttribute("Zenvatix.SimplSharp.AppleTvClient")]
 [assembly: System.Reflection.AssemblyConfigurationAttribute("Debug")]
 [assembly: System.Reflection.AssemblyFileVersionAttribute("1.0.0.0")]
-[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+da69a9daa4a3eb9ce1d29db640a97e90f9860149")]
+[assembly: System.Reflection.AssemblyInformationalVersionAttribute("1.0.0+8d7ed29b724e159d393581976df192da7ecc4e4d")]
 [assembly: System.Reflection.AssemblyProductAttribute("Zenvatix.SimplSharp.AppleTvClient")]
 [assembly: System.Reflection.AssemblyTitleAttribute("Zenvatix.SimplSharp.AppleTvClient")]
 [assembly: System.Reflection.AssemblyVersionAttribute("1.0.0.0")]
