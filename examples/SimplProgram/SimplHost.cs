@@ -22,7 +22,7 @@ namespace SimplProgram
         /// <summary>The last value written to each output, by name.</summary>
         public readonly ConcurrentDictionary<string, string> Outputs = new ConcurrentDictionary<string, string>();
 
-        /// <summary>Every output write, as (name, value).</summary>
+        /// <summary>Every output change, as (name, value).</summary>
         public event Action<string, string> OutputChanged;
 
         public SimplHost(string appleTvName)
@@ -91,9 +91,10 @@ namespace SimplProgram
         private void OnOutput(bool digital, uint join, string value)
         {
             var name = outputNames[(digital ? "DigitalOutput" : "AnalogSerialOutput") + join];
-            Outputs[name] = value;
+            string previous = null;
+            Outputs.AddOrUpdate(name, value, (key, old) => { previous = old; return value; });
             var handler = OutputChanged;
-            if (handler != null)
+            if (handler != null && previous != value)
             {
                 handler(name, value);
             }
