@@ -89,7 +89,9 @@ namespace AppleTvStandIn
             listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            mdns = new UdpClient(new IPEndPoint(IPAddress.Parse(StandInSettings.MdnsAddress), 5353));
+            mdns = new UdpClient();
+            mdns.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            mdns.Client.Bind(new IPEndPoint(IPAddress.Parse(StandInSettings.MdnsAddress), 5353));
             new Thread(AcceptLoop) { IsBackground = true }.Start();
             new Thread(MdnsLoop) { IsBackground = true }.Start();
             Write(string.Format("'{0}' serving MRP on 127.0.0.1:{1}, Bonjour on {2}:5353", Name, Port, StandInSettings.MdnsAddress));
