@@ -54,12 +54,21 @@ namespace Tests
             }
         }
 
-        public void Send(params string[] lines)
+        public void SendOnly(params string[] lines)
         {
             foreach (var line in lines)
             {
                 Assert.Null(AppleTv.Apply(line));
             }
+        }
+
+        /// <summary>Sends state lines, then waits until the module has taken them all in.</summary>
+        public void Send(params string[] lines)
+        {
+            var marker = "settle-" + Guid.NewGuid().ToString("N");
+            SendOnly(lines);
+            SendOnly("client=" + marker);
+            WaitOutput("CLIENTID$", marker);
         }
 
         public int Mark()

@@ -58,13 +58,13 @@ namespace Tests
         [Fact]
         public void PlayerAndClientSetTheClientIdAndRemovingThePlayerClearsTheItem()
         {
-            fixture.Send("player=com.example.music");
+            fixture.SendOnly("player=com.example.music");
             fixture.WaitOutput("CLIENTID$", "com.example.music");
-            fixture.Send("client=com.example.video");
+            fixture.SendOnly("client=com.example.video");
             fixture.WaitOutput("CLIENTID$", "com.example.video");
             fixture.Send("title=Gone", "state=playing");
             fixture.WaitOutput("TITLE$", "Gone");
-            fixture.Send("removeplayer=com.example.tv");
+            fixture.SendOnly("removeplayer=com.example.tv");
             fixture.WaitOutput("TITLE$", string.Empty);
             fixture.WaitOutput("CLIENTID$", "com.example.tv");
             fixture.WaitOutput("ARTIST$", string.Empty);
