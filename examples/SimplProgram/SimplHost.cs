@@ -15,7 +15,7 @@ namespace SimplProgram
     public class SimplHost
     {
         private readonly UserModuleClass_APPLE_TV_CLIENT__ZENVATIX__V2_50 module;
-        private readonly Dictionary<string, uint> joins = new Dictionary<string, uint>();
+        private readonly Dictionary<string, (string Kind, uint Join)> inputs = new Dictionary<string, (string, uint)>();
         private readonly Dictionary<string, string> outputNames = new Dictionary<string, string>();
         private readonly string appleTvName;
 
@@ -42,7 +42,7 @@ namespace SimplProgram
                 }
                 else
                 {
-                    joins[parts[0]] = join;
+                    inputs[parts[0]] = (parts[1], join);
                 }
             }
             module.OutputChanged += OnOutput;
@@ -52,7 +52,7 @@ namespace SimplProgram
         public void Start()
         {
             module.LogosSplusInitialize();
-            module.SetParameter(joins["APPLETVNAME"], appleTvName);
+            module.SetParameter(inputs["APPLETVNAME"].Join, appleTvName);
             module.LogosSimplSharpInitialize();
             module.FunctionMain(null);
         }
@@ -61,31 +61,35 @@ namespace SimplProgram
         public string Execute(string line)
         {
             var words = line.Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length < 2 || !joins.ContainsKey(words[1]))
+            if (words.Length < 2 || !inputs.ContainsKey(words[1]))
             {
                 return "error: expected push NAME, release NAME or set NAME value, with a known input name";
             }
-            var join = joins[words[1]];
+            var input = inputs[words[1]];
             try
             {
-                switch (words[0])
+                if (input.Kind == "DigitalInput" && (words[0] == "push" || words[0] == "release"))
                 {
-                    case "push":
-                        module.PushDigital(join);
-                        return null;
-                    case "release":
-                        module.ReleaseDigital(join);
-                        return null;
-                    case "set":
-                        module.SetAnalogSerial(join, words.Length > 2 ? words[2] : string.Empty);
-                        return null;
+                    if (words[0] == "push")
+                    {
+                        module.PushDigital(input.Join);
+                    }
+                    else
+                    {
+                        module.ReleaseDigital(input.Join);
+                    }
+                    return null;
+                }
+                if (input.Kind == "AnalogSerialInput" && words[0] == "set")
+                {
+                    module.SetAnalogSerial(input.Join, words.Length > 2 ? words[2] : string.Empty);
+                    return null;
                 }
             }
-            catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentException || ex is NullReferenceException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
-                return "error: " + words[1] + " does not take that";
             }
-            return "error: unknown action " + words[0];
+            return "error: " + words[1] + " does not take that";
         }
 
         private void OnOutput(bool digital, uint join, string value)
