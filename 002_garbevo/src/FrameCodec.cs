@@ -148,6 +148,15 @@ namespace garbevo
             }
         }
 
+        /// <summary>Skips every field up to the current limit.</summary>
+        public void SkipRemainingFields()
+        {
+            while (ReadTag() != 0)
+            {
+                SkipField();
+            }
+        }
+
         public int ReadInt32()
         {
             return (int)ReadVarint();

@@ -7,10 +7,7 @@ namespace garbevo
     {
         public override void MergeFrom(FrameDecoder reader)
         {
-            while (reader.ReadTag() >> 3 != 0u)
-            {
-                reader.SkipField();
-            }
+            reader.SkipRemainingFields();
         }
     }
 

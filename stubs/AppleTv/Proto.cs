@@ -69,10 +69,7 @@ namespace AppleTvStandIn
 
         public override void MergeFrom(FrameDecoder reader)
         {
-            while (reader.ReadTag() != 0)
-            {
-                reader.SkipField();
-            }
+            reader.SkipRemainingFields();
         }
     }
 }
