@@ -24,10 +24,7 @@ namespace Tests
         {
             var nvram = Path.Combine(Path.GetTempPath(), "atv-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("CRESTRON_NVRAM_DIR", nvram);
-            AppleTv = new StandInAppleTv(Name);
-            AppleTv.Log += line => { lock (received) { received.Add(line); } };
-            AppleTv.WriteConfig();
-            AppleTv.Start();
+            StartAppleTv();
             Host = new SimplHost(Name);
             Host.OutputChanged += (name, value) => { lock (outputs) { outputs.Add(name + " = " + value); } };
             Host.Start();
@@ -35,6 +32,25 @@ namespace Tests
         }
 
         public StandInAppleTv AppleTv { get; private set; }
+
+        /// <summary>
+        /// Stops the stand-in and starts a new one on the same NVRAM folder and port, as a user
+        /// restarts it with ATV_PORT set, so the module's reconnect timer finds it without Bonjour.
+        /// </summary>
+        public void RestartAppleTv()
+        {
+            var port = AppleTv.Port;
+            AppleTv.Dispose();
+            StartAppleTv(port);
+        }
+
+        private void StartAppleTv(int port = 0)
+        {
+            AppleTv = new StandInAppleTv(Name);
+            AppleTv.Log += line => { lock (received) { received.Add(line); } };
+            AppleTv.WriteConfig();
+            AppleTv.Start(port);
+        }
 
         public SimplHost Host { get; private set; }
 

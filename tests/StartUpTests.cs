@@ -43,6 +43,18 @@ namespace Tests
         }
 
         [Fact]
+        public void ARestartedAppleTvKeepsItsIdentitySoTheModuleVerifiesAgain()
+        {
+            fixture.Ready();
+            var outputs = fixture.OutputMark();
+            fixture.RestartAppleTv();
+            AppleTvFixture.WaitFor(() => AppleTvFixture.InOrder(fixture.OutputsSince(outputs), new[] { "VERIFIED = 0", "VERIFIED = 1" }), 30000, "verified again");
+            var mark = fixture.Mark();
+            fixture.Do("push NAVUP", "release NAVUP");
+            fixture.WaitReceived(mark, "usage=0x8C down=1", "usage=0x8C down=0");
+        }
+
+        [Fact]
         public void AnUnknownAppleTvNameIsLoggedAndLeavesTheOutputsAtZero()
         {
             var host = new SimplHost("Nowhere");

@@ -52,10 +52,19 @@ namespace AppleTvStandIn
 
         /// <summary>
         /// As the commissioning tool: writes \NVRAM\Zenvatix\atvconfig.json for the configured
-        /// processor serial, with fresh controller keys and an empty licence key.
+        /// processor serial, with fresh controller keys and an empty licence key, and saves this
+        /// Apple TV's own key beside it. Where the config already holds this Apple TV and the saved
+        /// key is its key, the identity is taken from them and the config is left as it is.
         /// </summary>
         public void WriteConfig()
         {
+            var path = StandInSettings.MapPath(@"\NVRAM\Zenvatix\atvconfig.json");
+            var keyPath = Path.Combine(Path.GetDirectoryName(path), "appletv-standin.key");
+            if (KeepIdentity(path, keyPath))
+            {
+                Write("identity kept from " + path);
+                return;
+            }
             var controllerSeed = new byte[32];
             System.Security.Cryptography.RandomNumberGenerator.Fill(controllerSeed);
             ControllerPublicKey = PublicKeyOf(controllerSeed);
@@ -77,10 +86,30 @@ namespace AppleTvStandIn
                     }
                 }
             };
-            var path = StandInSettings.MapPath(@"\NVRAM\Zenvatix\atvconfig.json");
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllText(path, JsonConvert.SerializeObject(config, Formatting.Indented));
+            File.WriteAllText(keyPath, "# Apple TV stand-in's own Ed25519 key seed (hex), kept across restarts\n" + Convert.ToHexString(deviceSeed) + "\n");
             Write("config written to " + path);
+        }
+
+        private bool KeepIdentity(string path, string keyPath)
+        {
+            if (!File.Exists(path) || !File.Exists(keyPath))
+            {
+                return false;
+            }
+            var config = JsonConvert.DeserializeObject<AppleTvCommissioningToolConfig>(File.ReadAllText(path));
+            var entry = (config.Devices ?? new List<AppleTvCommissioningToolConfig.AppleTvEntry>()).Find(d => string.Equals(d.Name, Name, StringComparison.OrdinalIgnoreCase));
+            var seed = Convert.FromHexString(File.ReadAllLines(keyPath)[1]);
+            if (entry == null || !string.Equals(entry.AtvPublicKey, Convert.ToHexString(PublicKeyOf(seed)), StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            seed.CopyTo(deviceSeed, 0);
+            PairingId = entry.AtvPairingIdentifier;
+            UniqueId = entry.AtvUniqueIdentifier;
+            ControllerPublicKey = PublicKeyOf(Convert.FromHexString(config.ControlSystemPrivateKey));
+            return true;
         }
 
         /// <summary>Starts MRP on 127.0.0.1 (port 0 picks one) and Bonjour on the mDNS stand-in address.</summary>
