@@ -35,12 +35,7 @@ namespace Tests
                 Timestamp = 300,
                 Payload = new CryptoPairingMessage { b = new byte[] { 6, 1, 1 }, c = 0, d = true, e = false, f = 3 }
             };
-            int size = message.ComputeSize();
-            var buffer = new byte[VarintCodec.SizeOfLength(size) + size];
-            new FrameWriter(buffer, 0, buffer.Length).Write(message);
-
-            var decoded = new DeviceMessage();
-            new FrameDecoder(buffer, 0, buffer.Length).a(decoded);
+            var decoded = RoundTrip(message);
             Assert.Equal(DeviceMessage.MessageKind.CRYPTO_PAIRING, decoded.Kind);
             Assert.Equal("ID-1", decoded.Url);
             Assert.Equal(300UL, decoded.Timestamp);
@@ -49,6 +44,22 @@ namespace Tests
             Assert.Equal(3, pairing.f);
             Assert.True(pairing.d);
             Assert.False(pairing.e);
+
+            // A device-info payload with the default empty Path, then a field after it.
+            var info = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.DEVICE_INFO, Payload = new DeviceInfoMessage { Label = "Den" }, Token = "U-1" });
+            Assert.Equal("Den", Assert.IsType<DeviceInfoMessage>(info.Payload).Label);
+            Assert.Equal("U-1", info.Token);
+            var name = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.GET_KEYBOARD_SESSION, Payload = new DeviceNameMessage { DeviceName = "Den" } });
+            Assert.Equal("Den", Assert.IsType<DeviceNameMessage>(name.Payload).DeviceName);
+        }
+
+        private static DeviceMessage RoundTrip(DeviceMessage message)
+        {
+            var bytes = new byte[VarintCodec.SizeOfLength(message.ComputeSize()) + message.ComputeSize()];
+            new FrameWriter(bytes, 0, bytes.Length).Write(message);
+            var decoded = new DeviceMessage();
+            new FrameDecoder(bytes, 0, bytes.Length).a(decoded);
+            return decoded;
         }
 
         [Fact]
@@ -87,6 +98,13 @@ namespace Tests
             Assert.Equal("127.0.0.9", decoded.GetAddress(targets[0]).ToString());
             Assert.Equal(49152, decoded.GetPort(targets[0]));
             Assert.False(new MdnsPacket().Decode(bytes, (ushort)(bytes.Length - 1)));
+
+            // A record of a type the decoder does not read (host info, 13) is counted and skipped.
+            var withHostInfo = bytes.Concat(new byte[] { 0, 0, 13, 0, 1, 0, 0, 0, 120, 0, 2, 1, 0x41 }).ToArray();
+            withHostInfo[11]++;
+            var decodedWithHostInfo = new MdnsPacket();
+            Assert.True(decodedWithHostInfo.Decode(withHostInfo, (ushort)withHostInfo.Length));
+            Assert.Equal(49152, decodedWithHostInfo.GetPort(targets[0]));
         }
 
         [Fact]

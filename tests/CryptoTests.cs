@@ -60,6 +60,14 @@ namespace Tests
         {
             Assert.Equal(SealedSunscreen, AeadCipher.Seal(AeadKey, AeadAad, Encoding.ASCII.GetBytes(Sunscreen), AeadNonce));
             Assert.Equal(Sunscreen, Encoding.ASCII.GetString(AeadCipher.Open(AeadKey, AeadAad, (byte[])SealedSunscreen.Clone(), AeadNonce)));
+            // An empty associated data array and an empty plaintext add no padding to the MAC input.
+            foreach (var plaintext in new[] { new byte[0], Encoding.ASCII.GetBytes(Sunscreen) })
+            {
+                var expected = new byte[plaintext.Length + 16];
+                new System.Security.Cryptography.ChaCha20Poly1305(AeadKey).Encrypt(AeadNonce, plaintext, expected.AsSpan(0, plaintext.Length), expected.AsSpan(plaintext.Length), new byte[0]);
+                Assert.Equal(expected, AeadCipher.Seal(AeadKey, new byte[0], (byte[])plaintext.Clone(), AeadNonce));
+                Assert.Equal(plaintext, AeadCipher.Open(AeadKey, new byte[0], expected, AeadNonce));
+            }
         }
 
         [Fact]

@@ -30,7 +30,8 @@ namespace garbevo
 
         static ReadingMessage()
         {
-
+            // The touch event's field number in TouchPayload.
+            remotePointTagSize = 2;
         }
 
         #endregion

@@ -46,7 +46,7 @@ namespace garbevo
             num += SizeOfString(1, Identifier, false);
             num += SizeOfString(2, Label, false);
             num += SizeOfString(3, ServiceType, true);
-            num += SizeOfString(4, Path, false);
+            num += SizeOfString(4, Path, true);
             num += SizeOfString(5, Scope, false);
             num += SizeOfString(6, ServiceName, true);
             num += SizeOfInt32(7, Mode, false);

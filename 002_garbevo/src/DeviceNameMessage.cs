@@ -20,7 +20,18 @@ namespace garbevo
 
         public override void MergeFrom(FrameDecoder reader)
         {
-            DeviceName = reader.ReadString();
+            uint num;
+            while ((num = reader.ReadTag() >> 3) != 0u)
+            {
+                if (num == 29u)
+                {
+                    DeviceName = reader.ReadString();
+                }
+                else
+                {
+                    reader.SkipField();
+                }
+            }
         }
 
         public override void WriteTo(FrameWriter writer)

@@ -320,7 +320,7 @@ namespace garbevo
 		}
 
 		/* Parses one resource record from the packet and adds it to the list.
-		 * Record types that aren't understood are skipped over.
+		 * Record types that aren't understood are kept as plain records, their data skipped over.
 		 */
 
 		private void ReadRecord(byte[] data, ref ushort offset, List<DnsRecord> records)
@@ -431,6 +431,7 @@ namespace garbevo
 						break;
 					}
 					default:
+						record = new DnsRecord(name);
 						offset = (ushort)(offset + dataLength);
 						break;
 				}

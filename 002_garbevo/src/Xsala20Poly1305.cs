@@ -98,7 +98,7 @@ namespace garbevo
         {
             if (a.Length == 0)
             {
-                return new byte[16];
+                return a;
             }
             if (a.Length % 16 == 0)
             {
