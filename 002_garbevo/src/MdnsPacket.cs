@@ -129,7 +129,7 @@ namespace garbevo
 					}
 					else
 					{
-						target = ptr.Name;
+						target = ptr.TargetName ?? ptr.Name;
 					}
 					WriteName(buffer, ref offset, target, offsets);
 					break;
@@ -165,7 +165,7 @@ namespace garbevo
 						WriteUInt16(buffer, ref offset, option.Code);
 						WriteUInt16(buffer, ref offset, (ushort)option.Data.Length);
 						Array.Copy(option.Data, 0, buffer, offset, option.Data.Length);
-						offset = (ushort)(offset + (byte)option.Data.Length);
+						offset = (ushort)(offset + (ushort)option.Data.Length);
 					}
 					break;
 				}

@@ -478,6 +478,9 @@ namespace garbevo
             
             this.receivedCount = 0;
 
+            this.parseMode = ParseMode.Normal;
+            this.bytesToSkip = 0;
+
             this.statusMessage = string.Format("Client connection FULL RESET for '{0}'", nodeName);
 
             if (resetAttempts == true)
@@ -1264,7 +1267,7 @@ namespace garbevo
 
                 // This mirrors the 1024-byte limit in SplitMessages. Larger frames return null and
                 // are ignored by HandleUpdate.
-                if (length < 1024)
+                if (length <= 1024)
                 {                    
                     byte[] decrypted = this.DecryptPayload(data);
 
@@ -1784,72 +1787,81 @@ namespace garbevo
         /// </summary>
         private void OnTouchPoll(object userSpecific)
         {
-            if (!isActive)
+            try
             {
-                return;
-            }
+                touchLock.Enter();
 
-            this.pollTicks++;
-
-
-			if (this.longPressed == false && this.moved == false)
-			{
-			    // A move of more than 100 units on either axis from the start point marks the
-			    // touch as a drag. Once set, it is never cleared for this touch.
-			    if (System.Math.Abs(this.touchStartX - this.touchX) > 100 || System.Math.Abs(this.touchStartY - this.touchY) > 100)
-			    {
-			        this.moved = true;
-			    }
-			}
-
-			if (this.longPressed == false && this.moved == false)
-			{
-                // More than 40 ticks of 5 ms each (about 200 ms) without moving sends a held
-                // Select press. The matching release is sent on Ended.
-                if (System.Math.Abs(this.touchStartX - this.touchX) < 100 && System.Math.Abs(this.touchStartY - this.touchY) < 100 && this.pollTicks > 40)
-				{
-                    this.longPressed = true;
-                    this.SendHidPress(HidEvent.HidButton.Select);
+                if (!isActive)
+                {
+                    return;
                 }
-			}
 
-            samplesX[this.sampleIndex] = touchX;
+                this.pollTicks++;
+
+
+				if (this.longPressed == false && this.moved == false)
+				{
+				    // A move of more than 100 units on either axis from the start point marks the
+				    // touch as a drag. Once set, it is never cleared for this touch.
+				    if (System.Math.Abs(this.touchStartX - this.touchX) > 100 || System.Math.Abs(this.touchStartY - this.touchY) > 100)
+				    {
+				        this.moved = true;
+				    }
+				}
+
+				if (this.longPressed == false && this.moved == false)
+				{
+                    // More than 40 ticks of 5 ms each (about 200 ms) without moving sends a held
+                    // Select press. The matching release is sent on Ended.
+                    if (System.Math.Abs(this.touchStartX - this.touchX) < 100 && System.Math.Abs(this.touchStartY - this.touchY) < 100 && this.pollTicks > 40)
+					{
+                        this.longPressed = true;
+                        this.SendHidPress(HidEvent.HidButton.Select);
+                    }
+				}
+
+                samplesX[this.sampleIndex] = touchX;
             
-            samplesY[this.sampleIndex] = touchY;
+                samplesY[this.sampleIndex] = touchY;
             
-            // A ring of 20 samples. At 5 ms per tick the average covers the last 100 ms or so,
-            // which smooths the reported position.
-            this.sampleIndex = (this.sampleIndex + 1) % 20;
+                // A ring of 20 samples. At 5 ms per tick the average covers the last 100 ms or so,
+                // which smooths the reported position.
+                this.sampleIndex = (this.sampleIndex + 1) % 20;
 
-            int averageX = 0, averageY = 0;
+                int averageX = 0, averageY = 0;
 
-            for (int n = 0; n < 20; n++)
-            {
-                averageX += samplesX[n];
-                averageY += samplesY[n];
+                for (int n = 0; n < 20; n++)
+                {
+                    averageX += samplesX[n];
+                    averageY += samplesY[n];
+                }
+
+                // Integer division truncates. For example, a sum of 1019 gives 50.
+                averageX = averageX / 20;
+            
+                averageY = averageY / 20;
+
+                // Nothing is sent while the smoothed position is unchanged, which keeps a resting
+                // finger from flooding the link.
+                if (averageX == this.lastAverageX && averageY == this.lastAverageY)
+                {
+                    return;
+                }
+
+                this.lastAverageX = averageX;
+                this.lastAverageY = averageY;
+
+			    // Positions are sent only once a Moved phase has been seen. Began and Ended are sent
+			    // by HandleTouchInput.
+			    if (this.touchPhase == TouchEvent.TouchPhase.Moved)
+			    {
+			        this.SendMessage(this.CreateTouchEventMessage((ushort) averageX, (ushort) averageY, TouchEvent.TouchPhase.Moved, this.touchDeviceId, 1));
+			    }
             }
-
-            // Integer division truncates. For example, a sum of 1019 gives 50.
-            averageX = averageX / 20;
-            
-            averageY = averageY / 20;
-
-            // Nothing is sent while the smoothed position is unchanged, which keeps a resting
-            // finger from flooding the link.
-            if (averageX == this.lastAverageX && averageY == this.lastAverageY)
+            finally
             {
-                return;
+                touchLock.Leave();
             }
-
-            this.lastAverageX = averageX;
-            this.lastAverageY = averageY;
-
-		    // Positions are sent only once a Moved phase has been seen. Began and Ended are sent
-		    // by HandleTouchInput.
-		    if (this.touchPhase == TouchEvent.TouchPhase.Moved)
-		    {
-		        this.SendMessage(this.CreateTouchEventMessage((ushort) averageX, (ushort) averageY, TouchEvent.TouchPhase.Moved, this.touchDeviceId, 1));
-		    }
 		}
 
         /// <summary>
