@@ -606,6 +606,13 @@ namespace garbevo
                     int packetSize, workingMessageSize, lengthScalar;
 					packetSize = (int)FrameDecoder.a(receiveBuffer, 0, out lengthScalar);
 
+					// A length prefix cut off by the end of a read waits for the rest, as the bytes
+					// after it in the buffer are left over from earlier frames.
+					if (lengthScalar > receivedCount)
+					{
+						break;
+					}
+
                     // messages above the block size are a problem
 					if (packetSize > 10000)
 					{
