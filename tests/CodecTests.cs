@@ -55,7 +55,8 @@ namespace Tests
 
         private static DeviceMessage RoundTrip(DeviceMessage message)
         {
-            var bytes = new byte[VarintCodec.SizeOfLength(message.ComputeSize()) + message.ComputeSize()];
+            int size = message.ComputeSize();
+            var bytes = new byte[VarintCodec.SizeOfLength(size) + size];
             new FrameWriter(bytes, 0, bytes.Length).Write(message);
             var decoded = new DeviceMessage();
             new FrameDecoder(bytes, 0, bytes.Length).a(decoded);
