@@ -59,7 +59,7 @@ namespace Tests
             var bytes = new byte[VarintCodec.SizeOfLength(size) + size];
             new FrameWriter(bytes, 0, bytes.Length).Write(message);
             var decoded = new DeviceMessage();
-            new FrameDecoder(bytes, 0, bytes.Length).a(decoded);
+            new FrameDecoder(bytes, 0, bytes.Length).ReadMessage(decoded);
             return decoded;
         }
 

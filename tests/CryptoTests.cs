@@ -18,11 +18,11 @@ namespace Tests
         public void Sha512MatchesFips180Vectors()
         {
             Assert.Equal("DDAF35A193617ABACC417349AE20413112E6FA4E89A97EA20A9EEEE64B55D39A2192992A274FC1A836BA3C23A3FEEBBD454D4423643CE80E2A9AC94FA54CA49F",
-                Convert.ToHexString(HashBase.a(Encoding.ASCII.GetBytes("abc"))));
+                Convert.ToHexString(HashBase.ComputeHash(Encoding.ASCII.GetBytes("abc"))));
             // Two blocks of padding, and more than one block of input.
             var million = Encoding.ASCII.GetBytes(new string('a', 1000));
-            Assert.Equal(System.Security.Cryptography.SHA512.HashData(million), HashBase.a(million));
-            Assert.Equal(System.Security.Cryptography.SHA512.HashData(new byte[112]), HashBase.a(new byte[112]));
+            Assert.Equal(System.Security.Cryptography.SHA512.HashData(million), HashBase.ComputeHash(million));
+            Assert.Equal(System.Security.Cryptography.SHA512.HashData(new byte[112]), HashBase.ComputeHash(new byte[112]));
         }
 
         [Fact]
@@ -83,9 +83,9 @@ namespace Tests
         {
             var alice = Hex("77076d0a7318a57d3c16c17251b26645df4c2f87ebc0992ab177fba51db92c2a");
             var bob = Hex("5dab087e624a8a4b79e17f8b83800ee66f3bb1292618b6fd1c2f8b27ff88e0eb");
-            KeyAgreement.gz(alice);
-            Assert.Equal(Hex("8520f0098930a754748b7ddcb43ef75a0dbf3a0d26381af4eba4a98eaa9b4e6a"), KeyAgreement.b(alice));
-            Assert.Equal(Hex("4a5d9d5ba4ce2de1728e3bf480350f25e07e21c947d19e3376f09b3c1e161742"), KeyAgreement.a(alice, KeyAgreement.b(bob)));
+            KeyAgreement.ClampPrivateKey(alice);
+            Assert.Equal(Hex("8520f0098930a754748b7ddcb43ef75a0dbf3a0d26381af4eba4a98eaa9b4e6a"), KeyAgreement.GetPublicKey(alice));
+            Assert.Equal(Hex("4a5d9d5ba4ce2de1728e3bf480350f25e07e21c947d19e3376f09b3c1e161742"), KeyAgreement.ComputeSharedSecret(alice, KeyAgreement.GetPublicKey(bob)));
         }
 
         [Fact]
@@ -93,10 +93,10 @@ namespace Tests
         {
             var seed = Hex("9d61b19deffd5a60ba844af492ec2cc44449c5697b326919703bac031cae7f60");
             var publicKey = Hex("d75a980182b10ab7d54bfed3c964073a0ee172f3daa62325af021a68f707511a");
-            var signature = Ed25519Verifier.a(new byte[0], Ed25519Verifier.a(seed));
+            var signature = Ed25519Verifier.Sign(new byte[0], Ed25519Verifier.ExpandPrivateKey(seed));
             Assert.Equal(Hex("e5564300c360ac729086e2cc806e828a84877f1eb8e5d974d873e065224901555fb8821590a33bacc61e39701cf9b46bd25bf5f0595bbe24655141438e7a100b"), signature);
-            Assert.True(Ed25519Verifier.a(signature, new byte[0], publicKey));
-            Assert.False(Ed25519Verifier.a(signature, new byte[] { 1 }, publicKey));
+            Assert.True(Ed25519Verifier.Verify(signature, new byte[0], publicKey));
+            Assert.False(Ed25519Verifier.Verify(signature, new byte[] { 1 }, publicKey));
         }
     }
 }

@@ -174,7 +174,7 @@ namespace garbevo
       }
 
       systemGuid = config.ControlSystemGuid;
-      privateKey = HexCodec.b(config.ControlSystemPrivateKey);
+      privateKey = HexCodec.FromHex(config.ControlSystemPrivateKey);
 
       if(string.IsNullOrEmpty(systemGuid) || privateKey == null || privateKey.Length == 0)
       {
@@ -192,7 +192,7 @@ namespace garbevo
         device.DeviceName = entry.Name;
         device.UniqueId = entry.AtvUniqueIdentifier;
         device.PairingId = entry.AtvPairingIdentifier;
-        device.PublicKey = HexCodec.b(entry.AtvPublicKey);
+        device.PublicKey = HexCodec.FromHex(entry.AtvPublicKey);
         device.LicenceKey = entry.LicenceKey;
 
         var stored = device;

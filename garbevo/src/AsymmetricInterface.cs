@@ -148,9 +148,9 @@ namespace garbevo
             // The sum is not reduced. Only the low 16 bytes are meant to form the tag, which is
             // reversed back to little-endian.
             publicKey += (privateBigInt);
-            var hexValue = publicKey.a(16);
+            var hexValue = publicKey.ToHex(16);
 
-            var hexBytes = HexCodec.b(hexValue);
+            var hexBytes = HexCodec.FromHex(hexValue);
             var result = hexBytes.Reverse().ToArray();
 
             return result;

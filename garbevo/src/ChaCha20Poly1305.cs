@@ -125,18 +125,18 @@ namespace garbevo
             byte[] polyKey = new byte[32];
             ChaChaCore.GenerateBlock(state, polyKey, 0, 32);
             ciphertext = ChaCha20.ApplyKeystream(state, plaintext, plaintext.Length);
-            macData = ByteHasher.kt(macData, AeadCipher.PadTo16(ciphertext));
+            macData = ByteArrays.Concat(macData, AeadCipher.PadTo16(ciphertext));
             byte[] aadLength = new byte[8];
-            aadLength = ByteHasher.kt(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
+            aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
             byte[] dataLength = new byte[8];
-            dataLength = ByteHasher.kt(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
+            dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
 
-            macData = ByteHasher.kt(macData, aadLength);
-            macData = ByteHasher.kt(macData, dataLength);
+            macData = ByteArrays.Concat(macData, aadLength);
+            macData = ByteArrays.Concat(macData, dataLength);
 
             byte[] result;
             byte[] tag = Poly1305.ComputeTag(macData, polyKey);
-            result = ByteHasher.kt(ciphertext, tag);
+            result = ByteArrays.Concat(ciphertext, tag);
             return result;
         }
 
@@ -166,13 +166,13 @@ namespace garbevo
             uint[] state = ChaCha20.BuildState(key, nonce);
             byte[] polyKey = new byte[32];
             ChaChaCore.GenerateBlock(state, polyKey, 0, 32);
-            macData = ByteHasher.kt(macData, AeadCipher.PadTo16(ciphertext));
+            macData = ByteArrays.Concat(macData, AeadCipher.PadTo16(ciphertext));
             byte[] aadLength = new byte[8];
-            aadLength = ByteHasher.kt(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
+            aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
             byte[] dataLength = new byte[8];
-            dataLength = ByteHasher.kt(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
-            macData = ByteHasher.kt(macData, aadLength);
-            macData = ByteHasher.kt(macData, dataLength);
+            dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
+            macData = ByteArrays.Concat(macData, aadLength);
+            macData = ByteArrays.Concat(macData, dataLength);
             byte[] result;
             byte[] tag = Poly1305.ComputeTag(macData, polyKey);
             var dataBitString = BitConverter.ToString(tag);

@@ -11,7 +11,7 @@ namespace garbevo
     /// </summary>
     internal class HashBase
     {
-        public static byte[] a(byte[] data)
+        public static byte[] ComputeHash(byte[] data)
         {
             int blocks = (data.Length + 17 + 127) / 128;
             var padded = new byte[blocks * 128];
@@ -103,7 +103,7 @@ namespace garbevo
         }
 
         /// <summary>The low byteCount bytes, big-endian, as exactly 2 * byteCount hex digits.</summary>
-        public string a(int byteCount)
+        public string ToHex(int byteCount)
         {
             var low = value % (BigInteger.One << (8 * byteCount));
             var bytes = low.ToByteArray(true, true);
@@ -114,16 +114,16 @@ namespace garbevo
     internal static class HexCodec
     {
         /// <summary>Hex text, two digits a byte, to bytes.</summary>
-        public static byte[] b(string hex)
+        public static byte[] FromHex(string hex)
         {
             return Convert.FromHexString(hex);
         }
     }
 
-    internal static class ByteHasher
+    internal static class ByteArrays
     {
         /// <summary>Concatenates first and second.</summary>
-        public static byte[] kt(byte[] first, byte[] second)
+        public static byte[] Concat(byte[] first, byte[] second)
         {
             var result = new byte[first.Length + second.Length];
             Array.Copy(first, result, first.Length);
@@ -136,21 +136,21 @@ namespace garbevo
     internal static class KeyAgreement
     {
         /// <summary>Clamps a 32-byte scalar in place.</summary>
-        public static void gz(byte[] privateKey)
+        public static void ClampPrivateKey(byte[] privateKey)
         {
             privateKey[0] &= 248;
             privateKey[31] &= 127;
             privateKey[31] |= 64;
         }
 
-        public static byte[] b(byte[] privateKey)
+        public static byte[] GetPublicKey(byte[] privateKey)
         {
             var publicKey = new byte[32];
             X25519.ScalarMultBase(privateKey, 0, publicKey, 0);
             return publicKey;
         }
 
-        public static byte[] a(byte[] privateKey, byte[] peerPublicKey)
+        public static byte[] ComputeSharedSecret(byte[] privateKey, byte[] peerPublicKey)
         {
             var shared = new byte[32];
             X25519.ScalarMult(privateKey, 0, peerPublicKey, 0, shared, 0);
@@ -161,19 +161,19 @@ namespace garbevo
     /// <summary>Ed25519 (RFC 8032): verifies, and signs with a seed expanded to seed || public key.</summary>
     internal static class Ed25519Verifier
     {
-        public static bool a(byte[] signature, byte[] message, byte[] publicKey)
+        public static bool Verify(byte[] signature, byte[] message, byte[] publicKey)
         {
             return Ed25519.Verify(signature, 0, publicKey, 0, message, 0, message.Length);
         }
 
-        public static byte[] a(byte[] seed)
+        public static byte[] ExpandPrivateKey(byte[] seed)
         {
             var publicKey = new byte[32];
             Ed25519.GeneratePublicKey(seed, 0, publicKey, 0);
-            return ByteHasher.kt(seed, publicKey);
+            return ByteArrays.Concat(seed, publicKey);
         }
 
-        public static byte[] a(byte[] message, byte[] expandedPrivateKey)
+        public static byte[] Sign(byte[] message, byte[] expandedPrivateKey)
         {
             var signature = new byte[64];
             Ed25519.Sign(expandedPrivateKey, 0, expandedPrivateKey, 32, message, 0, message.Length, signature, 0);

@@ -59,7 +59,7 @@ namespace garbevo
         case 1:
           // An enum cast does not check range, so unlisted numbers are kept as raw MessageKind
           // values.
-          this.Kind = (MessageKind)reader.lf();
+          this.Kind = (MessageKind)reader.ReadEnum();
           break;
         case 2:
           this.Url = reader.ReadString();
@@ -72,72 +72,72 @@ namespace garbevo
           break;
         case 5:
           // Stays null when field 5 is absent.
-          this.Timestamp = new ulong?(reader.lg());
+          this.Timestamp = new ulong?(reader.ReadUInt64());
           break;
         case 20:
           // Each payload case replaces Payload, so when several appear the last one read is kept.
           this.Payload = new DeviceInfoMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 39:
           this.Payload = new CryptoPairingMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 6:
           this.Payload = new KeyMessage(default(ControlMessage.KeyCode));
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 11:
           this.Payload = new WrapperMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 12:
           this.Payload = new DimensionsMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 16:
           this.Payload = new KeyMessage2();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 9:
           this.Payload = new PlaybackUpdate();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 33:
           this.Payload = new SkipMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 34:
           this.Payload = new AppMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 28:
           this.Payload = new KeyboardUpdate();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 29:
           this.Payload = new DeviceNameMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 30:
           this.Payload = new ChannelMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 51:
           this.Payload = new VolumeMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 58:
           this.Payload = new AppLaunchUpdate();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 59:
           this.Payload = new ArtworkMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 60:
           this.Payload = new ButtonMessage();
-          reader.a(this.Payload);
+          reader.ReadMessage(this.Payload);
           break;
         case 85:
           this.Token = reader.ReadString();

@@ -103,7 +103,7 @@ namespace garbevo
         }
 
         /// <summary>Decodes the varint length prefix at offset; lengthSize gets its byte count.</summary>
-        public static uint a(byte[] buffer, int offset, out int lengthSize)
+        public static uint ReadLengthPrefix(byte[] buffer, int offset, out int lengthSize)
         {
             var reader = new FrameDecoder(buffer, offset, Math.Min(5, buffer.Length - offset));
             uint value = (uint)reader.ReadVarint();
@@ -162,12 +162,12 @@ namespace garbevo
             return (int)ReadVarint();
         }
 
-        public int lf()
+        public int ReadEnum()
         {
             return (int)ReadVarint();
         }
 
-        public ulong lg()
+        public ulong ReadUInt64()
         {
             return ReadVarint();
         }
@@ -177,7 +177,7 @@ namespace garbevo
             return ReadVarint() != 0;
         }
 
-        public double kx()
+        public double ReadDouble()
         {
             Advance(8);
             return BitConverter.ToDouble(ReadLittleEndian(8), 0);
@@ -206,7 +206,7 @@ namespace garbevo
         }
 
         /// <summary>Reads a length-prefixed nested message.</summary>
-        public void a(IMessage message)
+        public void ReadMessage(IMessage message)
         {
             int length = ReadLength();
             if (length > limit - position)
@@ -221,7 +221,7 @@ namespace garbevo
         }
 
         /// <summary>Merges the whole remaining input, which has no length prefix.</summary>
-        public void b(IMessage message)
+        public void MergeRemaining(IMessage message)
         {
             message.MergeFrom(this);
         }
@@ -353,7 +353,7 @@ namespace garbevo
         }
 
         /// <summary>The message body only, without a length prefix.</summary>
-        public void b(IMessage message)
+        public void WriteBody(IMessage message)
         {
             message.WriteTo(this);
         }

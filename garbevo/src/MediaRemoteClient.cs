@@ -604,7 +604,7 @@ namespace garbevo
 					
 					// obtain the size and size length
                     int packetSize, workingMessageSize, lengthScalar;
-					packetSize = (int)FrameDecoder.a(receiveBuffer, 0, out lengthScalar);
+					packetSize = (int)FrameDecoder.ReadLengthPrefix(receiveBuffer, 0, out lengthScalar);
 
 					// A length prefix cut off by the end of a read waits for the rest, as the bytes
 					// after it in the buffer are left over from earlier frames.
@@ -1257,7 +1257,7 @@ namespace garbevo
 				{
 					FrameDecoder plainReader = new FrameDecoder(bytes, 0, length);
 					DeviceMessage message = new DeviceMessage();
-					plainReader.a(message);
+					plainReader.ReadMessage(message);
 					
 					// remoteStatus is updated only for unencrypted messages. The identify and
 					// verify handlers check it before reading their payload.
@@ -1280,7 +1280,7 @@ namespace garbevo
 
                     FrameDecoder reader = new FrameDecoder(decrypted, 0, decrypted.Length);
                     DeviceMessage message = new DeviceMessage();
-                    reader.b(message);
+                    reader.MergeRemaining(message);
 
                     // The counter moves once for each frame decrypted. It is the nonce source for
                     // the next frame, so a missed increment makes every later decrypt fail.
@@ -1328,7 +1328,7 @@ namespace garbevo
                         // Encrypted path: the plain body is serialised first, then encrypted, then
                         // framed with a prefix sized from the ciphertext length.
                         FrameWriter plainWriter = new FrameWriter(this.sendBuffer, 0, bytesToSend);
-                        plainWriter.b(message);
+                        plainWriter.WriteBody(message);
 
                         // The send buffer is larger than the body, so only the exact body bytes
                         // are copied before encryption.
@@ -1459,9 +1459,9 @@ namespace garbevo
 
             // The private key is passed through this call before the public key is derived from
             // it.
-            KeyAgreement.gz(this.privateKey);
+            KeyAgreement.ClampPrivateKey(this.privateKey);
             
-            this.publicKey = KeyAgreement.b(this.privateKey);
+            this.publicKey = KeyAgreement.GetPublicKey(this.privateKey);
             
             List<TaggedRecord> p = new List<TaggedRecord>();
 
@@ -1512,7 +1512,7 @@ namespace garbevo
 
                     this.remotePublicKey = p.Find(f => f.TypeCode == 3).Data;
                     
-                    this.sharedSecret = KeyAgreement.a(this.privateKey, this.remotePublicKey);
+                    this.sharedSecret = KeyAgreement.ComputeSharedSecret(this.privateKey, this.remotePublicKey);
 
                     KeyDerivation derivation = new KeyDerivation();
                     // The salt and info strings must match the peer's exactly, or the derived key
@@ -1525,7 +1525,7 @@ namespace garbevo
                     byte[] nonce4 = new byte[] { 0, 0, 0, 0 };
                     // Nonce for this step: four zero bytes followed by the 8-byte label, 12 bytes
                     // in total.
-                    byte[] nonce12 = ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg02"));
+                    byte[] nonce12 = ByteArrays.Concat(nonce4, Encoding.UTF8.GetBytes("PV-Msg02"));
 
                     byte[] decrypted = AeadCipher.Open(this.verifyKey, null, encryptedData, nonce12);
 
@@ -1545,10 +1545,10 @@ namespace garbevo
 
                     // The signed data is the peer's key, then the identifier, then our public key.
                     // The order must match what the peer signed.
-                    byte[] ourSignature = ByteHasher.kt(this.remotePublicKey, ByteHasher.kt(identifierRecord.Data, this.publicKey));
+                    byte[] ourSignature = ByteArrays.Concat(this.remotePublicKey, ByteArrays.Concat(identifierRecord.Data, this.publicKey));
 
                     // The signature is checked against the stored device password bytes.
-                    bool verified = Ed25519Verifier.a(ATVsignature, ourSignature, this.devicePassword);
+                    bool verified = Ed25519Verifier.Verify(ATVsignature, ourSignature, this.devicePassword);
 
                     if (verified)
                     {
@@ -1573,11 +1573,11 @@ namespace garbevo
 
             // The data we sign is in the reverse order from what we check: our key, then the user
             // name, then the peer's key.
-            var firstBrackets = ByteHasher.kt(this.publicKey, ByteHasher.kt(clientname, this.remotePublicKey));
+            var firstBrackets = ByteArrays.Concat(this.publicKey, ByteArrays.Concat(clientname, this.remotePublicKey));
 
-            var encryptedltvs = Ed25519Verifier.a(seedBytes);
+            var encryptedltvs = Ed25519Verifier.ExpandPrivateKey(seedBytes);
 
-            byte[] sha512attempt = Ed25519Verifier.a(firstBrackets, encryptedltvs);
+            byte[] sha512attempt = Ed25519Verifier.Sign(firstBrackets, encryptedltvs);
 
             List<TaggedRecord> ltvs = new List<TaggedRecord>();
 
@@ -1602,7 +1602,7 @@ namespace garbevo
             var nonce4 = new byte[] { 0, 0, 0, 0 };
 
             // Step 3 uses the same verify key with a different label in the nonce.
-            byte[] base3tlvencrypted = AeadCipher.Seal(this.verifyKey, null, sigData, ByteHasher.kt(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
+            byte[] base3tlvencrypted = AeadCipher.Seal(this.verifyKey, null, sigData, ByteArrays.Concat(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
 
             List<TaggedRecord> tlvs = new List<TaggedRecord>();
 

@@ -57,7 +57,7 @@ namespace garbevo
             {
                 switch (num)
                 {
-                    case 1: a = (KeyCode)reader.lf(); break;
+                    case 1: a = (KeyCode)reader.ReadEnum(); break;
                     case 2: b = reader.ReadBool(); break;
                     default: reader.SkipField(); break;
                 }
@@ -83,7 +83,7 @@ namespace garbevo
                 if (num == 1u)
                 {
                     var command = new ControlMessage();
-                    reader.a(command);
+                    reader.ReadMessage(command);
                     commands.Add(command);
                 }
                 else
@@ -109,9 +109,9 @@ namespace garbevo
                 {
                     case 1: Album = reader.ReadString(); break;
                     case 2: Artist = reader.ReadString(); break;
-                    case 3: Duration = reader.kx(); break;
-                    case 4: ElapsedTime = reader.kx(); break;
-                    case 8: Timestamp = reader.kx(); break;
+                    case 3: Duration = reader.ReadDouble(); break;
+                    case 4: ElapsedTime = reader.ReadDouble(); break;
+                    case 8: Timestamp = reader.ReadDouble(); break;
                     case 9: Title = reader.ReadString(); break;
                     default: reader.SkipField(); break;
                 }
@@ -132,7 +132,7 @@ namespace garbevo
                 if (num == 2u)
                 {
                     var item = new ContentItemMessage();
-                    reader.a(item);
+                    reader.ReadMessage(item);
                     FirstItem = FirstItem ?? item;
                 }
                 else
@@ -229,11 +229,11 @@ namespace garbevo
             {
                 switch (num)
                 {
-                    case 1: info = new NowPlayingStateMessage(); reader.a(info); break;
-                    case 2: commands = new SupportedCommandsMessage(); reader.a(commands); break;
-                    case 3: queue = new PlaybackQueueMessage(); reader.a(queue); break;
+                    case 1: info = new NowPlayingStateMessage(); reader.ReadMessage(info); break;
+                    case 2: commands = new SupportedCommandsMessage(); reader.ReadMessage(commands); break;
+                    case 3: queue = new PlaybackQueueMessage(); reader.ReadMessage(queue); break;
                     case 4: displayId = reader.ReadString(); break;
-                    case 6: state = (PlaybackState)reader.lf(); break;
+                    case 6: state = (PlaybackState)reader.ReadEnum(); break;
                     default: reader.SkipField(); break;
                 }
             }
@@ -323,14 +323,14 @@ namespace garbevo
                     case 1: title = reader.ReadString(); break;
                     case 6: albumName = reader.ReadString(); break;
                     case 7: artist = reader.ReadString(); break;
-                    case 14: duration = reader.kx(); break;
+                    case 14: duration = reader.ReadDouble(); break;
                     case 27: isCurrentlyPlaying = reader.ReadBool(); break;
-                    case 35: elapsedTime = reader.kx(); break;
+                    case 35: elapsedTime = reader.ReadDouble(); break;
                     case 39: C = reader.ReadFloat(); break;
                     case 44: contentId = reader.ReadString(); break;
                     case 52: radioStationName = reader.ReadString(); break;
                     case 63: seriesName = reader.ReadString(); break;
-                    case 64: mediaType = reader.lf(); break;
+                    case 64: mediaType = reader.ReadEnum(); break;
                     case 70: ArtworkUrl = reader.ReadString(); break;
                     default: reader.SkipField(); break;
                 }
@@ -356,7 +356,7 @@ namespace garbevo
                 if (num == 2u)
                 {
                     metadata = new NowPlayingInfo();
-                    reader.a(metadata);
+                    reader.ReadMessage(metadata);
                 }
                 else
                 {
@@ -384,7 +384,7 @@ namespace garbevo
                 if (num == 1u && item == null)
                 {
                     item = new ContentItemMessage();
-                    reader.a(item);
+                    reader.ReadMessage(item);
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace garbevo
                 if (num == 2u)
                 {
                     b = new NowPlayingClientMessage();
-                    reader.a(b);
+                    reader.ReadMessage(b);
                 }
                 else
                 {
@@ -462,7 +462,7 @@ namespace garbevo
                 if (num == 1u)
                 {
                     path = new PlayerPathMessage();
-                    reader.a(path);
+                    reader.ReadMessage(path);
                 }
                 else
                 {
@@ -500,7 +500,7 @@ namespace garbevo
                 if (num == 1u)
                 {
                     client = new NowPlayingClientMessage();
-                    reader.a(client);
+                    reader.ReadMessage(client);
                 }
                 else
                 {
@@ -534,11 +534,11 @@ namespace garbevo
                 switch (num)
                 {
                     case 1:
-                        state = reader.lf();
+                        state = reader.ReadEnum();
                         break;
                     case 3:
                         var attributes = new TextAttributesMessage();
-                        reader.a(attributes);
+                        reader.ReadMessage(attributes);
                         text = attributes.Text;
                         break;
                     default:

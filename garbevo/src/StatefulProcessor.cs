@@ -32,7 +32,7 @@ namespace garbevo
                 {
                     case 1: 
                     {
-                        this.CurrentMode = (ModeKind) reader.lf();
+                        this.CurrentMode = (ModeKind) reader.ReadEnum();
                         break;
                     }
                     // Unmatched numbers go to reader.SkipField() and the loop continues, so other fields

@@ -69,13 +69,13 @@ namespace garbevo
                 switch ((WireTag)fieldNumber)
                 {
                     case WireTag.relativeX:
-                        this.Latitude = reader.kx();
+                        this.Latitude = reader.ReadDouble();
                         continue;
                     case WireTag.relativeY:
-                        this.Longitude = reader.kx();
+                        this.Longitude = reader.ReadDouble();
                         continue;
                     case WireTag.contactState:
-                        this.Mode = (DeviceMode)reader.lf();
+                        this.Mode = (DeviceMode)reader.ReadEnum();
                         continue;
                     case WireTag.identification:
                         this.Priority = reader.ReadInt32();
@@ -122,7 +122,7 @@ namespace garbevo
             byte[] outerPad = new byte[blockSize];
             if (key.Length > blockSize)
             {
-                key = HashBase.a(key);
+                key = HashBase.ComputeHash(key);
             }
             if (key.Length < blockSize)
             {
@@ -138,7 +138,7 @@ namespace garbevo
                 innerPad[j] ^= key[j];
                 outerPad[j] ^= key[j];
             }
-            return HashBase.a(ByteHasher.kt(outerPad, HashBase.a(ByteHasher.kt(innerPad, message))));
+            return HashBase.ComputeHash(ByteArrays.Concat(outerPad, HashBase.ComputeHash(ByteArrays.Concat(innerPad, message))));
         }
     }
     #region Nonce comms
@@ -202,11 +202,11 @@ namespace garbevo
                 {
                     case 1:
                         this.First = new PartMessage();
-                        reader.a(this.First);
+                        reader.ReadMessage(this.First);
                         continue;
                     case 2:
                         this.Second = new PartMessage();
-                        reader.a(this.Second);
+                        reader.ReadMessage(this.Second);
                         continue;
                     default:
                         reader.SkipField();

@@ -28,7 +28,7 @@ namespace garbevo
         }
         else {
           this.Inner = new EnvelopeMessage();
-          reader.a(this.Inner);
+          reader.ReadMessage(this.Inner);
         }
       }
     }

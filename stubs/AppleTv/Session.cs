@@ -127,7 +127,7 @@ namespace AppleTvStandIn
                 int number = (int)(key >> 3);
                 if (number == 1)
                 {
-                    type = reader.lf();
+                    type = reader.ReadEnum();
                 }
                 else if (number == 2)
                 {
@@ -306,7 +306,7 @@ namespace AppleTvStandIn
             lock (sendLock)
             {
                 var body = new byte[message.ComputeSize()];
-                new FrameWriter(body, 0, body.Length).b(message);
+                new FrameWriter(body, 0, body.Length).WriteBody(message);
                 if (encrypted)
                 {
                     body = Crypt(true, writeKey, writeCounter++, body);
