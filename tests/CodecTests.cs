@@ -31,24 +31,24 @@ namespace Tests
             var message = new DeviceMessage
             {
                 Kind = DeviceMessage.MessageKind.CRYPTO_PAIRING,
-                Url = "ID-1",
+                Identifier = "ID-1",
                 Timestamp = 300,
-                Payload = new CryptoPairingMessage { b = new byte[] { 6, 1, 1 }, c = 0, d = true, e = false, f = 3 }
+                Payload = new CryptoPairingMessage { PairingData = new byte[] { 6, 1, 1 }, Status = 0, IsRetrying = true, IsUsingSystemPairing = false, State = 3 }
             };
             var decoded = RoundTrip(message);
             Assert.Equal(DeviceMessage.MessageKind.CRYPTO_PAIRING, decoded.Kind);
-            Assert.Equal("ID-1", decoded.Url);
+            Assert.Equal("ID-1", decoded.Identifier);
             Assert.Equal(300UL, decoded.Timestamp);
             var pairing = Assert.IsType<CryptoPairingMessage>(decoded.Payload);
-            Assert.Equal(new byte[] { 6, 1, 1 }, pairing.b);
-            Assert.Equal(3, pairing.f);
-            Assert.True(pairing.d);
-            Assert.False(pairing.e);
+            Assert.Equal(new byte[] { 6, 1, 1 }, pairing.PairingData);
+            Assert.Equal(3, pairing.State);
+            Assert.True(pairing.IsRetrying);
+            Assert.False(pairing.IsUsingSystemPairing);
 
             // A device-info payload with the default empty Path, then a field after it.
-            var info = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.DEVICE_INFO, Payload = new DeviceInfoMessage { Label = "Den" }, Token = "U-1" });
+            var info = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.DEVICE_INFO, Payload = new DeviceInfoMessage { Label = "Den" }, UniqueIdentifier = "U-1" });
             Assert.Equal("Den", Assert.IsType<DeviceInfoMessage>(info.Payload).Label);
-            Assert.Equal("U-1", info.Token);
+            Assert.Equal("U-1", info.UniqueIdentifier);
             var name = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.GET_KEYBOARD_SESSION, Payload = new DeviceNameMessage { DeviceName = "Den" } });
             Assert.Equal("Den", Assert.IsType<DeviceNameMessage>(name.Payload).DeviceName);
         }
@@ -73,7 +73,7 @@ namespace Tests
             var frame = new byte[] { 0x08, 0x01, 0x20, 0x07 };
             var message = new DeviceMessage();
             message.MergeFrom(new FrameDecoder(frame, 0, 2));
-            Assert.Equal(0, message.Index);
+            Assert.Equal(0, message.ErrorCode);
             Assert.Equal((DeviceMessage.MessageKind)1, message.Kind);
         }
 

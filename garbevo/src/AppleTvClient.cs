@@ -326,17 +326,17 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public void GestureDown(ushort x, ushort y)
         {
-            Run(c => c.HandleTouchInput(x, y, ReadingMessage.TouchPhase.Began));
+            Run(c => c.HandleTouchInput(x, y, TouchEvent.TouchPhase.Began));
         }
 
         public void GestureMove(ushort x, ushort y)
         {
-            Run(c => c.HandleTouchInput(x, y, ReadingMessage.TouchPhase.Moved));
+            Run(c => c.HandleTouchInput(x, y, TouchEvent.TouchPhase.Moved));
         }
 
         public void GestureUp(ushort x, ushort y)
         {
-            Run(c => c.HandleTouchInput(x, y, ReadingMessage.TouchPhase.Ended));
+            Run(c => c.HandleTouchInput(x, y, TouchEvent.TouchPhase.Ended));
         }
 
         public void GenericHid(ushort page, ushort key, ushort state)
@@ -346,12 +346,12 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public void KeyboardTextMessage(string text)
         {
-            Run(c => c.SendTextInput(text, (int)ChannelMessage.au.Set));
+            Run(c => c.SendTextInput(text, (int)ChannelMessage.ActionType.Set));
         }
 
         public void KeyboardClear()
         {
-            Run(c => c.SendTextInput(string.Empty, (int)ChannelMessage.au.Clear));
+            Run(c => c.SendTextInput(string.Empty, (int)ChannelMessage.ActionType.Clear));
         }
 
         public void KeyboardEnter()

@@ -8,13 +8,13 @@ namespace garbevo
     private static readonly int Tag;
     public MessageKind Kind = MessageKind.Command;
 
-    public string Url;
+    public string Identifier;
 
-    public string Title;
+    public string AuthenticationToken;
 
-    public string Token;
+    public string UniqueIdentifier;
 
-    public int Index;
+    public int ErrorCode;
 
     public ulong? Timestamp;
 
@@ -28,26 +28,26 @@ namespace garbevo
     public override int ComputeSize() {
       int num = 0;
       num += base.SizeOfEnum(1, new int?((int)this.Kind), false);
-      num += base.SizeOfString(2, this.Url, true);
-      num += base.SizeOfString(3, this.Title, true);
-      num += base.SizeOfInt32(4, new int?(this.Index), false);
+      num += base.SizeOfString(2, this.Identifier, true);
+      num += base.SizeOfString(3, this.AuthenticationToken, true);
+      num += base.SizeOfInt32(4, new int?(this.ErrorCode), false);
       num += base.SizeOfUInt64(5, this.Timestamp, true);
       // Payload must be set. Its own MessageTag is the field number, and it must match a case in
       // MergeFrom to read back, e.g. DimensionsMessage tag 12 and case 12.
       num += base.SizeOfMessage(this.Payload.MessageTag(), this.Payload, true);
       // Field numbers and order must stay in step with WriteTo so the size matches what is
       // written.
-      return num + base.SizeOfString(85, this.Token, true);
+      return num + base.SizeOfString(85, this.UniqueIdentifier, true);
     }
 
     public override void WriteTo(FrameWriter writer) {
       base.WriteEnum(writer, 1, new int?((int)this.Kind), false);
-      base.WriteString(writer, 2, this.Url, true);
-      base.WriteString(writer, 3, this.Title, true);
-      base.WriteInt32(writer, 4, new int?(this.Index), false);
+      base.WriteString(writer, 2, this.Identifier, true);
+      base.WriteString(writer, 3, this.AuthenticationToken, true);
+      base.WriteInt32(writer, 4, new int?(this.ErrorCode), false);
       base.WriteUInt64(writer, 5, this.Timestamp, true);
       base.WriteMessage(writer, this.Payload.MessageTag(), this.Payload, true);
-      base.WriteString(writer, 85, this.Token, true);
+      base.WriteString(writer, 85, this.UniqueIdentifier, true);
     }
 
     public override void MergeFrom(FrameDecoder reader) {
@@ -62,13 +62,13 @@ namespace garbevo
           this.Kind = (MessageKind)reader.ReadEnum();
           break;
         case 2:
-          this.Url = reader.ReadString();
+          this.Identifier = reader.ReadString();
           break;
         case 3:
-          this.Title = reader.ReadString();
+          this.AuthenticationToken = reader.ReadString();
           break;
         case 4:
-          this.Index = reader.ReadInt32();
+          this.ErrorCode = reader.ReadInt32();
           break;
         case 5:
           // Stays null when field 5 is absent.
@@ -140,7 +140,7 @@ namespace garbevo
           reader.ReadMessage(this.Payload);
           break;
         case 85:
-          this.Token = reader.ReadString();
+          this.UniqueIdentifier = reader.ReadString();
           break;
         default:
           // Field numbers not listed fall here, and fields already read keep their values.

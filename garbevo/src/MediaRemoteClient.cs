@@ -6,7 +6,6 @@ namespace garbevo
 	using System;
 	using System.Collections.Generic;
 	using System.Text;
-	using TouchEvent = garbevo.ReadingMessage;
 	
     /// <summary>
     /// Represents a TCP client for an Apple TV MediaRemote connection.
@@ -1261,7 +1260,7 @@ namespace garbevo
 					
 					// remoteStatus is updated only for unencrypted messages. The identify and
 					// verify handlers check it before reading their payload.
-					this.remoteStatus = (DeviceMessage.MessageStatus)message.Index;
+					this.remoteStatus = (DeviceMessage.MessageStatus)message.ErrorCode;
 					
 					return message;
 				}
@@ -1504,7 +1503,7 @@ namespace garbevo
                 if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
                 {
                     // perform the verification
-					List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).b);
+					List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
 
                     // Record type 5 holds the encrypted block and type 3 holds the peer's public
                     // key. A missing record throws, and the catch below turns that into Failure.
@@ -1644,7 +1643,7 @@ namespace garbevo
             {
                 if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
                 {
-                    List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).b);
+                    List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
 
                     var tlvCheckTest = p.Find(x => x.TypeCode == 7);
 
@@ -2136,40 +2135,40 @@ namespace garbevo
                 PlaybackUpdate mediaCommandMsg = message.Payload as PlaybackUpdate;
 
                 // Unknown does not overwrite the stored playback state.
-                if (mediaCommandMsg.hk() != PlaybackUpdate.PlaybackState.Unknown)
+                if (mediaCommandMsg.GetPlaybackState() != PlaybackUpdate.PlaybackState.Unknown)
                 {
-                    this.SetPlaybackState(mediaCommandMsg.hk());
+                    this.SetPlaybackState(mediaCommandMsg.GetPlaybackState());
                     this.UpdatePositionTimer();
                     this.RaiseReady();
                 }
 
-                if (mediaCommandMsg.hh() != null && mediaCommandMsg.hh().a() != null)
+                if (mediaCommandMsg.GetSupportedCommands() != null && mediaCommandMsg.GetSupportedCommands().GetCommands() != null)
                 {
                     // The supported-key list is replaced in full, never merged. Keys with no
                     // enabled flag count as supported.
                     this.supportedKeys = new List<ControlMessage.KeyCode>();
-                    foreach (ControlMessage key in mediaCommandMsg.hh().a())
+                    foreach (ControlMessage key in mediaCommandMsg.GetSupportedCommands().GetCommands())
                     {
-                        if (!key.b.HasValue || key.b.Value)
+                        if (!key.Enabled.HasValue || key.Enabled.Value)
                         {
-                            this.supportedKeys.Add(key.a);
+                            this.supportedKeys.Add(key.Command);
                         }
                     }
 
                     this.RaiseVerified();
                 }
 
-                if (mediaCommandMsg.a() != null)
+                if (mediaCommandMsg.GetNowPlayingInfo() != null)
                 {
-                    this.SetTitle(mediaCommandMsg.c());
-                    this.SetArtist(mediaCommandMsg.d());
-                    this.SetAlbum(mediaCommandMsg.e());
+                    this.SetTitle(mediaCommandMsg.GetTitle());
+                    this.SetArtist(mediaCommandMsg.GetArtist());
+                    this.SetAlbum(mediaCommandMsg.GetAlbum());
 
-                    this.SetTimestamp(mediaCommandMsg.hm());
-                    this.SetPlayerId(mediaCommandMsg.f());
-                    this.SetVolumeMax(mediaCommandMsg.hn().HasValue ? (double)mediaCommandMsg.hn().Value : 0d);
-                    this.SetVolume(mediaCommandMsg.ho().HasValue ? (double)mediaCommandMsg.ho().Value : 0d);
-                    this.SetKeyboardStatus(mediaCommandMsg.hp());
+                    this.SetTimestamp(mediaCommandMsg.GetTimestamp());
+                    this.SetPlayerId(mediaCommandMsg.GetDisplayId());
+                    this.SetVolumeMax(mediaCommandMsg.GetDuration().HasValue ? (double)mediaCommandMsg.GetDuration().Value : 0d);
+                    this.SetVolume(mediaCommandMsg.GetElapsedTime().HasValue ? (double)mediaCommandMsg.GetElapsedTime().Value : 0d);
+                    this.SetKeyboardStatus(mediaCommandMsg.GetMediaType());
 
                     this.UpdatePositionTimer();
                     this.RaiseReady();
@@ -2179,48 +2178,43 @@ namespace garbevo
             {
                 ButtonMessage playbackQueueMessage = message.Payload as ButtonMessage;
 
-                if (playbackQueueMessage.a() != null && playbackQueueMessage.a().a() != null)
+                if (playbackQueueMessage.GetContentItem() != null && playbackQueueMessage.GetContentItem().GetMetadata() != null)
                 {
-                    NowPlayingInfo metadata = playbackQueueMessage.a().a();
+                    NowPlayingInfo metadata = playbackQueueMessage.GetContentItem().GetMetadata();
 
-                    this.SetTitle(metadata.a());
-                    this.SetArtist(metadata.b());
-                    this.SetAlbum(metadata.d());
+                    this.SetTitle(metadata.GetTitle());
+                    this.SetArtist(metadata.GetArtist());
+                    this.SetAlbum(metadata.GetAlbumName());
 
-                    // A nonempty value from c() takes the place of the album taken from d().
-                    if (!string.IsNullOrEmpty(metadata.c()))
+                    // A nonempty series name takes the place of the album name.
+                    if (!string.IsNullOrEmpty(metadata.GetSeriesName()))
                     {
-                        this.SetAlbum(metadata.c());
+                        this.SetAlbum(metadata.GetSeriesName());
                     }
 
-                    this.SetAppName(metadata.g());
+                    this.SetAppName(metadata.GetRadioStationName());
                     this.SetContentId(metadata.ArtworkUrl);
                     // These updates carry no position, so the timestamp is set to zero.
                     this.SetTimestamp(0);
-                    this.SetPlayerId(metadata.f());
+                    this.SetPlayerId(metadata.GetContentId());
 
                     // Missing values become 0, and a missing keyboard status becomes status 0.
-                    this.SetVolumeMax(metadata.lo().HasValue ? (double)metadata.lo().Value : 0d);
-                    this.SetVolume(metadata.lt().HasValue ? (double)metadata.lt().Value : 0d);
-                    this.SetKeyboardStatus((NowPlayingInfo.KeyboardStatus) (metadata.lq().HasValue ? (int)metadata.lq().Value : 0));
+                    this.SetVolumeMax(metadata.GetDuration().HasValue ? (double)metadata.GetDuration().Value : 0d);
+                    this.SetVolume(metadata.GetElapsedTime().HasValue ? (double)metadata.GetElapsedTime().Value : 0d);
+                    this.SetKeyboardStatus((NowPlayingInfo.KeyboardStatus) (metadata.GetMediaType().HasValue ? (int)metadata.GetMediaType().Value : 0));
 
                     bool isPlaying = false;
 
-                    if (metadata.ls().HasValue)
+                    if (metadata.IsCurrentlyPlaying().HasValue)
                     {
-                        isPlaying |= metadata.ls().Value;
+                        isPlaying |= metadata.IsCurrentlyPlaying().Value;
                     }
 
-                    if (metadata.lp().HasValue)
-                    {
-                        isPlaying |= metadata.lp().Value;
-                    }
-
-                    // Any rate above zero also counts as playing. If none of the three values is
+                    // Any rate above zero also counts as playing. If neither value is
                     // present, the state is Paused.
-                    if (metadata.C.HasValue)
+                    if (metadata.PlaybackRate.HasValue)
                     {
-                        isPlaying |= metadata.C.Value > 0f;
+                        isPlaying |= metadata.PlaybackRate.Value > 0f;
                     }
                     
                     this.SetPlaybackState(isPlaying ? PlaybackUpdate.PlaybackState.Playing : PlaybackUpdate.PlaybackState.Paused);
@@ -2233,9 +2227,9 @@ namespace garbevo
             {
                 VolumeMessage volumeMessage = message.Payload as VolumeMessage;
 
-                if (volumeMessage.a() != null && volumeMessage.a().b != null)
+                if (volumeMessage.GetPlayerPath() != null && volumeMessage.GetPlayerPath().Client != null)
                 {
-                    this.SetBundleId(volumeMessage.a().b.a());
+                    this.SetBundleId(volumeMessage.GetPlayerPath().Client.GetBundleId());
 
                     this.RaiseReady();
                 }
@@ -2244,7 +2238,7 @@ namespace garbevo
             {
                 AppLaunchUpdate appLaunchUpdate = message.Payload as AppLaunchUpdate;
 
-                if (appLaunchUpdate.a() != null && appLaunchUpdate.a().b != null)
+                if (appLaunchUpdate.GetPlayerPath() != null && appLaunchUpdate.GetPlayerPath().Client != null)
                 {
                     // Launching an app clears the metadata and marks playback as stopped.
                     this.SetTitle(string.Empty);
@@ -2253,7 +2247,7 @@ namespace garbevo
 
                     this.SetPlaybackState(PlaybackUpdate.PlaybackState.Stopped);
 
-                    this.SetBundleId(appLaunchUpdate.a().b.a());
+                    this.SetBundleId(appLaunchUpdate.GetPlayerPath().Client.GetBundleId());
 
                     this.RaiseReady();
                 }
@@ -2262,9 +2256,9 @@ namespace garbevo
             {
                 ArtworkMessage artworkMessage = message.Payload as ArtworkMessage;
 
-                if (artworkMessage.a() != null)
+                if (artworkMessage.GetClient() != null)
                 {
-                    this.SetBundleId(artworkMessage.a().a());
+                    this.SetBundleId(artworkMessage.GetClient().GetBundleId());
 
                     this.RaiseReady();
                 }
@@ -2274,7 +2268,7 @@ namespace garbevo
                 // Keyboard message
                 KeyboardUpdate keyboardUpdate = message.Payload as KeyboardUpdate;
 
-                switch (keyboardUpdate.a())
+                switch (keyboardUpdate.GetState())
                 {
                     // Codes 2, 4 and 7 set muted to true and codes 5 sets it to false. Any other
                     // code clears both the flag and the text.
@@ -2283,20 +2277,20 @@ namespace garbevo
                     case 7:
 
                         this.SetMuted(true);
-                        this.SetKeyboardText(keyboardUpdate.me());
+                        this.SetKeyboardText(keyboardUpdate.GetText());
 
                         break;
 
                     case 5:
 
                         this.SetMuted(false);
-                        this.SetKeyboardText(keyboardUpdate.me());
+                        this.SetKeyboardText(keyboardUpdate.GetText());
 
                         break;
 
                     default:
 
-                        ErrorLog.Notice("MediaRemote: Unhandled Keyboard Update State '{0}'", keyboardUpdate.a());
+                        ErrorLog.Notice("MediaRemote: Unhandled Keyboard Update State '{0}'", keyboardUpdate.GetState());
 
                         this.SetMuted(false);
                         this.SetKeyboardText(string.Empty);
@@ -2337,7 +2331,7 @@ namespace garbevo
             identifierMsg.Kind = DeviceMessage.MessageKind.DEVICE_INFO;
 
             // Each request carries a fresh uppercase GUID.
-            identifierMsg.Url = Guid.NewGuid().ToString().ToUpper();
+            identifierMsg.Identifier = Guid.NewGuid().ToString().ToUpper();
 
             identifierMsg.Payload = new DeviceInfoMessage
             {
@@ -2367,11 +2361,11 @@ namespace garbevo
             
             sendPairVerifyMsg.Payload = new CryptoPairingMessage
             {
-                c = 0,
-                f = state,
-                e = flag1,
-                d = flag2,
-                b = pairingData
+                Status = 0,
+                State = state,
+                IsUsingSystemPairing = flag1,
+                IsRetrying = flag2,
+                PairingData = pairingData
             };
 
             return sendPairVerifyMsg;
@@ -2445,9 +2439,9 @@ namespace garbevo
             var inlinemagic = new KeyMessage(ControlMessage.KeyCode.SetVolume);
             var thing = new VolumeMessage2
             {
-                i = level,
+                PlaybackPosition = level,
             };
-            inlinemagic.a(thing);
+            inlinemagic.SetOptions(thing);
 
             result.Payload = inlinemagic;
 
@@ -2465,9 +2459,9 @@ namespace garbevo
             
             clientUpdatesConfigMsg.Payload = new KeyboardSession
             {
-                b = 0,
-                c = 1,
-                h = Guid.NewGuid().ToString()
+                Location = 0,
+                Length = 1,
+                RequestId = Guid.NewGuid().ToString()
             };
 
             return clientUpdatesConfigMsg;
@@ -2484,10 +2478,10 @@ namespace garbevo
 
             setConnectionStateMessage.Payload = new FeatureFlagsMessage
             {
-                b = flag1,
-                c = flag2,
-                d = flag3,
-                e = flag4
+                ArtworkUpdates = flag1,
+                NowPlayingUpdates = flag2,
+                VolumeUpdates = flag3,
+                KeyboardUpdates = flag4
             };
 
             return setConnectionStateMessage;
@@ -2516,8 +2510,8 @@ namespace garbevo
 
             playerPath.Payload = new ChannelMessage
             {
-                b = (ChannelMessage.au) mode,
-                c = text
+                Action = (ChannelMessage.ActionType) mode,
+                Text = text
             };
 
             return playerPath;
@@ -2531,15 +2525,15 @@ namespace garbevo
             var clientUpdatesConfigMsg = new DeviceMessage
             {
                 Kind = DeviceMessage.MessageKind.REGISTER_HID_DEVICE,
-                Url = Guid.NewGuid().ToString().ToUpper(),
+                Identifier = Guid.NewGuid().ToString().ToUpper(),
                 Payload = new WrapperMessage
                 {
                     Inner = new EnvelopeMessage
                     {
-                        b = flag1,
-                        c = flag2,
-                        d = width,
-                        e = height
+                        Absolute = flag1,
+                        IntegratedDisplay = flag2,
+                        ScreenWidth = width,
+                        ScreenHeight = height
                     }
                 }
             };
@@ -2570,13 +2564,13 @@ namespace garbevo
 
             sendTouchEventMsg.Payload = new TouchPayload
             {
-                b = deviceId,
-                c = new TouchEvent
+                VirtualDeviceId = deviceId,
+                Event = new TouchEvent
                 {
-                    b = x,
-                    c = y,
-                    d = phase,
-                    e = finger
+                    X = x,
+                    Y = y,
+                    Phase = phase,
+                    Finger = finger
                 }
             };
 

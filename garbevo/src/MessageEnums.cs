@@ -40,9 +40,9 @@ namespace garbevo
     }
 
     /// <summary>
-    /// The virtual touch event (x, y, phase, finger), also written TouchEvent by its callers.
+    /// The virtual touch event (x, y, phase, finger).
     /// </summary>
-    internal sealed partial class ReadingMessage
+    internal sealed partial class TouchEvent
     {
         public enum TouchPhase
         {
@@ -57,30 +57,6 @@ namespace garbevo
             relativeY = 2,
             contactState = 3,
             identification = 4
-        }
-
-        public double b
-        {
-            get { return Latitude; }
-            set { Latitude = value; }
-        }
-
-        public double c
-        {
-            get { return Longitude; }
-            set { Longitude = value; }
-        }
-
-        public TouchPhase d
-        {
-            get { return Mode; }
-            set { Mode = value; }
-        }
-
-        public int e
-        {
-            get { return Priority; }
-            set { Priority = value; }
         }
     }
 

@@ -47,8 +47,8 @@ namespace garbevo
             SetVolume = 45
         }
 
-        public KeyCode a;
-        public bool? b;
+        public KeyCode Command;
+        public bool? Enabled;
 
         public override void MergeFrom(FrameDecoder reader)
         {
@@ -57,8 +57,8 @@ namespace garbevo
             {
                 switch (num)
                 {
-                    case 1: a = (KeyCode)reader.ReadEnum(); break;
-                    case 2: b = reader.ReadBool(); break;
+                    case 1: Command = (KeyCode)reader.ReadEnum(); break;
+                    case 2: Enabled = reader.ReadBool(); break;
                     default: reader.SkipField(); break;
                 }
             }
@@ -70,7 +70,7 @@ namespace garbevo
     {
         private readonly List<ControlMessage> commands = new List<ControlMessage>();
 
-        public IEnumerable<ControlMessage> a()
+        public IEnumerable<ControlMessage> GetCommands()
         {
             return commands;
         }
@@ -162,64 +162,64 @@ namespace garbevo
         private string displayId;
         private PlaybackState state;
 
-        public PlaybackState hk()
+        public PlaybackState GetPlaybackState()
         {
             return state;
         }
 
-        public SupportedCommandsMessage hh()
+        public SupportedCommandsMessage GetSupportedCommands()
         {
             return commands;
         }
 
-        public NowPlayingStateMessage a()
+        public NowPlayingStateMessage GetNowPlayingInfo()
         {
             return info;
         }
 
-        public string c()
+        public string GetTitle()
         {
             return info.Title;
         }
 
-        public string d()
+        public string GetArtist()
         {
             return info.Artist;
         }
 
-        public string e()
+        public string GetAlbum()
         {
             return info.Album;
         }
 
-        public string f()
+        public string GetDisplayId()
         {
             return displayId;
         }
 
-        public ulong? hm()
+        public ulong? GetTimestamp()
         {
             return info.Timestamp.HasValue ? (ulong?)info.Timestamp.Value : null;
         }
 
-        public double? hn()
+        public double? GetDuration()
         {
             return info.Duration;
         }
 
-        public double? ho()
+        public double? GetElapsedTime()
         {
             return info.ElapsedTime;
         }
 
         /// <summary>The media type of the queue's first item, none when there is no queue.</summary>
-        public NowPlayingInfo.KeyboardStatus hp()
+        public NowPlayingInfo.KeyboardStatus GetMediaType()
         {
-            if (queue == null || queue.FirstItem == null || queue.FirstItem.a() == null)
+            if (queue == null || queue.FirstItem == null || queue.FirstItem.GetMetadata() == null)
             {
                 return NowPlayingInfo.KeyboardStatus.None;
             }
-            return (NowPlayingInfo.KeyboardStatus)(queue.FirstItem.a().lq() ?? 0);
+            return (NowPlayingInfo.KeyboardStatus)(queue.FirstItem.GetMetadata().GetMediaType() ?? 0);
         }
 
         public override void MergeFrom(FrameDecoder reader)
@@ -255,60 +255,55 @@ namespace garbevo
         private double? duration, elapsedTime;
         private int? mediaType;
         private bool? isCurrentlyPlaying;
-        public float? C;
+        public float? PlaybackRate;
         public string ArtworkUrl;
 
-        public string a()
+        public string GetTitle()
         {
             return title;
         }
 
-        public string b()
+        public string GetArtist()
         {
             return artist;
         }
 
-        public string c()
+        public string GetSeriesName()
         {
             return seriesName;
         }
 
-        public string d()
+        public string GetAlbumName()
         {
             return albumName;
         }
 
-        public string f()
+        public string GetContentId()
         {
             return contentId;
         }
 
-        public string g()
+        public string GetRadioStationName()
         {
             return radioStationName;
         }
 
-        public double? lo()
+        public double? GetDuration()
         {
             return duration;
         }
 
-        public double? lt()
+        public double? GetElapsedTime()
         {
             return elapsedTime;
         }
 
-        public int? lq()
+        public int? GetMediaType()
         {
             return mediaType;
         }
 
-        public bool? ls()
-        {
-            return isCurrentlyPlaying;
-        }
-
-        public bool? lp()
+        public bool? IsCurrentlyPlaying()
         {
             return isCurrentlyPlaying;
         }
@@ -326,7 +321,7 @@ namespace garbevo
                     case 14: duration = reader.ReadDouble(); break;
                     case 27: isCurrentlyPlaying = reader.ReadBool(); break;
                     case 35: elapsedTime = reader.ReadDouble(); break;
-                    case 39: C = reader.ReadFloat(); break;
+                    case 39: PlaybackRate = reader.ReadFloat(); break;
                     case 44: contentId = reader.ReadString(); break;
                     case 52: radioStationName = reader.ReadString(); break;
                     case 63: seriesName = reader.ReadString(); break;
@@ -338,12 +333,12 @@ namespace garbevo
         }
     }
 
-    /// <summary>A content item; a() is its metadata (field 2).</summary>
+    /// <summary>A content item; GetMetadata() is its metadata (field 2).</summary>
     internal sealed class ContentItemMessage : Message
     {
         private NowPlayingInfo metadata;
 
-        public NowPlayingInfo a()
+        public NowPlayingInfo GetMetadata()
         {
             return metadata;
         }
@@ -366,12 +361,12 @@ namespace garbevo
         }
     }
 
-    /// <summary>Update content item (field 60); a() is the first content item.</summary>
+    /// <summary>Update content item (field 60); GetContentItem() is the first content item.</summary>
     internal sealed class ButtonMessage : Message
     {
         private ContentItemMessage item;
 
-        public ContentItemMessage a()
+        public ContentItemMessage GetContentItem()
         {
             return item;
         }
@@ -394,12 +389,12 @@ namespace garbevo
         }
     }
 
-    /// <summary>A now-playing client; a() is its bundle identifier (field 2).</summary>
+    /// <summary>A now-playing client; GetBundleId() is its bundle identifier (field 2).</summary>
     internal sealed class NowPlayingClientMessage : Message
     {
         private string bundleId;
 
-        public string a()
+        public string GetBundleId()
         {
             return bundleId;
         }
@@ -421,10 +416,10 @@ namespace garbevo
         }
     }
 
-    /// <summary>A player path; b is its client (field 2).</summary>
+    /// <summary>A player path; Client is its client (field 2).</summary>
     internal sealed class PlayerPathMessage : Message
     {
-        public NowPlayingClientMessage b;
+        public NowPlayingClientMessage Client;
 
         public override void MergeFrom(FrameDecoder reader)
         {
@@ -433,8 +428,8 @@ namespace garbevo
             {
                 if (num == 2u)
                 {
-                    b = new NowPlayingClientMessage();
-                    reader.ReadMessage(b);
+                    Client = new NowPlayingClientMessage();
+                    reader.ReadMessage(Client);
                 }
                 else
                 {
@@ -449,7 +444,7 @@ namespace garbevo
     {
         private PlayerPathMessage path;
 
-        public PlayerPathMessage a()
+        public PlayerPathMessage GetPlayerPath()
         {
             return path;
         }
@@ -482,12 +477,12 @@ namespace garbevo
     {
     }
 
-    /// <summary>Update client (field 59); a() is the client.</summary>
+    /// <summary>Update client (field 59); GetClient() is the client.</summary>
     internal sealed class ArtworkMessage : Message
     {
         private NowPlayingClientMessage client;
 
-        public NowPlayingClientMessage a()
+        public NowPlayingClientMessage GetClient()
         {
             return client;
         }
@@ -516,12 +511,12 @@ namespace garbevo
         private int state;
         private string text = string.Empty;
 
-        public int a()
+        public int GetState()
         {
             return state;
         }
 
-        public string me()
+        public string GetText()
         {
             return text;
         }

@@ -1,37 +1,36 @@
 using System;
 using System.Runtime.CompilerServices;
 using Crestron.SimplSharp;
-using DeviceMode = garbevo.ReadingMessage.TouchPhase;
 
 namespace garbevo
 {
     #region Offsetting
-    internal sealed partial class ReadingMessage : Message
+    internal sealed partial class TouchEvent : Message
     {
         #region Constants
 
-        private static readonly int remotePointTagSize;
+        private static readonly int Tag;
 
         #endregion
 
         #region Public Fields
 
-        public double Latitude;
+        public double X;
 
-        public double Longitude;
+        public double Y;
 
-        public DeviceMode Mode;
+        public TouchPhase Phase;
 
-        public int Priority;
+        public int Finger;
 
         #endregion
 
         #region Static Constructor
 
-        static ReadingMessage()
+        static TouchEvent()
         {
             // The touch event's field number in TouchPayload.
-            remotePointTagSize = 2;
+            Tag = 2;
         }
 
         #endregion
@@ -42,17 +41,17 @@ namespace garbevo
 
         public override int MessageTag()
         {
-            return remotePointTagSize;
+            return Tag;
         }
 
         public override int ComputeSize()
         {
             int size = 0;
 
-            size += base.SizeOfDouble(1, this.Latitude, true);
-            size += base.SizeOfDouble(2, this.Longitude, true);
-            size += base.SizeOfEnum(3, (int)this.Mode, true);
-            size += base.SizeOfInt32(4, this.Priority, true);
+            size += base.SizeOfDouble(1, this.X, true);
+            size += base.SizeOfDouble(2, this.Y, true);
+            size += base.SizeOfEnum(3, (int)this.Phase, true);
+            size += base.SizeOfInt32(4, this.Finger, true);
 
             return size;
         }
@@ -69,16 +68,16 @@ namespace garbevo
                 switch ((WireTag)fieldNumber)
                 {
                     case WireTag.relativeX:
-                        this.Latitude = reader.ReadDouble();
+                        this.X = reader.ReadDouble();
                         continue;
                     case WireTag.relativeY:
-                        this.Longitude = reader.ReadDouble();
+                        this.Y = reader.ReadDouble();
                         continue;
                     case WireTag.contactState:
-                        this.Mode = (DeviceMode)reader.ReadEnum();
+                        this.Phase = (TouchPhase)reader.ReadEnum();
                         continue;
                     case WireTag.identification:
-                        this.Priority = reader.ReadInt32();
+                        this.Finger = reader.ReadInt32();
                         continue;
                     default:
                         reader.SkipField();
@@ -89,10 +88,10 @@ namespace garbevo
 
         public override void WriteTo(FrameWriter writer)
         {
-            this.WriteDouble(writer, 1, this.Latitude, true);
-            this.WriteDouble(writer, 2, this.Longitude, true);
-            this.WriteEnum(writer, 3, (int)this.Mode, true);
-            this.WriteInt32(writer, 4, this.Priority, true);
+            this.WriteDouble(writer, 1, this.X, true);
+            this.WriteDouble(writer, 2, this.Y, true);
+            this.WriteEnum(writer, 3, (int)this.Phase, true);
+            this.WriteInt32(writer, 4, this.Finger, true);
         }
 
         #endregion

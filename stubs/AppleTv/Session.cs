@@ -165,7 +165,7 @@ namespace AppleTvStandIn
                     return Pairing(Decode(payload, new CryptoPairingMessage()));
                 case 6:
                     var command = Decode(payload, new KeyMessage(ControlMessage.KeyCode.Unknown));
-                    var position = command.Options == null ? null : command.Options.i;
+                    var position = command.Options == null ? null : command.Options.PlaybackPosition;
                     if (command.Command == ControlMessage.KeyCode.SetVolume && position.HasValue)
                     {
                         device.Seek(position.Value);
@@ -177,19 +177,19 @@ namespace AppleTvStandIn
                     return string.Format(" page=0x{0:X2} usage=0x{1:X2} down={2}", hid.UsagePage, hid.Usage, hid.Pressed ? 1 : 0);
                 case 15:
                     var touch = Decode(payload, new TouchPayload());
-                    return string.Format(" device={0} x={1} y={2} phase={3} finger={4}", touch.b, touch.c.b, touch.c.c, (int)touch.c.d, touch.c.e);
+                    return string.Format(" device={0} x={1} y={2} phase={3} finger={4}", touch.VirtualDeviceId, touch.Event.X, touch.Event.Y, (int)touch.Event.Phase, touch.Event.Finger);
                 case 30:
                     var text = Decode(payload, new ChannelMessage());
-                    return string.Format(" text=\"{0}\" action={1} ({2})", text.c, (int)text.b, text.b);
+                    return string.Format(" text=\"{0}\" action={1} ({2})", text.Text, (int)text.Action, text.Action);
                 case 21:
                     var flags = Decode(payload, new FeatureFlagsMessage());
-                    return string.Format(" flags={0},{1},{2},{3}", Bit(flags.b), Bit(flags.c), Bit(flags.d), Bit(flags.e));
+                    return string.Format(" flags={0},{1},{2},{3}", Bit(flags.ArtworkUpdates), Bit(flags.NowPlayingUpdates), Bit(flags.VolumeUpdates), Bit(flags.KeyboardUpdates));
                 case 42:
                     return " state=" + (int)Decode(payload, new StatefulProcessor()).CurrentMode;
                 case 11:
                     var descriptor = Decode(payload, new WrapperMessage()).Inner;
                     Send(new Proto().Add(1, 7).Add(2, identifier).Add(12, new Proto().Add(1, 0).Add(2, 9)));
-                    return string.Format(" width={0} height={1} -> device id 9", descriptor.d, descriptor.e);
+                    return string.Format(" width={0} height={1} -> device id 9", descriptor.ScreenWidth, descriptor.ScreenHeight);
                 default:
                     return field == 0 ? string.Empty : " field=" + field;
             }
@@ -208,7 +208,7 @@ namespace AppleTvStandIn
         /// <summary>Pair-verify: answers M1 with M2, and M3 with M4 or an authentication error.</summary>
         private string Pairing(CryptoPairingMessage message)
         {
-            var tlv = SegmentCodec.ParseRecords(message.b);
+            var tlv = SegmentCodec.ParseRecords(message.PairingData);
             var stateRecord = tlv.Find(r => r.TypeCode == 6);
             int step = stateRecord == null ? 0 : stateRecord.Data[0];
             if (step == 1)
