@@ -117,12 +117,12 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public ushort Duration
         {
-            get { return client == null ? (ushort)0 : (ushort)client.GetVolumeMax(); }
+            get { return client == null ? (ushort)0 : (ushort)client.GetDuration(); }
         }
 
         public ushort ElapsedTime
         {
-            get { return client == null ? (ushort)0 : (ushort)client.GetVolume(); }
+            get { return client == null ? (ushort)0 : (ushort)client.GetElapsedTime(); }
         }
 
         /// <summary>Elapsed time scaled to 0..65535 of the duration; 0 when the duration is 0.</summary>
@@ -130,11 +130,11 @@ namespace Zenvatix.SimplSharp.AppleTvClient
         {
             get
             {
-                if (client == null || client.GetVolumeMax() <= 0)
+                if (client == null || client.GetDuration() <= 0)
                 {
                     return 0;
                 }
-                return (ushort)Math.Min(65535, client.GetVolume() * 65535 / client.GetVolumeMax());
+                return (ushort)Math.Min(65535, client.GetElapsedTime() * 65535 / client.GetDuration());
             }
         }
 
@@ -145,57 +145,57 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public ushort IsAudio
         {
-            get { return Flag(client != null && client.IsKeyboardEditing()); }
+            get { return Flag(client != null && client.IsAudio()); }
         }
 
         public ushort IsVideo
         {
-            get { return Flag(client != null && client.IsKeyboardVisible()); }
+            get { return Flag(client != null && client.IsVideo()); }
         }
 
         public ushort KeyboardActiveSPlus
         {
-            get { return Flag(client != null && client.IsMuted()); }
+            get { return Flag(client != null && client.IsKeyboardActive()); }
         }
 
         public ushort CanTogglePlayPause
         {
-            get { return Flag(client != null && client.SupportsLeftKey()); }
+            get { return Flag(client != null && client.CanTogglePlayPause()); }
         }
 
         public ushort CanPlay
         {
-            get { return Flag(client != null && client.SupportsUpKey()); }
+            get { return Flag(client != null && client.CanPlay()); }
         }
 
         public ushort CanPause
         {
-            get { return Flag(client != null && client.SupportsDownKey()); }
+            get { return Flag(client != null && client.CanPause()); }
         }
 
         public ushort CanStop
         {
-            get { return Flag(client != null && client.SupportsRightKey()); }
+            get { return Flag(client != null && client.CanStop()); }
         }
 
         public ushort CanRewind
         {
-            get { return Flag(client != null && client.SupportsPlayPauseKeys()); }
+            get { return Flag(client != null && client.CanRewind()); }
         }
 
         public ushort CanFastForward
         {
-            get { return Flag(client != null && client.SupportsMenuKeys()); }
+            get { return Flag(client != null && client.CanFastForward()); }
         }
 
         public ushort CanSkipNext
         {
-            get { return Flag(client != null && client.SupportsVolumeUpKeys()); }
+            get { return Flag(client != null && client.CanSkipNext()); }
         }
 
         public ushort CanSkipBack
         {
-            get { return Flag(client != null && client.SupportsVolumeDownKeys()); }
+            get { return Flag(client != null && client.CanSkipBack()); }
         }
 
         public void Up()
@@ -321,7 +321,7 @@ namespace Zenvatix.SimplSharp.AppleTvClient
         /// <summary>Seeks on the same 0..65535 scale as Position.</summary>
         public void PositionSet(ushort position)
         {
-            Run(c => c.SendVolumeChange(position * c.GetVolumeMax() / 65535));
+            Run(c => c.SendSeek(position * c.GetDuration() / 65535));
         }
 
         public void GestureDown(ushort x, ushort y)
@@ -341,7 +341,7 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public void GenericHid(ushort page, ushort key, ushort state)
         {
-            Run(c => c.SendTouchEvent((byte)page, (byte)key, state != 0));
+            Run(c => c.SendHidEvent((byte)page, (byte)key, state != 0));
         }
 
         public void KeyboardTextMessage(string text)
@@ -364,9 +364,9 @@ namespace Zenvatix.SimplSharp.AppleTvClient
             KeyboardKey(0x2A);
         }
 
-        public void SubscribeTo(ushort flag1, ushort flag2, ushort flag3, ushort flag4)
+        public void SubscribeTo(ushort artworkUpdates, ushort nowPlayingUpdates, ushort volumeUpdates, ushort keyboardUpdates)
         {
-            Run(c => c.SendFeatureFlags(flag1 != 0, flag2 != 0, flag3 != 0, flag4 != 0));
+            Run(c => c.SendFeatureFlags(artworkUpdates != 0, nowPlayingUpdates != 0, volumeUpdates != 0, keyboardUpdates != 0));
         }
 
         /// <summary>Press and release of a key on the HID keyboard page (7).</summary>
@@ -374,8 +374,8 @@ namespace Zenvatix.SimplSharp.AppleTvClient
         {
             Run(c =>
             {
-                c.SendTouchEvent(7, usage, true);
-                c.SendTouchEvent(7, usage, false);
+                c.SendHidEvent(7, usage, true);
+                c.SendHidEvent(7, usage, false);
             });
         }
 

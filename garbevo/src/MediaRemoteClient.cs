@@ -10,7 +10,7 @@ namespace garbevo
     /// <summary>
     /// Represents a TCP client for an Apple TV MediaRemote connection.
     /// This object manages the pairing verification and all communications with the Apple TV.
-    /// It extracts media, volume and keyboard state from the messages the Apple TV sends.
+    /// It extracts now-playing, playback position and keyboard state from the messages the Apple TV sends.
     /// </summary>
 	internal sealed class MediaRemoteClient : IDisposable
 	{
@@ -60,18 +60,18 @@ namespace garbevo
         private CTimer touchPollTimer;
 
         private int sendCounter, receiveCounter;
-		private double volumeMax, volume;
+		private double duration, elapsedTime;
 		
-		private string nodeName, user, remoteIdentifier, remoteDescription, deviceName;
+		private string nodeName, pairingId, remoteIdentifier, remoteDescription, atvPairingId;
 
         /// <summary>
         /// A readable description of the current connection status
         /// </summary>
         public string statusMessage = string.Empty;
 		
-		private byte[] seed, devicePassword;
+		private byte[] seed, atvPublicKey;
 
-		private bool muted;
+		private bool keyboardActive;
 		
         /// <summary>
         /// Called whenever the socket state changes (happens when you connect, disconnect nicely, are remote disconnected etc.)
@@ -101,7 +101,7 @@ namespace garbevo
 
 		private ulong? timestamp;
 
-		private NowPlayingInfo.KeyboardStatus keyboardStatus;
+		private NowPlayingInfo.KeyboardStatus mediaType;
 
 		private byte[] readKey, writeKey, privateKey, publicKey, remotePublicKey, verifyKey, sharedSecret;
 
@@ -120,42 +120,42 @@ namespace garbevo
 		
 		private TouchEvent.TouchPhase touchPhase;
 		
-		private bool featureFlag4 = true;
+		private bool keyboardUpdates = true;
 		
 		private int activeZone;
 
         // The feature flags sent in the event subscription stream
-		private bool featureFlag1, featureFlag2, featureFlag3;
+		private bool artworkUpdates, nowPlayingUpdates, volumeUpdates;
 		
         // List of available remote control functions from the TV
-		private List<ControlMessage.KeyCode> supportedKeys;
+		private List<ControlMessage.KeyCode> supportedCommands;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MediaRemoteClient"/> class.
         /// </summary>
-        /// <param name="user">The user identifier.</param>
-        /// <param name="seed">The seed.</param>
-        /// <param name="device_name">Name of the device.</param>
-        /// <param name="device_password">The device password.</param>
+        /// <param name="pairingId">The controller's pairing identifier.</param>
+        /// <param name="seed">The controller's Ed25519 private key seed.</param>
+        /// <param name="atvPairingId">The Apple TV's pairing identifier.</param>
+        /// <param name="atvPublicKey">The Apple TV's long-term public key.</param>
         /// <param name="license">The license.</param>
         /// <param name="nodeName">Name of the node.</param>
         /// <param name="author">The author.</param>
-        /// <param name="force_touch">if set to <c>true</c> [force touch].</param>
-        public MediaRemoteClient(string user, byte[] seed, string device_name, byte[] device_password, string license, string nodeName, string author, bool force_touch)
+        /// <param name="subscribe">if set to <c>true</c>, subscribes to artwork and now-playing updates.</param>
+        public MediaRemoteClient(string pairingId, byte[] seed, string atvPairingId, byte[] atvPublicKey, string license, string nodeName, string author, bool subscribe)
         {
             this.nodeName = nodeName;
             
-            this.featureFlag1 = force_touch;
+            this.artworkUpdates = subscribe;
             
-            this.featureFlag2 = force_touch;
+            this.nowPlayingUpdates = subscribe;
             
-            this.user = user;
+            this.pairingId = pairingId;
             
             this.seed = seed;
             
-            this.deviceName = device_name;
+            this.atvPairingId = atvPairingId;
             
-            this.devicePassword = device_password;
+            this.atvPublicKey = atvPublicKey;
 
             this.isActive = true;            
             if (!LicenceVerifier.VerifyLicence(license, nodeName, author))
@@ -218,7 +218,7 @@ namespace garbevo
         /// <summary>
         /// Stops the position timer.
         /// </summary>
-		public void PausePolling()
+		public void StopPositionTimer()
         {
             this.positionTimerRunning = false;
             if (this.positionTimer != null)
@@ -233,15 +233,15 @@ namespace garbevo
         /// <param name="userSpecific">The user specific.</param>
         private void OnPositionTick(object userSpecific)
         {
-            // Each tick raises the volume by one, capped at volumeMax, and then notifies
+            // Each tick raises the elapsed time by one second, capped at the duration, and then notifies
             // observers.
-            if (this.GetVolume() >= this.GetVolumeMax())
+            if (this.GetElapsedTime() >= this.GetDuration())
             {
-                this.SetVolume(this.GetVolumeMax());
+                this.SetElapsedTime(this.GetDuration());
             }
             else
             {
-                this.SetVolume(this.GetVolume() + 1);
+                this.SetElapsedTime(this.GetElapsedTime() + 1);
             }
             
             this.RaiseReady();
@@ -602,12 +602,12 @@ namespace garbevo
 				case ParseMode.Normal:
 					
 					// obtain the size and size length
-                    int packetSize, workingMessageSize, lengthScalar;
-					packetSize = (int)FrameDecoder.ReadLengthPrefix(receiveBuffer, 0, out lengthScalar);
+                    int packetSize, frameSize, prefixSize;
+					packetSize = (int)FrameDecoder.ReadLengthPrefix(receiveBuffer, 0, out prefixSize);
 
 					// A length prefix cut off by the end of a read waits for the rest, as the bytes
 					// after it in the buffer are left over from earlier frames.
-					if (lengthScalar > receivedCount)
+					if (prefixSize > receivedCount)
 					{
 						break;
 					}
@@ -618,7 +618,7 @@ namespace garbevo
 						parseMode = ParseMode.Oversize;
 						
 						// discard this message
-						bytesToSkip = packetSize - (receivedCount - lengthScalar);
+						bytesToSkip = packetSize - (receivedCount - prefixSize);
 						
 						// What is already held belongs to the oversized message and is thrown
 						// away, so later reads start at offset 0 while skipping.
@@ -627,14 +627,14 @@ namespace garbevo
 						ErrorLog.Warn("MediaRemoteClient: Oversized message encountered (skipping) ({0}/{1})", (object)packetSize, (object)10000);
 					}
                     // if we've got a whole message
-					else if (packetSize <= receivedCount - lengthScalar)
+					else if (packetSize <= receivedCount - prefixSize)
 					{
-						workingMessageSize = packetSize + lengthScalar;
+						frameSize = packetSize + prefixSize;
 
                         // larger messages are skipped
-						if (workingMessageSize <= 1024)
+						if (frameSize <= 1024)
 						{
-							this.ProcessPacket(receiveBuffer, workingMessageSize, lengthScalar);
+							this.ProcessPacket(receiveBuffer, frameSize, prefixSize);
 						}
                         else
 						{
@@ -642,14 +642,14 @@ namespace garbevo
 						}
 
                         // shift the buffer to cover the existing message
-						if (workingMessageSize < receivedCount)
+						if (frameSize < receivedCount)
 						{
-                            // The source offset packetSize + lengthScalar equals
+                            // The source offset packetSize + prefixSize equals
                             // workingMessageSize. The remaining bytes are moved to the front so
                             // the next frame always begins at offset 0, which the size decode at
                             // offset 0 relies on.
-                            Array.Copy(receiveBuffer, packetSize + lengthScalar, receiveBuffer, 0, receivedCount - workingMessageSize);
-							receivedCount -= workingMessageSize;
+                            Array.Copy(receiveBuffer, packetSize + prefixSize, receiveBuffer, 0, receivedCount - frameSize);
+							receivedCount -= frameSize;
 							// Returning true makes the caller's loop parse again, because more
 							// than one frame can arrive in a single read.
 							return true;
@@ -709,9 +709,9 @@ namespace garbevo
         /// <summary>
         /// Holds the name of this device
         /// </summary>
-		public string GetPairingCode()
+		public string GetAtvPairingId()
         {
-			return this.deviceName;
+			return this.atvPairingId;
 		}
 
         /// <summary>
@@ -719,7 +719,7 @@ namespace garbevo
         /// </summary>
 		public string GetPublicKeyHex()
         {
-			return BitConverter.ToString(this.devicePassword);
+			return BitConverter.ToString(this.atvPublicKey);
 		}
 
         /// <summary>
@@ -739,7 +739,7 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Holds the event handler for 'app status/volume update'
+        /// Holds the event handler for 'now-playing update'
         /// </summary>
         public NotifyHandler GetReadyHandler()
         {
@@ -747,7 +747,7 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Sets the event handler for 'app status/volume update'
+        /// Sets the event handler for 'now-playing update'
         /// </summary>
 		public void SetReadyHandler(NotifyHandler handler)
         {
@@ -755,7 +755,7 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Raises the 'app status/volume update' event
+        /// Raises the 'now-playing update' event
         /// </summary>
 		private void RaiseReady()
         {
@@ -987,121 +987,121 @@ namespace garbevo
         /// </summary>
         /// <param name="key">The key.</param>
         /// <returns></returns>
-		internal bool HasKey(ControlMessage.KeyCode key)
+		internal bool SupportsCommand(ControlMessage.KeyCode key)
         {
             // No key list has arrived yet, so every key reports as unsupported.
-            if (this.supportedKeys == null)
+            if (this.supportedCommands == null)
             {
                 return false;
             }
 
-            return this.supportedKeys.Contains(key);
+            return this.supportedCommands.Contains(key);
         }
 
-		public bool SupportsLeftKey()
+		public bool CanTogglePlayPause()
         {
-            return this.HasKey(ControlMessage.KeyCode.TogglePlayPause);
+            return this.SupportsCommand(ControlMessage.KeyCode.TogglePlayPause);
         }
 
-		public bool SupportsUpKey()
+		public bool CanPlay()
         {
-            return this.HasKey(ControlMessage.KeyCode.Play);
+            return this.SupportsCommand(ControlMessage.KeyCode.Play);
         }
 
-		public bool SupportsDownKey()
+		public bool CanPause()
         {
-            return this.HasKey(ControlMessage.KeyCode.Pause);
+            return this.SupportsCommand(ControlMessage.KeyCode.Pause);
         }
 
-		public bool SupportsRightKey()
+		public bool CanStop()
         {
-            return this.HasKey(ControlMessage.KeyCode.Stop);
+            return this.SupportsCommand(ControlMessage.KeyCode.Stop);
         }
 
-		public bool SupportsPlayPauseKeys()
+		public bool CanRewind()
         {
-            return this.HasKey(ControlMessage.KeyCode.BeginRewind) || this.HasKey(ControlMessage.KeyCode.Rewind15Seconds) || this.HasKey(ControlMessage.KeyCode.Rewind30Seconds);
+            return this.SupportsCommand(ControlMessage.KeyCode.BeginRewind) || this.SupportsCommand(ControlMessage.KeyCode.Rewind15Seconds) || this.SupportsCommand(ControlMessage.KeyCode.Rewind30Seconds);
         }
 
-		public bool SupportsSelectKey()
+		public bool CanEndRewind()
         {
-            return this.HasKey(ControlMessage.KeyCode.EndRewind);
+            return this.SupportsCommand(ControlMessage.KeyCode.EndRewind);
         }
 
-		public bool SupportsMenuKeys()
+		public bool CanFastForward()
         {
-            return this.HasKey(ControlMessage.KeyCode.BeginFastForward) || this.HasKey(ControlMessage.KeyCode.FastForward15Seconds) || this.HasKey(ControlMessage.KeyCode.FastForward30Seconds);
+            return this.SupportsCommand(ControlMessage.KeyCode.BeginFastForward) || this.SupportsCommand(ControlMessage.KeyCode.FastForward15Seconds) || this.SupportsCommand(ControlMessage.KeyCode.FastForward30Seconds);
         }
 
-		public bool SupportsHomeKey()
+		public bool CanEndFastForward()
         {
-            return this.HasKey(ControlMessage.KeyCode.EndFastForward);
+            return this.SupportsCommand(ControlMessage.KeyCode.EndFastForward);
         }
 
-        public bool SupportsVolumeUpKeys()
+        public bool CanSkipNext()
         {
-            return this.HasKey(ControlMessage.KeyCode.SkipForward) || this.HasKey(ControlMessage.KeyCode.NextChapter) || this.HasKey(ControlMessage.KeyCode.NextTrack);
+            return this.SupportsCommand(ControlMessage.KeyCode.SkipForward) || this.SupportsCommand(ControlMessage.KeyCode.NextChapter) || this.SupportsCommand(ControlMessage.KeyCode.NextTrack);
         }
 
-		public bool SupportsVolumeDownKeys()
+		public bool CanSkipBack()
         {
-            return this.HasKey(ControlMessage.KeyCode.SkipBackward) || this.HasKey(ControlMessage.KeyCode.PreviousChapter) || this.HasKey(ControlMessage.KeyCode.PreviousTrack);
-        }
-
-        /// <summary>
-        /// Retrieve the current keyboard status.
-        /// </summary>
-		public NowPlayingInfo.KeyboardStatus GetKeyboardStatus()
-        {
-            return this.keyboardStatus;
+            return this.SupportsCommand(ControlMessage.KeyCode.SkipBackward) || this.SupportsCommand(ControlMessage.KeyCode.PreviousChapter) || this.SupportsCommand(ControlMessage.KeyCode.PreviousTrack);
         }
 
         /// <summary>
-        /// Sets the current keyboard status.
+        /// Retrieve the current media type.
         /// </summary>
-		public void SetKeyboardStatus(NowPlayingInfo.KeyboardStatus value)
+		public NowPlayingInfo.KeyboardStatus GetMediaType()
         {
-            this.keyboardStatus = value;
+            return this.mediaType;
         }
 
-		public bool IsKeyboardEditing()
+        /// <summary>
+        /// Sets the current media type.
+        /// </summary>
+		public void SetMediaType(NowPlayingInfo.KeyboardStatus value)
         {
-            return this.GetKeyboardStatus() == NowPlayingInfo.KeyboardStatus.Editing;
+            this.mediaType = value;
         }
 
-		public bool IsKeyboardVisible()
+		public bool IsAudio()
         {
-            return this.GetKeyboardStatus() == NowPlayingInfo.KeyboardStatus.Visible;
+            return this.GetMediaType() == NowPlayingInfo.KeyboardStatus.Editing;
         }
 
-		public double GetVolumeMax()
+		public bool IsVideo()
         {
-            return this.volumeMax;
+            return this.GetMediaType() == NowPlayingInfo.KeyboardStatus.Visible;
         }
 
-		public void SetVolumeMax(double value)
+		public double GetDuration()
         {
-            this.volumeMax = value;
+            return this.duration;
         }
 
-		public double GetVolume()
+		public void SetDuration(double value)
         {
-            return this.volume;
+            this.duration = value;
         }
 
-		public void SetVolume(double value)
+		public double GetElapsedTime()
         {
-            this.volume = value;
+            return this.elapsedTime;
         }
 
-		public bool IsMuted()
+		public void SetElapsedTime(double value)
         {
-            return this.muted;
+            this.elapsedTime = value;
         }
 
-		public void SetMuted(bool value)
+		public bool IsKeyboardActive()
         {
-            this.muted = value;
+            return this.keyboardActive;
+        }
+
+		public void SetKeyboardActive(bool value)
+        {
+            this.keyboardActive = value;
         }
 
         /// <summary>
@@ -1143,8 +1143,8 @@ namespace garbevo
         /// </summary>
         /// <param name="bytes">The bytes.</param>
         /// <param name="length">The length.</param>
-        /// <param name="lengthScalar">The length scalar.</param>
-        private void ProcessPacket(byte[] bytes, int length, int lengthScalar)
+        /// <param name="prefixSize">The size of the length prefix.</param>
+        private void ProcessPacket(byte[] bytes, int length, int prefixSize)
         {
             switch (this.pairingState)
             {
@@ -1153,7 +1153,7 @@ namespace garbevo
                     this.RaiseConnected();
                     // Each stage's reply moves the handshake forward. Any failure sets the state
                     // to Disconnected, so the next frame lands in the retry branch.
-                    if (this.HandleIdentifyResponse(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    if (this.HandleIdentifyResponse(DecodeMessage(bytes, length, prefixSize)) == PairResult.Success)
                     {
                         this.SendVerifyStep1(seed);
                     }
@@ -1167,7 +1167,7 @@ namespace garbevo
                     break;
 
                 case PairingState.VerifyStep1:
-                    if (this.HandleVerifyStep1(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    if (this.HandleVerifyStep1(DecodeMessage(bytes, length, prefixSize)) == PairResult.Success)
                     {
                         this.SendVerifyStep2(seed);
                     }
@@ -1181,7 +1181,7 @@ namespace garbevo
                     break;
 
                 case PairingState.VerifyStep2:
-                    if (this.HandleVerifyStep2(DecodeMessage(bytes, length, lengthScalar)) == PairResult.Success)
+                    if (this.HandleVerifyStep2(DecodeMessage(bytes, length, prefixSize)) == PairResult.Success)
                     {
                         ErrorLog.Notice("MediaRemoteClient: '{0}' Successfully verified pairing keys", nodeName);
                         
@@ -1205,7 +1205,7 @@ namespace garbevo
                     {
                         // Only protobuf decode errors are handled here. Any other exception
                         // reaches the receive handler and resets the connection.
-                        this.HandleUpdate(DecodeMessage(bytes, length, lengthScalar));
+                        this.HandleUpdate(DecodeMessage(bytes, length, prefixSize));
                     }
                     catch (ProtobufTagException exception)
                     {
@@ -1248,7 +1248,7 @@ namespace garbevo
         /// <summary>
         /// Retrieves the protobuf message from the array (handling encryption as required)
         /// </summary>
-		public DeviceMessage DecodeMessage(byte[] bytes, int length, int lengthScalar)
+		public DeviceMessage DecodeMessage(byte[] bytes, int length, int prefixSize)
         {
 			if (bytes.Length > 0)
 			{
@@ -1267,9 +1267,9 @@ namespace garbevo
 
                 // The encrypted body follows the length prefix. Only those bytes are passed to the
                 // cipher.
-                byte[] data = new byte[length - lengthScalar];
+                byte[] data = new byte[length - prefixSize];
 
-                Array.Copy(bytes, lengthScalar, data, 0, length - lengthScalar);
+                Array.Copy(bytes, prefixSize, data, 0, length - prefixSize);
 
                 // This mirrors the 1024-byte limit in SplitMessages. Larger frames return null and
                 // are ignored by HandleUpdate.
@@ -1311,16 +1311,16 @@ namespace garbevo
 
                     bytesToSend = message.ComputeSize();
 
-                    int serverblocksize = VarintCodec.SizeOfLength(bytesToSend);
+                    int prefixSize = VarintCodec.SizeOfLength(bytesToSend);
 
                     if (this.encrypted == false)
                     {
                         // Unencrypted frame: a length prefix sized from the body, then the body
                         // itself, written into the shared send buffer.
-                        FrameWriter alphaWriter = new FrameWriter(this.sendBuffer, 0, serverblocksize + bytesToSend);
-                        alphaWriter.Write(message);
+                        FrameWriter plainWriter = new FrameWriter(this.sendBuffer, 0, prefixSize + bytesToSend);
+                        plainWriter.Write(message);
 
-                        this.client.SendData(this.sendBuffer, serverblocksize + bytesToSend);
+                        this.client.SendData(this.sendBuffer, prefixSize + bytesToSend);
                     }
                     else
                     {
@@ -1336,12 +1336,12 @@ namespace garbevo
 
                         byte[] payload = this.EncryptPayload(plainbytes);
 
-                        int encblocksize = VarintCodec.SizeOfLength(payload.Length);
+                        int encryptedPrefixSize = VarintCodec.SizeOfLength(payload.Length);
 
-                        FrameWriter encryptedWriter = new FrameWriter(this.sendBuffer, 0, encblocksize + payload.Length);
+                        FrameWriter encryptedWriter = new FrameWriter(this.sendBuffer, 0, encryptedPrefixSize + payload.Length);
                         encryptedWriter.Write(payload);
 
-                        this.client.SendData(this.sendBuffer, encblocksize + payload.Length);
+                        this.client.SendData(this.sendBuffer, encryptedPrefixSize + payload.Length);
 
                         // The increment comes after the send so the next frame uses the next
                         // nonce. Unencrypted frames never change it.
@@ -1410,7 +1410,7 @@ namespace garbevo
             // after a reconnect.
             this.encrypted = false;
 
-            DeviceMessage identifyRequest = this.CreateRegisterRequest("Zenvatix");
+            DeviceMessage identifyRequest = this.CreateDeviceInfoMessage("Zenvatix");
             // The state is set before sending so the reply is routed to the identify handler.
             this.pairingState = PairingState.Identifying;
             this.SendMessage(identifyRequest);
@@ -1483,7 +1483,7 @@ namespace garbevo
 
             // The verify exchange is sent as an unencrypted frame. Encryption starts only after
             // step 2 succeeds.
-            DeviceMessage sendVerifyStep1 = this.CreateEncryptedMessage(SegmentCodec.SerializeRecords(p), 3, true, true);
+            DeviceMessage sendVerifyStep1 = this.CreatePairingMessage(SegmentCodec.SerializeRecords(p), 3, true, true);
 			
             // The state is set before sending so the reply is routed to HandleVerifyStep1.
             this.pairingState = PairingState.VerifyStep1;
@@ -1531,23 +1531,23 @@ namespace garbevo
                     p = SegmentCodec.ParseRecords(decrypted);
 
                     TaggedRecord identifierRecord = p.Find(c => c.TypeCode == 1);
-                    string clientName = Encoding.UTF8.GetString(identifierRecord.Data, 0, identifierRecord.Data.Length);
+                    string atvIdentifier = Encoding.UTF8.GetString(identifierRecord.Data, 0, identifierRecord.Data.Length);
 
-                    // The identifier inside the decrypted block must equal the configured device
-                    // name, or verification fails.
-                    if (clientName != this.deviceName)
+                    // The identifier inside the decrypted block must equal the configured Apple TV
+                    // pairing identifier, or verification fails.
+                    if (atvIdentifier != this.atvPairingId)
                     {
                         return PairResult.Failure;
                     }
 
-                    byte[] ATVsignature = p.Find(d => d.TypeCode == 10).Data;
+                    byte[] atvSignature = p.Find(d => d.TypeCode == 10).Data;
 
                     // The signed data is the peer's key, then the identifier, then our public key.
                     // The order must match what the peer signed.
-                    byte[] ourSignature = ByteArrays.Concat(this.remotePublicKey, ByteArrays.Concat(identifierRecord.Data, this.publicKey));
+                    byte[] signedData = ByteArrays.Concat(this.remotePublicKey, ByteArrays.Concat(identifierRecord.Data, this.publicKey));
 
-                    // The signature is checked against the stored device password bytes.
-                    bool verified = Ed25519Verifier.Verify(ATVsignature, ourSignature, this.devicePassword);
+                    // The signature is checked against the stored Apple TV public key.
+                    bool verified = Ed25519Verifier.Verify(atvSignature, signedData, this.atvPublicKey);
 
                     if (verified)
                     {
@@ -1568,15 +1568,15 @@ namespace garbevo
         /// </summary>
 		private PairResult SendVerifyStep2(byte[] seedBytes)
         {
-            byte[] clientname = Encoding.UTF8.GetBytes(this.user);
+            byte[] identifier = Encoding.UTF8.GetBytes(this.pairingId);
 
             // The data we sign is in the reverse order from what we check: our key, then the user
             // name, then the peer's key.
-            var firstBrackets = ByteArrays.Concat(this.publicKey, ByteArrays.Concat(clientname, this.remotePublicKey));
+            var signedData = ByteArrays.Concat(this.publicKey, ByteArrays.Concat(identifier, this.remotePublicKey));
 
-            var encryptedltvs = Ed25519Verifier.ExpandPrivateKey(seedBytes);
+            var expandedPrivateKey = Ed25519Verifier.ExpandPrivateKey(seedBytes);
 
-            byte[] sha512attempt = Ed25519Verifier.Sign(firstBrackets, encryptedltvs);
+            byte[] signature = Ed25519Verifier.Sign(signedData, expandedPrivateKey);
 
             List<TaggedRecord> ltvs = new List<TaggedRecord>();
 
@@ -1584,16 +1584,16 @@ namespace garbevo
             ltvs.Add(new TaggedRecord
                      {
                          TypeCode = 1,
-                         Length = clientname.Length,
-                         Data = clientname
+                         Length = identifier.Length,
+                         Data = identifier
                      });
 
             // add the signature block
             ltvs.Add(new TaggedRecord
                      {
                          TypeCode = 10,
-                         Length = sha512attempt.Length,
-                         Data = sha512attempt
+                         Length = signature.Length,
+                         Data = signature
                      });
 
             byte[] sigData = SegmentCodec.SerializeRecords(ltvs);
@@ -1601,7 +1601,7 @@ namespace garbevo
             var nonce4 = new byte[] { 0, 0, 0, 0 };
 
             // Step 3 uses the same verify key with a different label in the nonce.
-            byte[] base3tlvencrypted = AeadCipher.Seal(this.verifyKey, null, sigData, ByteArrays.Concat(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
+            byte[] encryptedData = AeadCipher.Seal(this.verifyKey, null, sigData, ByteArrays.Concat(nonce4, Encoding.UTF8.GetBytes("PV-Msg03")));
 
             List<TaggedRecord> tlvs = new List<TaggedRecord>();
 
@@ -1617,15 +1617,15 @@ namespace garbevo
             tlvs.Add(new TaggedRecord
                      {
                          TypeCode = 5,
-                         Length = base3tlvencrypted.Length,
-                         Data = base3tlvencrypted
+                         Length = encryptedData.Length,
+                         Data = encryptedData
                      });
 
             byte[] tlvpayload = SegmentCodec.SerializeRecords(tlvs);
 
             // The state is set before the reply arrives, and the encrypted flag is still false
             // here, so this frame goes out unencrypted.
-            DeviceMessage sendVerifyStep2 = CreateEncryptedMessage(tlvpayload, 3, true, false);
+            DeviceMessage sendVerifyStep2 = CreatePairingMessage(tlvpayload, 3, true, false);
 
             this.pairingState = PairingState.VerifyStep2;
 
@@ -1645,28 +1645,28 @@ namespace garbevo
                 {
                     List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
 
-                    var tlvCheckTest = p.Find(x => x.TypeCode == 7);
+                    var errorRecord = p.Find(x => x.TypeCode == 7);
 
                     // Record type 7 signals an error from the peer. Its first byte is returned as
                     // the result. The caller treats anything other than Success (0) as failure.
-                    if (tlvCheckTest != null)
+                    if (errorRecord != null)
                     {
                         // problem has occurred!
-                        return (PairResult) tlvCheckTest.Data[0];
+                        return (PairResult) errorRecord.Data[0];
                     }
 
-                    byte[] saltarray;
+                    byte[] info;
 
                 	KeyDerivation derivation = new KeyDerivation();
-                    byte[] writeSalt = Encoding.UTF8.GetBytes("MediaRemote-Salt");
-                    saltarray = Encoding.UTF8.GetBytes("MediaRemote-Read-Encryption-Key");
+                    byte[] salt = Encoding.UTF8.GetBytes("MediaRemote-Salt");
+                    info = Encoding.UTF8.GetBytes("MediaRemote-Read-Encryption-Key");
 
                     // Both keys share one salt and differ only in the info label. readKey decrypts
                     // incoming frames and writeKey encrypts outgoing ones.
-                    this.readKey = derivation.DeriveKey(writeSalt, this.sharedSecret, saltarray, 32);
+                    this.readKey = derivation.DeriveKey(salt, this.sharedSecret, info, 32);
 
-                    saltarray = Encoding.UTF8.GetBytes("MediaRemote-Write-Encryption-Key");
-                    this.writeKey = derivation.DeriveKey(writeSalt, this.sharedSecret, saltarray, 32);
+                    info = Encoding.UTF8.GetBytes("MediaRemote-Write-Encryption-Key");
+                    this.writeKey = derivation.DeriveKey(salt, this.sharedSecret, info, 32);
 
                     // The encrypted flag is set only after both keys exist, so every send from
                     // here on is encrypted.
@@ -1685,39 +1685,39 @@ namespace garbevo
         }
 
         /// <summary>
-        /// After successful verification, sends the initial settings, feature flags and pointer configuration.
+        /// After successful verification, sends the connection state, the feature flags and the virtual touch device.
         /// </summary>
 		public void SendInitialState()
         {
-            var motionSessionStart = this.CreateSettingsRequest();
-            this.SendMessage(motionSessionStart);
+            var connectionState = this.CreateConnectionStateMessage();
+            this.SendMessage(connectionState);
 
-            var scenario1 = CreateFeatureFlagsMessage(this.featureFlag1, this.featureFlag2, this.featureFlag3, this.featureFlag4);
-            this.SendMessage(scenario1);
+            var clientUpdatesConfig = CreateFeatureFlagsMessage(this.artworkUpdates, this.nowPlayingUpdates, this.volumeUpdates, this.keyboardUpdates);
+            this.SendMessage(clientUpdatesConfig);
 
-            // The pointer is registered with both dimensions set to 32767.
-            var scenario2 = this.CreatePointerMessage(true, false, 32767, 32767);
-            this.SendMessage(scenario2);
+            // The virtual touch device is registered with both dimensions set to 32767.
+            var registerHidDevice = this.CreateRegisterHidDeviceMessage(true, false, 32767, 32767);
+            this.SendMessage(registerHidDevice);
         }
 
         /// <summary>
         /// Updates the event subscription stream 
         /// </summary>
-        public void SendFeatureFlags(bool flag1, bool flag2, bool flag3, bool flag4)
+        public void SendFeatureFlags(bool artworkUpdates, bool nowPlayingUpdates, bool volumeUpdates, bool keyboardUpdates)
         {
-            this.featureFlag1 = flag1;
-            this.featureFlag2 = flag2;
-            this.featureFlag3 = flag3;
-            this.featureFlag4 = flag4;
+            this.artworkUpdates = artworkUpdates;
+            this.nowPlayingUpdates = nowPlayingUpdates;
+            this.volumeUpdates = volumeUpdates;
+            this.keyboardUpdates = keyboardUpdates;
             // The stored flags are updated before sending, so SendInitialState resends them after
             // a reconnect.
-            this.SendMessage(this.CreateFeatureFlagsMessage(flag1, flag2, flag3, flag4));
+            this.SendMessage(this.CreateFeatureFlagsMessage(artworkUpdates, nowPlayingUpdates, volumeUpdates, keyboardUpdates));
         }
 
         /// <summary>
-        /// Updates the volume (if possible)
+        /// Seeks to a playback position in seconds (if possible)
         /// </summary>
-		public void SendVolumeChange(double level)
+		public void SendSeek(double position)
         {
             if (this.pairingState == PairingState.Connected)
             {
@@ -1725,22 +1725,22 @@ namespace garbevo
 				{
                     if (this.isActive == true)
                     {
-						// Setting the volume locally also marks playback as paused and stops the
+						// Seeking sets the elapsed time locally, marks playback as paused and stops the
 						// position timer before observers are notified.
 						this.SetPlaybackState(PlaybackUpdate.PlaybackState.Paused);
-						this.PausePolling();
-                        this.SetVolume(level);
+						this.StopPositionTimer();
+                        this.SetElapsedTime(position);
                         this.RaiseReady();
-                        this.SendMessage(this.CreateVolumeMessage(level));
+                        this.SendMessage(this.CreateSeekMessage(position));
 					}
 				}
 			}
 		}
 
         /// <summary>
-        /// Sends the keyboard session request to the AppleTV
+        /// Sends the playback queue request to the AppleTV
         /// </summary>
-		public void SendKeyboardState()
+		public void SendPlaybackQueueRequest()
         {
             if (this.pairingState == PairingState.Connected)
             {
@@ -1748,7 +1748,7 @@ namespace garbevo
 				{
                     if (this.isActive == true)
                     {
-                        this.SendMessage(this.CreateKeyboardSession());
+                        this.SendMessage(this.CreatePlaybackQueueRequest());
                     }
 				}
 			}
@@ -1772,9 +1772,9 @@ namespace garbevo
 		}
 
         /// <summary>
-        /// Permits sending extra HID data
+        /// Presses or releases a key by HID usage page and usage
         /// </summary>
-		public void SendTouchEvent(byte page, byte usage, bool pressed)
+		public void SendHidEvent(byte page, byte usage, bool pressed)
         {
             if (this.pairingState == PairingState.Connected)
             {
@@ -1782,7 +1782,7 @@ namespace garbevo
 				{
                     if (this.isActive == true)
                     {
-                        this.SendMessage(this.CreateTouchMessage(page, usage, pressed));
+                        this.SendMessage(this.CreateHidMessage(page, usage, pressed));
                     }
 				}
 			}
@@ -1936,7 +1936,7 @@ namespace garbevo
                             // Ended.
                             this.touchPollTimer.Stop();
 
-                            // pollTicks is cleared before the tap test, so the test at line 1808
+                            // pollTicks is cleared before the tap test, so the tap test below
                             // (pollTicks < 40) always passes here.
                             this.pollTicks = 0;
                         
@@ -2114,7 +2114,7 @@ namespace garbevo
                 // paused, stopped
                 if (positionTimerRunning)
                 {
-                    this.PausePolling();
+                    this.StopPositionTimer();
                 }
 			}
         }
@@ -2132,43 +2132,43 @@ namespace garbevo
 
             if (message.Payload is PlaybackUpdate)
             {
-                PlaybackUpdate mediaCommandMsg = message.Payload as PlaybackUpdate;
+                PlaybackUpdate setState = message.Payload as PlaybackUpdate;
 
                 // Unknown does not overwrite the stored playback state.
-                if (mediaCommandMsg.GetPlaybackState() != PlaybackUpdate.PlaybackState.Unknown)
+                if (setState.GetPlaybackState() != PlaybackUpdate.PlaybackState.Unknown)
                 {
-                    this.SetPlaybackState(mediaCommandMsg.GetPlaybackState());
+                    this.SetPlaybackState(setState.GetPlaybackState());
                     this.UpdatePositionTimer();
                     this.RaiseReady();
                 }
 
-                if (mediaCommandMsg.GetSupportedCommands() != null && mediaCommandMsg.GetSupportedCommands().GetCommands() != null)
+                if (setState.GetSupportedCommands() != null && setState.GetSupportedCommands().GetCommands() != null)
                 {
                     // The supported-key list is replaced in full, never merged. Keys with no
                     // enabled flag count as supported.
-                    this.supportedKeys = new List<ControlMessage.KeyCode>();
-                    foreach (ControlMessage key in mediaCommandMsg.GetSupportedCommands().GetCommands())
+                    this.supportedCommands = new List<ControlMessage.KeyCode>();
+                    foreach (ControlMessage key in setState.GetSupportedCommands().GetCommands())
                     {
                         if (!key.Enabled.HasValue || key.Enabled.Value)
                         {
-                            this.supportedKeys.Add(key.Command);
+                            this.supportedCommands.Add(key.Command);
                         }
                     }
 
                     this.RaiseVerified();
                 }
 
-                if (mediaCommandMsg.GetNowPlayingInfo() != null)
+                if (setState.GetNowPlayingInfo() != null)
                 {
-                    this.SetTitle(mediaCommandMsg.GetTitle());
-                    this.SetArtist(mediaCommandMsg.GetArtist());
-                    this.SetAlbum(mediaCommandMsg.GetAlbum());
+                    this.SetTitle(setState.GetTitle());
+                    this.SetArtist(setState.GetArtist());
+                    this.SetAlbum(setState.GetAlbum());
 
-                    this.SetTimestamp(mediaCommandMsg.GetTimestamp());
-                    this.SetPlayerId(mediaCommandMsg.GetDisplayId());
-                    this.SetVolumeMax(mediaCommandMsg.GetDuration().HasValue ? (double)mediaCommandMsg.GetDuration().Value : 0d);
-                    this.SetVolume(mediaCommandMsg.GetElapsedTime().HasValue ? (double)mediaCommandMsg.GetElapsedTime().Value : 0d);
-                    this.SetKeyboardStatus(mediaCommandMsg.GetMediaType());
+                    this.SetTimestamp(setState.GetTimestamp());
+                    this.SetPlayerId(setState.GetDisplayId());
+                    this.SetDuration(setState.GetDuration().HasValue ? (double)setState.GetDuration().Value : 0d);
+                    this.SetElapsedTime(setState.GetElapsedTime().HasValue ? (double)setState.GetElapsedTime().Value : 0d);
+                    this.SetMediaType(setState.GetMediaType());
 
                     this.UpdatePositionTimer();
                     this.RaiseReady();
@@ -2176,11 +2176,11 @@ namespace garbevo
             }
             else if (message.Payload is ButtonMessage)
             {
-                ButtonMessage playbackQueueMessage = message.Payload as ButtonMessage;
+                ButtonMessage contentItemUpdate = message.Payload as ButtonMessage;
 
-                if (playbackQueueMessage.GetContentItem() != null && playbackQueueMessage.GetContentItem().GetMetadata() != null)
+                if (contentItemUpdate.GetContentItem() != null && contentItemUpdate.GetContentItem().GetMetadata() != null)
                 {
-                    NowPlayingInfo metadata = playbackQueueMessage.GetContentItem().GetMetadata();
+                    NowPlayingInfo metadata = contentItemUpdate.GetContentItem().GetMetadata();
 
                     this.SetTitle(metadata.GetTitle());
                     this.SetArtist(metadata.GetArtist());
@@ -2198,10 +2198,10 @@ namespace garbevo
                     this.SetTimestamp(0);
                     this.SetPlayerId(metadata.GetContentId());
 
-                    // Missing values become 0, and a missing keyboard status becomes status 0.
-                    this.SetVolumeMax(metadata.GetDuration().HasValue ? (double)metadata.GetDuration().Value : 0d);
-                    this.SetVolume(metadata.GetElapsedTime().HasValue ? (double)metadata.GetElapsedTime().Value : 0d);
-                    this.SetKeyboardStatus((NowPlayingInfo.KeyboardStatus) (metadata.GetMediaType().HasValue ? (int)metadata.GetMediaType().Value : 0));
+                    // Missing values become 0, and a missing media type becomes 0.
+                    this.SetDuration(metadata.GetDuration().HasValue ? (double)metadata.GetDuration().Value : 0d);
+                    this.SetElapsedTime(metadata.GetElapsedTime().HasValue ? (double)metadata.GetElapsedTime().Value : 0d);
+                    this.SetMediaType((NowPlayingInfo.KeyboardStatus) (metadata.GetMediaType().HasValue ? (int)metadata.GetMediaType().Value : 0));
 
                     bool isPlaying = false;
 
@@ -2225,20 +2225,20 @@ namespace garbevo
             }
             else if (message.Payload is VolumeMessage)
             {
-                VolumeMessage volumeMessage = message.Payload as VolumeMessage;
+                VolumeMessage setPlayer = message.Payload as VolumeMessage;
 
-                if (volumeMessage.GetPlayerPath() != null && volumeMessage.GetPlayerPath().Client != null)
+                if (setPlayer.GetPlayerPath() != null && setPlayer.GetPlayerPath().Client != null)
                 {
-                    this.SetBundleId(volumeMessage.GetPlayerPath().Client.GetBundleId());
+                    this.SetBundleId(setPlayer.GetPlayerPath().Client.GetBundleId());
 
                     this.RaiseReady();
                 }
             }
             else if (message.Payload is AppLaunchUpdate)
             {
-                AppLaunchUpdate appLaunchUpdate = message.Payload as AppLaunchUpdate;
+                AppLaunchUpdate removePlayer = message.Payload as AppLaunchUpdate;
 
-                if (appLaunchUpdate.GetPlayerPath() != null && appLaunchUpdate.GetPlayerPath().Client != null)
+                if (removePlayer.GetPlayerPath() != null && removePlayer.GetPlayerPath().Client != null)
                 {
                     // Launching an app clears the metadata and marks playback as stopped.
                     this.SetTitle(string.Empty);
@@ -2247,18 +2247,18 @@ namespace garbevo
 
                     this.SetPlaybackState(PlaybackUpdate.PlaybackState.Stopped);
 
-                    this.SetBundleId(appLaunchUpdate.GetPlayerPath().Client.GetBundleId());
+                    this.SetBundleId(removePlayer.GetPlayerPath().Client.GetBundleId());
 
                     this.RaiseReady();
                 }
             }
             else if (message.Payload is ArtworkMessage)
             {
-                ArtworkMessage artworkMessage = message.Payload as ArtworkMessage;
+                ArtworkMessage updateClient = message.Payload as ArtworkMessage;
 
-                if (artworkMessage.GetClient() != null)
+                if (updateClient.GetClient() != null)
                 {
-                    this.SetBundleId(artworkMessage.GetClient().GetBundleId());
+                    this.SetBundleId(updateClient.GetClient().GetBundleId());
 
                     this.RaiseReady();
                 }
@@ -2270,20 +2270,20 @@ namespace garbevo
 
                 switch (keyboardUpdate.GetState())
                 {
-                    // Codes 2, 4 and 7 set muted to true and codes 5 sets it to false. Any other
-                    // code clears both the flag and the text.
+                    // Codes 2, 4 and 7 mark the keyboard active and code 5 marks it inactive. Any other
+                    // code marks it inactive and clears the text.
                     case 2:
                     case 4:
                     case 7:
 
-                        this.SetMuted(true);
+                        this.SetKeyboardActive(true);
                         this.SetKeyboardText(keyboardUpdate.GetText());
 
                         break;
 
                     case 5:
 
-                        this.SetMuted(false);
+                        this.SetKeyboardActive(false);
                         this.SetKeyboardText(keyboardUpdate.GetText());
 
                         break;
@@ -2292,7 +2292,7 @@ namespace garbevo
 
                         ErrorLog.Notice("MediaRemote: Unhandled Keyboard Update State '{0}'", keyboardUpdate.GetState());
 
-                        this.SetMuted(false);
+                        this.SetKeyboardActive(false);
                         this.SetKeyboardText(string.Empty);
                         
                         break;
@@ -2306,13 +2306,13 @@ namespace garbevo
             }
             else if (message.Payload is DimensionsMessage)
             {
-                DimensionsMessage touches = message.Payload as DimensionsMessage;
+                DimensionsMessage hidDeviceResult = message.Payload as DimensionsMessage;
 
                 // A width of 0 means Height holds the touch device id. Any other width sets the id
                 // to 0, which disables touch input.
-                if (touches.Width == 0)
+                if (hidDeviceResult.Width == 0)
                 {
-                    this.touchDeviceId = (ushort) touches.Height;
+                    this.touchDeviceId = (ushort) hidDeviceResult.Height;
                 }
                 else
                 {
@@ -2324,7 +2324,7 @@ namespace garbevo
         /// <summary>
         /// Creates the identification request sent at the start of the verification.
         /// </summary>
-        public DeviceMessage CreateRegisterRequest(string label)
+        public DeviceMessage CreateDeviceInfoMessage(string label)
         {
             DeviceMessage identifierMsg = new DeviceMessage();
 
@@ -2335,7 +2335,7 @@ namespace garbevo
 
             identifierMsg.Payload = new DeviceInfoMessage
             {
-                Identifier = this.user, // username
+                Identifier = this.pairingId, // the controller's pairing identifier
                 Label = label,
                 ServiceType = "Zenvatix",
                 Path = "14G60",
@@ -2353,22 +2353,22 @@ namespace garbevo
         /// <summary>
         /// Creates a pairing verification message for the AppleTV
         /// </summary>
-        public DeviceMessage CreateEncryptedMessage(byte[] pairingData, int? state, bool? flag1, bool? flag2)
+        public DeviceMessage CreatePairingMessage(byte[] pairingData, int? state, bool? usingSystemPairing, bool? retrying)
         {
-            DeviceMessage sendPairVerifyMsg = new DeviceMessage();
+            DeviceMessage message = new DeviceMessage();
             
-            sendPairVerifyMsg.Kind = DeviceMessage.MessageKind.CRYPTO_PAIRING;
+            message.Kind = DeviceMessage.MessageKind.CRYPTO_PAIRING;
             
-            sendPairVerifyMsg.Payload = new CryptoPairingMessage
+            message.Payload = new CryptoPairingMessage
             {
                 Status = 0,
                 State = state,
-                IsUsingSystemPairing = flag1,
-                IsRetrying = flag2,
+                IsUsingSystemPairing = usingSystemPairing,
+                IsRetrying = retrying,
                 PairingData = pairingData
             };
 
-            return sendPairVerifyMsg;
+            return message;
         }
 
         /// <summary>
@@ -2400,23 +2400,23 @@ namespace garbevo
         /// <summary>
         /// Pushes down/releases an HID key event
         /// </summary>
-        public DeviceMessage CreateTouchMessage(byte page, byte usage, bool pressed)
+        public DeviceMessage CreateHidMessage(byte page, byte usage, bool pressed)
         {
-            DeviceMessage sendHidEventMsg = new DeviceMessage();
+            DeviceMessage message = new DeviceMessage();
             
-            sendHidEventMsg.Kind = DeviceMessage.MessageKind.SEND_HID_EVENT;
+            message.Kind = DeviceMessage.MessageKind.SEND_HID_EVENT;
             
-            sendHidEventMsg.Payload = new HidEvent(page, usage, pressed);
+            message.Payload = new HidEvent(page, usage, pressed);
 
-            return sendHidEventMsg;
+            return message;
         }
 
         /// <summary>
-        /// Creates the settings request sent after verification
+        /// Creates the set-connection-state message sent after verification
         /// </summary>
-        public DeviceMessage CreateSettingsRequest()
+        public DeviceMessage CreateConnectionStateMessage()
         {
-            DeviceMessage motionSessionMessage = new DeviceMessage
+            DeviceMessage message = new DeviceMessage
             {
                 Kind = DeviceMessage.MessageKind.TOUCH_START,
                 Payload = new StatefulProcessor
@@ -2425,66 +2425,66 @@ namespace garbevo
                 }
             };
 
-            return motionSessionMessage;
+            return message;
         }
 
         /// <summary>
-        /// Executes a volume set
+        /// Creates a seek to a playback position in seconds
         /// </summary>
-		public DeviceMessage CreateVolumeMessage(double level)
+		public DeviceMessage CreateSeekMessage(double position)
         {
             var result = new DeviceMessage();
             result.Kind = DeviceMessage.MessageKind.SEND_COMMAND;
 
-            var inlinemagic = new KeyMessage(ControlMessage.KeyCode.SetVolume);
-            var thing = new VolumeMessage2
+            var command = new KeyMessage(ControlMessage.KeyCode.SetVolume);
+            var options = new VolumeMessage2
             {
-                PlaybackPosition = level,
+                PlaybackPosition = position,
             };
-            inlinemagic.SetOptions(thing);
+            command.SetOptions(options);
 
-            result.Payload = inlinemagic;
+            result.Payload = command;
 
             return result;
         }
 
         /// <summary>
-        /// Creates the keyboard session request
+        /// Creates the playback queue request
         /// </summary>
-        public DeviceMessage CreateKeyboardSession()
+        public DeviceMessage CreatePlaybackQueueRequest()
         {
-            DeviceMessage clientUpdatesConfigMsg = new DeviceMessage();
+            DeviceMessage message = new DeviceMessage();
             
-            clientUpdatesConfigMsg.Kind = DeviceMessage.MessageKind.CLIENT_UPDATES_CONFIG;
+            message.Kind = DeviceMessage.MessageKind.CLIENT_UPDATES_CONFIG;
             
-            clientUpdatesConfigMsg.Payload = new KeyboardSession
+            message.Payload = new KeyboardSession
             {
                 Location = 0,
                 Length = 1,
                 RequestId = Guid.NewGuid().ToString()
             };
 
-            return clientUpdatesConfigMsg;
+            return message;
         }
 
         /// <summary>
         /// Sets the event subscription stream
         /// </summary>
-        public DeviceMessage CreateFeatureFlagsMessage(bool flag1, bool flag2, bool flag3, bool flag4)
+        public DeviceMessage CreateFeatureFlagsMessage(bool artworkUpdates, bool nowPlayingUpdates, bool volumeUpdates, bool keyboardUpdates)
         {
-            DeviceMessage setConnectionStateMessage = new DeviceMessage();
+            DeviceMessage message = new DeviceMessage();
 
-            setConnectionStateMessage.Kind = DeviceMessage.MessageKind.SET_CONNECTION_STATE;
+            message.Kind = DeviceMessage.MessageKind.SET_CONNECTION_STATE;
 
-            setConnectionStateMessage.Payload = new FeatureFlagsMessage
+            message.Payload = new FeatureFlagsMessage
             {
-                ArtworkUpdates = flag1,
-                NowPlayingUpdates = flag2,
-                VolumeUpdates = flag3,
-                KeyboardUpdates = flag4
+                ArtworkUpdates = artworkUpdates,
+                NowPlayingUpdates = nowPlayingUpdates,
+                VolumeUpdates = volumeUpdates,
+                KeyboardUpdates = keyboardUpdates
             };
 
-            return setConnectionStateMessage;
+            return message;
         }
 
         /// <summary>
@@ -2492,12 +2492,12 @@ namespace garbevo
         /// </summary>
         public DeviceMessage CreateNoOpMessage()
         {
-            DeviceMessage getStateMessage = new DeviceMessage
+            DeviceMessage message = new DeviceMessage
             {
                 Kind = DeviceMessage.MessageKind.GET_KEYBOARD_SESSION
             };
 
-            return getStateMessage;
+            return message;
         }
 
         /// <summary>
@@ -2505,24 +2505,24 @@ namespace garbevo
         /// </summary>
 		public DeviceMessage CreateTextInputMessage(string text, int mode)
         {
-            DeviceMessage playerPath = new DeviceMessage();
-            playerPath.Kind = DeviceMessage.MessageKind.PLAYER_PATH;
+            DeviceMessage message = new DeviceMessage();
+            message.Kind = DeviceMessage.MessageKind.PLAYER_PATH;
 
-            playerPath.Payload = new ChannelMessage
+            message.Payload = new ChannelMessage
             {
                 Action = (ChannelMessage.ActionType) mode,
                 Text = text
             };
 
-            return playerPath;
+            return message;
         }
 
         /// <summary>
-        /// Configures the pointer for the Apple TV
+        /// Registers the virtual touch device with the Apple TV
         /// </summary>
-        public DeviceMessage CreatePointerMessage(bool flag1, bool flag2, float width, float height)
+        public DeviceMessage CreateRegisterHidDeviceMessage(bool absolute, bool integratedDisplay, float width, float height)
         {
-            var clientUpdatesConfigMsg = new DeviceMessage
+            var message = new DeviceMessage
             {
                 Kind = DeviceMessage.MessageKind.REGISTER_HID_DEVICE,
                 Identifier = Guid.NewGuid().ToString().ToUpper(),
@@ -2530,15 +2530,15 @@ namespace garbevo
                 {
                     Inner = new EnvelopeMessage
                     {
-                        Absolute = flag1,
-                        IntegratedDisplay = flag2,
+                        Absolute = absolute,
+                        IntegratedDisplay = integratedDisplay,
                         ScreenWidth = width,
                         ScreenHeight = height
                     }
                 }
             };
 
-            return clientUpdatesConfigMsg;
+            return message;
         }
 
         /// <summary>
