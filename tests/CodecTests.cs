@@ -46,8 +46,8 @@ namespace Tests
             Assert.False(pairing.IsUsingSystemPairing);
 
             // A device-info payload with the default empty Path, then a field after it.
-            var info = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.DEVICE_INFO, Payload = new DeviceInfoMessage { Label = "Den" }, UniqueIdentifier = "U-1" });
-            Assert.Equal("Den", Assert.IsType<DeviceInfoMessage>(info.Payload).Label);
+            var info = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.DEVICE_INFO, Payload = new DeviceInfoMessage { Name = "Den" }, UniqueIdentifier = "U-1" });
+            Assert.Equal("Den", Assert.IsType<DeviceInfoMessage>(info.Payload).Name);
             Assert.Equal("U-1", info.UniqueIdentifier);
             var name = RoundTrip(new DeviceMessage { Kind = DeviceMessage.MessageKind.GET_KEYBOARD_SESSION, Payload = new DeviceNameMessage { DeviceName = "Den" } });
             Assert.Equal("Den", Assert.IsType<DeviceNameMessage>(name.Payload).DeviceName);

@@ -195,8 +195,6 @@ namespace garbevo
         device.PublicKey = HexCodec.FromHex(entry.AtvPublicKey);
         device.LicenceKey = entry.LicenceKey;
 
-        var stored = device;
-
         // Names are keyed in lowercase, so "Lounge" and "lounge" are duplicates and the first
         // entry is kept.
         if(devices.ContainsKey(entry.Name.ToLower()))
@@ -207,7 +205,7 @@ namespace garbevo
         }
         else
         {
-          devices.Add(entry.Name.ToLower(), stored);
+          devices.Add(entry.Name.ToLower(), device);
         }
       }
 

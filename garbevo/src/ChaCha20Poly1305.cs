@@ -88,25 +88,25 @@ namespace garbevo
         }
         #endregion Constructor
 
-        static byte[] paddingWithLength = new byte[4];
+        static byte[] zeroHighBytes = new byte[4];
 
         /// <summary>
         /// Pads the input with zeros up to a multiple of 16 bytes.
         /// </summary>
-        /// <param name="a">Input block to pad</param>
-        public static byte[] PadTo16(byte[] a)
+        /// <param name="input">Input block to pad</param>
+        public static byte[] PadTo16(byte[] input)
         {
-            if (a.Length == 0)
+            if (input.Length == 0)
             {
-                return a;
+                return input;
             }
-            if (a.Length % 16 == 0)
+            if (input.Length % 16 == 0)
             {
-                return a;
+                return input;
             }
-            byte[] array = new byte[(a.Length & ~15) + 16];
-            Array.Copy(a, array, a.Length);
-            return array;
+            byte[] padded = new byte[(input.Length & ~15) + 16];
+            Array.Copy(input, padded, input.Length);
+            return padded;
         }
 
         public static byte[] Seal(byte[] key, byte[] aad, byte[] plaintext, byte[] nonce)
@@ -120,35 +120,28 @@ namespace garbevo
             {
                 macData = AeadCipher.PadTo16(aad);
             }
-            byte[] ciphertext = new byte[0];
             uint[] state = ChaCha20.BuildState(key, nonce);
             byte[] polyKey = new byte[32];
             ChaChaCore.GenerateBlock(state, polyKey, 0, 32);
-            ciphertext = ChaCha20.ApplyKeystream(state, plaintext, plaintext.Length);
+            byte[] ciphertext = ChaCha20.ApplyKeystream(state, plaintext, plaintext.Length);
             macData = ByteArrays.Concat(macData, AeadCipher.PadTo16(ciphertext));
-            byte[] aadLength = new byte[8];
-            aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
-            byte[] dataLength = new byte[8];
-            dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
+            byte[] aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.zeroHighBytes);
+            byte[] dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.zeroHighBytes);
 
             macData = ByteArrays.Concat(macData, aadLength);
             macData = ByteArrays.Concat(macData, dataLength);
 
-            byte[] result;
             byte[] tag = Poly1305.ComputeTag(macData, polyKey);
-            result = ByteArrays.Concat(ciphertext, tag);
-            return result;
+            return ByteArrays.Concat(ciphertext, tag);
         }
 
 
         public static byte[] Open(byte[] key, byte[] aad, byte[] data, byte[] nonce)
         {
             byte[] macData = new byte[0];
-            byte[] plaintext = new byte[data.Length - 16];
             byte[] ciphertext = new byte[data.Length - 16];
             byte[] receivedTag = new byte[16];
-            ciphertext = new byte[data.Length - 16];
-            int num = 0;
+            int tagIndex = 0;
             if (aad == null)
             {
                 aad = new byte[0];
@@ -160,27 +153,24 @@ namespace garbevo
             Array.Copy(data, 0, ciphertext, 0, data.Length - 16);
             for (int i = data.Length - 16; i < data.Length; i++)
             {
-                receivedTag[num] = data[i];
-                num++;
+                receivedTag[tagIndex] = data[i];
+                tagIndex++;
             }
             uint[] state = ChaCha20.BuildState(key, nonce);
             byte[] polyKey = new byte[32];
             ChaChaCore.GenerateBlock(state, polyKey, 0, 32);
             macData = ByteArrays.Concat(macData, AeadCipher.PadTo16(ciphertext));
-            byte[] aadLength = new byte[8];
-            aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.paddingWithLength);
-            byte[] dataLength = new byte[8];
-            dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.paddingWithLength);
+            byte[] aadLength = ByteArrays.Concat(BitConverter.GetBytes(aad.Length), AeadCipher.zeroHighBytes);
+            byte[] dataLength = ByteArrays.Concat(BitConverter.GetBytes(ciphertext.Length), AeadCipher.zeroHighBytes);
             macData = ByteArrays.Concat(macData, aadLength);
             macData = ByteArrays.Concat(macData, dataLength);
             byte[] result;
             byte[] tag = Poly1305.ComputeTag(macData, polyKey);
-            var dataBitString = BitConverter.ToString(tag);
-            var macBitString = BitConverter.ToString(receivedTag);
-            if (dataBitString == macBitString)
+            var computedTagText = BitConverter.ToString(tag);
+            var receivedTagText = BitConverter.ToString(receivedTag);
+            if (computedTagText == receivedTagText)
             {
-                plaintext = ChaCha20.ApplyKeystream(state, ciphertext, ciphertext.Length);
-                result = plaintext;
+                result = ChaCha20.ApplyKeystream(state, ciphertext, ciphertext.Length);
             }
             else
             {

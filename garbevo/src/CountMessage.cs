@@ -32,7 +32,7 @@ namespace garbevo
           reader.SkipField();
         }
         else {
-          this.Count = new int?(reader.ReadInt32());
+          this.Count = reader.ReadInt32();
         }
       }
     }
@@ -47,7 +47,7 @@ namespace garbevo
     /// </summary>
     public CountMessage()
     {
-      this.Count = new int?(1);
+      this.Count = 1;
     }
   }
 }

@@ -5,33 +5,33 @@ namespace garbevo
     internal sealed class DeviceInfoMessage : Message
     {
         public string Identifier;
-        public string Label;
-        public string ServiceType;
-        public string Path;
-        public string Scope;
-        public string ServiceName;
-        public int Mode;
-        public int Level;
-        public bool IsEnabled;
-        public bool IsVisible;
-        public string Description;
-        public string Owner;
-        public int? Flags;
-        public int? Status;
-        public int? Revision;
-        public int? Timeout;
-        public string Token;
-        public string Category;
-        public string Hostname;
-        public string Version;
-        public string Signature;
+        public string Name;
+        public string LocalizedModelName;
+        public string SystemBuildVersion;
+        public string ApplicationBundleIdentifier;
+        public string ApplicationBundleVersion;
+        public int ProtocolVersion;
+        public int LastSupportedMessageType;
+        public bool SupportsSystemPairing;
+        public bool AllowsPairing;
+        public string DeviceUid;
+        public string ManagedConfigDeviceId;
+        public int? SupportsAcl;
+        public int? SupportsSharedQueue;
+        public int? SupportsExtendedMotion;
+        public int? SharedQueueVersion;
+        public string SystemMediaApplication;
+        public string SystemPodcastApplication;
+        public string GroupUid;
+        public string SenderDefaultGroupUid;
+        public string AirplayReceivers;
         public DeviceInfoMessage()
         {
             Identifier =
-            Label =
-            Path = Scope = "";
-            Mode = 1;
-            IsEnabled = (IsVisible = true);
+            Name =
+            SystemBuildVersion = ApplicationBundleIdentifier = "";
+            ProtocolVersion = 1;
+            SupportsSystemPairing = (AllowsPairing = true);
         }
         private static readonly int Tag = 20;
 
@@ -44,15 +44,15 @@ namespace garbevo
         {
             var num = 0;
             num += SizeOfString(1, Identifier, false);
-            num += SizeOfString(2, Label, false);
-            num += SizeOfString(3, ServiceType, true);
-            num += SizeOfString(4, Path, true);
-            num += SizeOfString(5, Scope, false);
-            num += SizeOfString(6, ServiceName, true);
-            num += SizeOfInt32(7, Mode, false);
-            num += SizeOfInt32(8, Level, false);
-            num += SizeOfBool(9, IsEnabled, false);
-            num += SizeOfBool(10, IsVisible, false);
+            num += SizeOfString(2, Name, false);
+            num += SizeOfString(3, LocalizedModelName, true);
+            num += SizeOfString(4, SystemBuildVersion, true);
+            num += SizeOfString(5, ApplicationBundleIdentifier, false);
+            num += SizeOfString(6, ApplicationBundleVersion, true);
+            num += SizeOfInt32(7, ProtocolVersion, false);
+            num += SizeOfInt32(8, LastSupportedMessageType, false);
+            num += SizeOfBool(9, SupportsSystemPairing, false);
+            num += SizeOfBool(10, AllowsPairing, false);
             return num;
         }
 
@@ -61,71 +61,70 @@ namespace garbevo
             uint num;
             while ((num = reader.ReadTag() >> 3) > 0u)
             {
-                uint num2 = num;
-                switch (num2)
+                switch (num)
                 {
                     case 1u:
                         Identifier = reader.ReadString();
                         break;
                     case 2u:
-                        Label = reader.ReadString();
+                        Name = reader.ReadString();
                         break;
                     case 3u:
-                        ServiceType = reader.ReadString();
+                        LocalizedModelName = reader.ReadString();
                         break;
                     case 4u:
-                        Path = reader.ReadString();
+                        SystemBuildVersion = reader.ReadString();
                         break;
                     case 5u:
-                        Scope = reader.ReadString();
+                        ApplicationBundleIdentifier = reader.ReadString();
                         break;
                     case 6u:
-                        ServiceName = reader.ReadString();
+                        ApplicationBundleVersion = reader.ReadString();
                         break;
                     case 7u:
-                        Mode = reader.ReadInt32();
+                        ProtocolVersion = reader.ReadInt32();
                         break;
                     case 8u:
-                        Level = reader.ReadInt32();
+                        LastSupportedMessageType = reader.ReadInt32();
                         break;
                     case 9u:
-                        IsEnabled = reader.ReadBool();
+                        SupportsSystemPairing = reader.ReadBool();
                         break;
                     case 10u:
-                        IsVisible = reader.ReadBool();
+                        AllowsPairing = reader.ReadBool();
                         break;
                     case 12u:
-                        Token = reader.ReadString();
+                        SystemMediaApplication = reader.ReadString();
                         break;
                     case 13u:
-                        Flags = reader.ReadInt32();
+                        SupportsAcl = reader.ReadInt32();
                         break;
                     case 14u:
-                        Status = reader.ReadInt32();
+                        SupportsSharedQueue = reader.ReadInt32();
                         break;
                     case 15u:
-                        Revision = reader.ReadInt32();
+                        SupportsExtendedMotion = reader.ReadInt32();
                         break;
                     case 17u:
-                        Timeout = reader.ReadInt32();
+                        SharedQueueVersion = reader.ReadInt32();
                         break;
                     case 19u:
-                        Description = reader.ReadString();
+                        DeviceUid = reader.ReadString();
                         break;
                     case 20u:
-                        Owner = reader.ReadString();
+                        ManagedConfigDeviceId = reader.ReadString();
                         break;
                     case 26u:
-                        Hostname = reader.ReadString();
+                        GroupUid = reader.ReadString();
                         break;
                     case 31u:
-                        Category = reader.ReadString();
+                        SystemPodcastApplication = reader.ReadString();
                         break;
                     case 32u:
-                        Version = reader.ReadString();
+                        SenderDefaultGroupUid = reader.ReadString();
                         break;
                     case 33u:
-                        Signature = reader.ReadString();
+                        AirplayReceivers = reader.ReadString();
                         break;
                     default:
                         reader.SkipField();
@@ -137,15 +136,15 @@ namespace garbevo
         public override void WriteTo(FrameWriter writer)
         {
             this.WriteString(writer, 1, Identifier, false);
-            this.WriteString(writer, 2, Label, false);
-            this.WriteString(writer, 3, ServiceType, true);
-            this.WriteString(writer, 4, Path, true);
-            this.WriteString(writer, 5, Scope, false);
-            this.WriteString(writer, 6, ServiceName, true);
-            this.WriteInt32(writer, 7, Mode, false);
-            this.WriteInt32(writer, 8, Level, false);
-            this.WriteBool(writer, 9, IsEnabled, false);
-            this.WriteBool(writer, 10, IsVisible, false);
+            this.WriteString(writer, 2, Name, false);
+            this.WriteString(writer, 3, LocalizedModelName, true);
+            this.WriteString(writer, 4, SystemBuildVersion, true);
+            this.WriteString(writer, 5, ApplicationBundleIdentifier, false);
+            this.WriteString(writer, 6, ApplicationBundleVersion, true);
+            this.WriteInt32(writer, 7, ProtocolVersion, false);
+            this.WriteInt32(writer, 8, LastSupportedMessageType, false);
+            this.WriteBool(writer, 9, SupportsSystemPairing, false);
+            this.WriteBool(writer, 10, AllowsPairing, false);
         }
     }
 }

@@ -27,10 +27,10 @@ namespace garbevo
 
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfEnum(1, new int?((int)this.Kind), false);
+      num += base.SizeOfEnum(1, (int)this.Kind, false);
       num += base.SizeOfString(2, this.Identifier, true);
       num += base.SizeOfString(3, this.AuthenticationToken, true);
-      num += base.SizeOfInt32(4, new int?(this.ErrorCode), false);
+      num += base.SizeOfInt32(4, this.ErrorCode, false);
       num += base.SizeOfUInt64(5, this.Timestamp, true);
       // Payload must be set. Its own MessageTag is the field number, and it must match a case in
       // MergeFrom to read back, e.g. DimensionsMessage tag 12 and case 12.
@@ -41,10 +41,10 @@ namespace garbevo
     }
 
     public override void WriteTo(FrameWriter writer) {
-      base.WriteEnum(writer, 1, new int?((int)this.Kind), false);
+      base.WriteEnum(writer, 1, (int)this.Kind, false);
       base.WriteString(writer, 2, this.Identifier, true);
       base.WriteString(writer, 3, this.AuthenticationToken, true);
-      base.WriteInt32(writer, 4, new int?(this.ErrorCode), false);
+      base.WriteInt32(writer, 4, this.ErrorCode, false);
       base.WriteUInt64(writer, 5, this.Timestamp, true);
       base.WriteMessage(writer, this.Payload.MessageTag(), this.Payload, true);
       base.WriteString(writer, 85, this.UniqueIdentifier, true);
@@ -72,7 +72,7 @@ namespace garbevo
           break;
         case 5:
           // Stays null when field 5 is absent.
-          this.Timestamp = new ulong?(reader.ReadUInt64());
+          this.Timestamp = reader.ReadUInt64();
           break;
         case 20:
           // Each payload case replaces Payload, so when several appear the last one read is kept.

@@ -19,8 +19,8 @@ namespace garbevo
     /// </summary>
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfInt32(1, new int?(this.Width), false);
-      return num + base.SizeOfInt32(2, new int?(this.Height), false);
+      num += base.SizeOfInt32(1, this.Width, false);
+      return num + base.SizeOfInt32(2, this.Height, false);
     }
 
     public override void MergeFrom(FrameDecoder reader) {
@@ -42,8 +42,8 @@ namespace garbevo
     }
 
     public override void WriteTo(FrameWriter writer) {
-      base.WriteInt32(writer, 1, new int?(this.Width), false);
-      base.WriteInt32(writer, 2, new int?(this.Height), false);
+      base.WriteInt32(writer, 1, this.Width, false);
+      base.WriteInt32(writer, 2, this.Height, false);
     }
   }
 }

@@ -51,20 +51,13 @@ namespace garbevo
                         macText
                     });
                     macAddress = new byte[6];
-                    var num = 0;
-                    var array = new[]
+                    var index = 0;
+                    foreach (var part in macText.Split(':'))
                     {
-                        ':'
-                    };
-                    foreach (var part in macText.Split(array))
-                    {
-                        macAddress[num++] = Convert.ToByte(part, 16);
+                        macAddress[index++] = Convert.ToByte(part, 16);
                     }
 
-                    var strings = new List<string>();
-                    strings.Add("_mediaremotetv._tcp.local");
-
-                    var packet = BuildQuery(strings.ToArray());
+                    var packet = BuildQuery(new[] { "_mediaremotetv._tcp.local" });
                     queryPacket = packet.Encode();
                     Log("MdnsListener: Initialising...");
 
@@ -91,9 +84,9 @@ namespace garbevo
                     }
                 }
             }
-            catch (Exception ex2)
+            catch (Exception ex)
             {
-                throw new ApplicationException(string.Format("Apple MdnsListener: CriticalSection early termination - {0}", ex2.Message));
+                throw new ApplicationException(string.Format("Apple MdnsListener: CriticalSection early termination - {0}", ex.Message));
             }
             finally
             {
@@ -164,22 +157,22 @@ namespace garbevo
                 {
                     var args = new AppleTvEventArgs();
                     args.Address = IPAddress.Parse(udpServer.IPAddressLastMessageReceivedFrom);
-                    var list = packet.GetPointerTargets("_mediaremotetv._tcp.local");
-                    if (list.Count > 0)
+                    var targets = packet.GetPointerTargets("_mediaremotetv._tcp.local");
+                    if (targets.Count > 0)
                     {
-                        var dictionary = packet.GetTextAttributes(list[0]);
-                        var iPAddress = packet.GetAddress(list[0]);
-                        var port = packet.GetPort(list[0]);
-                        if (iPAddress != null)
+                        var attributes = packet.GetTextAttributes(targets[0]);
+                        var address = packet.GetAddress(targets[0]);
+                        var port = packet.GetPort(targets[0]);
+                        if (address != null)
                         {
-                            args.Address = iPAddress;
+                            args.Address = address;
                         }
                         args.Port = port;
-                        if (dictionary != null)
+                        if (attributes != null)
                         {
-                            if (dictionary.ContainsKey("Name"))
+                            if (attributes.ContainsKey("Name"))
                             {
-                                args.Name = dictionary["Name"];
+                                args.Name = attributes["Name"];
                             }
                             else
                             {
@@ -228,16 +221,16 @@ namespace garbevo
         internal static MdnsPacket BuildQuery(string[] services)
         {
             var packet = new MdnsPacket();
-            foreach (var text in services)
+            foreach (var service in services)
             {
-                packet.Questions.Add(new DnsRecord(MdnsPacket.EncodeName(text)));
+                packet.Questions.Add(new DnsRecord(MdnsPacket.EncodeName(service)));
             }
-            var array = new byte[8];
-            array[0] = 0;
-            array[1] = 124;
-            Array.Copy(macAddress, 0, array, 2, 6);
+            var ownerData = new byte[8];
+            ownerData[0] = 0;
+            ownerData[1] = 124;
+            Array.Copy(macAddress, 0, ownerData, 2, 6);
             var opt = new OptRecord(null);
-            opt.Options.Add(new OptOption(4, array));
+            opt.Options.Add(new OptOption(4, ownerData));
             packet.AdditionalRecords.Add(opt);
             return packet;
         }

@@ -81,7 +81,7 @@ namespace garbevo
 		private void WriteQuestion(byte[] buffer, ref ushort offset, DnsRecord question, List<NameOffset> offsets)
 		{
 			WriteName(buffer, ref offset, question.Name, offsets);
-			WriteUInt16(buffer, ref offset, 12);
+			WriteUInt16(buffer, ref offset, (ushort)DnsRecordType.Ptr);
 			WriteUInt16(buffer, ref offset, 32769);
 		}
 
@@ -232,13 +232,13 @@ namespace garbevo
 
 		private byte[] NextLabel(byte[] name)
 		{
-			var array = new byte[name.Length - name[0] - 1];
-			Array.Copy(name, name[0] + 1, array, 0, array.Length);
-			if (array.Length == 1)
+			var rest = new byte[name.Length - name[0] - 1];
+			Array.Copy(name, name[0] + 1, rest, 0, rest.Length);
+			if (rest.Length == 1)
 			{
 				return null;
 			}
-			return array;
+			return rest;
 		}
 
 		/**
@@ -376,10 +376,7 @@ namespace garbevo
 							string text = Encoding.ASCII.GetString(data, offset, textLength);
 							consumed = (ushort)(consumed + textLength + 1);
 							offset = (ushort)(offset + textLength);
-							var parts = text.Split(new char[]
-							{
-								'='
-							});
+							var parts = text.Split('=');
 							if (parts.Length > 1)
 							{
 								((TxtRecord)record).Add(parts[0], parts[1]);
@@ -525,12 +522,12 @@ namespace garbevo
 
 		public IPAddress GetAddress(string service)
 		{
-			var array = EncodeName(service);
+			var encodedService = EncodeName(service);
 			byte[] target = null;
 			foreach (var record in AdditionalRecords)
 			{
 				var srv = record as SrvRecord;
-				if (srv != null && NamesEqual(record.Name, array))
+				if (srv != null && NamesEqual(record.Name, encodedService))
 				{
 					target = srv.Target;
 					break;
@@ -554,11 +551,11 @@ namespace garbevo
 
 		public ushort GetPort(string service)
 		{
-			var array = EncodeName(service);
+			var encodedService = EncodeName(service);
 			foreach (var record in AdditionalRecords)
 			{
 				var srv = record as SrvRecord;
-				if (srv != null && NamesEqual(record.Name, array))
+				if (srv != null && NamesEqual(record.Name, encodedService))
 				{
 					return srv.Port;
 				}
@@ -570,11 +567,11 @@ namespace garbevo
 
 		public Dictionary<string, string> GetTextAttributes(string service)
 		{
-			var array = EncodeName(service);
+			var encodedService = EncodeName(service);
 			foreach (var record in AdditionalRecords)
 			{
 				var txt = record as TxtRecord;
-				if (txt != null && NamesEqual(record.Name, array))
+				if (txt != null && NamesEqual(record.Name, encodedService))
 				{
 					return txt.Attributes;
 				}
@@ -586,30 +583,27 @@ namespace garbevo
 
 		public static byte[] EncodeName(string name)
 		{
-			var array = new byte[name.Length + 2];
-			var num = 0;
-			var parts = name.Split(new char[]
+			var encoded = new byte[name.Length + 2];
+			var position = 0;
+			var parts = name.Split('.');
+			foreach (var label in parts)
 			{
-				'.'
-			});
-			foreach (var text in parts)
-			{
-				array[num++] = (byte)text.Length;
-				Array.Copy(Encoding.ASCII.GetBytes(text), 0, array, num, text.Length);
-				num += text.Length;
+				encoded[position++] = (byte)label.Length;
+				Array.Copy(Encoding.ASCII.GetBytes(label), 0, encoded, position, label.Length);
+				position += label.Length;
 			}
-			array[name.Length + 1] = 0;
-			return array;
+			encoded[name.Length + 1] = 0;
+			return encoded;
 		}
 
 		/** Concatenate two encoded names, dropping the terminator of the first */
 
 		public static byte[] JoinNames(byte[] first, byte[] second)
 		{
-			var array = new byte[first.Length + second.Length - 1];
-			Array.Copy(first, 0, array, 0, first.Length);
-			Array.Copy(second, 0, array, first.Length - 1, second.Length);
-			return array;
+			var joined = new byte[first.Length + second.Length - 1];
+			Array.Copy(first, 0, joined, 0, first.Length);
+			Array.Copy(second, 0, joined, first.Length - 1, second.Length);
+			return joined;
 		}
 
 		/**	Compares two byte arrays of equal length, ignoring the ASCII case bit */
@@ -619,9 +613,9 @@ namespace garbevo
 			{
 				return false;
 			}
-			for (var num = 0; num < first.Length; num++)
+			for (var i = 0; i < first.Length; i++)
 			{
-				if ((first[num] & -33) != (second[num] & -33))
+				if ((first[i] & -33) != (second[i] & -33))
 				{
 					return false;
 				}
@@ -634,14 +628,14 @@ namespace garbevo
 		public static string DecodeName(byte[] name)
 		{
 			var result = "";
-			var num = 0;
-			while (name[num] > 0)
+			var position = 0;
+			while (name[position] > 0)
 			{
-				var array = new byte[name[num]];
-				Array.Copy(name, num + 1, array, 0, name[num]);
-				result += Encoding.ASCII.GetString(array, 0, array.Length);
-				num += name[num] + 1;
-				if (name[num] != 0)
+				var label = new byte[name[position]];
+				Array.Copy(name, position + 1, label, 0, name[position]);
+				result += Encoding.ASCII.GetString(label, 0, label.Length);
+				position += name[position] + 1;
+				if (name[position] != 0)
 				{
 					result += '.';
 				}

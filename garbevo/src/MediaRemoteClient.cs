@@ -62,7 +62,7 @@ namespace garbevo
         private int sendCounter, receiveCounter;
 		private double duration, elapsedTime;
 		
-		private string nodeName, pairingId, remoteIdentifier, remoteDescription, atvPairingId;
+		private string nodeName, pairingId, remoteIdentifier, remoteDeviceUid, atvPairingId;
 
         /// <summary>
         /// A readable description of the current connection status
@@ -379,7 +379,7 @@ namespace garbevo
                 
                 this.port = portNumber;
 
-                var endpoint = new IPEndPoint(this.address, (int)this.port);
+                var endpoint = new IPEndPoint(this.address, this.port);
 
                 // setup the socket
                 this.client = new TCPClient(endpoint, 1250);
@@ -505,12 +505,12 @@ namespace garbevo
                 {
                     this.statusMessage = string.Format("Client connection failed (unknown IP Address) for '{0}'", nodeName);
                     
-                    ErrorLog.Warn("MediaRemoteClient: You cannot reset a connection for '{0}' before the IP address has been discovered.", (object) nodeName);
+                    ErrorLog.Warn("MediaRemoteClient: You cannot reset a connection for '{0}' before the IP address has been discovered.", nodeName);
                 }
             }
             catch (Exception ex)
             {
-                ErrorLog.Error("MediaRemoteClient: '{0}' Error disconnecting for connection reset. Error: {1}", (object) nodeName, ex.Message);
+                ErrorLog.Error("MediaRemoteClient: '{0}' Error disconnecting for connection reset. Error: {1}", nodeName, ex.Message);
             }
         }
 
@@ -584,7 +584,7 @@ namespace garbevo
             catch (Exception ex)
 			{
 				// immediately throw away the existing connection so it can be recreated
-				ErrorLog.Error("MediaRemoteClient: '{0}' Error occurred receiving data. Resetting connection. (Error: {1})", (object) nodeName, ex.Message);
+				ErrorLog.Error("MediaRemoteClient: '{0}' Error occurred receiving data. Resetting connection. (Error: {1})", nodeName, ex.Message);
 				// Any receive error drops the socket and reconnects without clearing the attempt
 				// counter.
 				this.ResetConnection(false);
@@ -624,7 +624,7 @@ namespace garbevo
 						// away, so later reads start at offset 0 while skipping.
 						receivedCount = 0;
 						
-						ErrorLog.Warn("MediaRemoteClient: Oversized message encountered (skipping) ({0}/{1})", (object)packetSize, (object)10000);
+						ErrorLog.Warn("MediaRemoteClient: Oversized message encountered (skipping) ({0}/{1})", packetSize, 10000);
 					}
                     // if we've got a whole message
 					else if (packetSize <= receivedCount - prefixSize)
@@ -1371,9 +1371,9 @@ namespace garbevo
             // The counter is stored little-endian in bytes 4 to 7, and bytes 0 to 3 stay zero. For
             // example, counter 258 gives byte 4 = 0x02 and byte 5 = 0x01.
             nonce[4] = (byte)counter;
-            nonce[5] = (byte)((int)(((uint)counter) >> 8));
-            nonce[6] = (byte)((int)(((uint)counter) >> 16));
-            nonce[7] = (byte)((int)(((uint)counter) >> 24));
+            nonce[5] = (byte)(counter >> 8);
+            nonce[6] = (byte)(counter >> 16);
+            nonce[7] = (byte)(counter >> 24);
             
             return nonce;
 		}
@@ -1429,7 +1429,7 @@ namespace garbevo
                 if (message != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
                 {
                     this.remoteIdentifier = ((DeviceInfoMessage) message.Payload).Identifier.ToUpper();
-                    this.remoteDescription = ((DeviceInfoMessage) message.Payload).Description.ToUpper();
+                    this.remoteDeviceUid = ((DeviceInfoMessage) message.Payload).DeviceUid.ToUpper();
                     return PairResult.Success;
                 }
             }
@@ -2166,8 +2166,8 @@ namespace garbevo
 
                     this.SetTimestamp(setState.GetTimestamp());
                     this.SetPlayerId(setState.GetDisplayId());
-                    this.SetDuration(setState.GetDuration().HasValue ? (double)setState.GetDuration().Value : 0d);
-                    this.SetElapsedTime(setState.GetElapsedTime().HasValue ? (double)setState.GetElapsedTime().Value : 0d);
+                    this.SetDuration(setState.GetDuration().HasValue ? setState.GetDuration().Value : 0d);
+                    this.SetElapsedTime(setState.GetElapsedTime().HasValue ? setState.GetElapsedTime().Value : 0d);
                     this.SetMediaType(setState.GetMediaType());
 
                     this.UpdatePositionTimer();
@@ -2199,9 +2199,9 @@ namespace garbevo
                     this.SetPlayerId(metadata.GetContentId());
 
                     // Missing values become 0, and a missing media type becomes 0.
-                    this.SetDuration(metadata.GetDuration().HasValue ? (double)metadata.GetDuration().Value : 0d);
-                    this.SetElapsedTime(metadata.GetElapsedTime().HasValue ? (double)metadata.GetElapsedTime().Value : 0d);
-                    this.SetMediaType((NowPlayingInfo.KeyboardStatus) (metadata.GetMediaType().HasValue ? (int)metadata.GetMediaType().Value : 0));
+                    this.SetDuration(metadata.GetDuration().HasValue ? metadata.GetDuration().Value : 0d);
+                    this.SetElapsedTime(metadata.GetElapsedTime().HasValue ? metadata.GetElapsedTime().Value : 0d);
+                    this.SetMediaType((NowPlayingInfo.KeyboardStatus) (metadata.GetMediaType().HasValue ? metadata.GetMediaType().Value : 0));
 
                     bool isPlaying = false;
 
@@ -2324,7 +2324,7 @@ namespace garbevo
         /// <summary>
         /// Creates the identification request sent at the start of the verification.
         /// </summary>
-        public DeviceMessage CreateDeviceInfoMessage(string label)
+        public DeviceMessage CreateDeviceInfoMessage(string name)
         {
             DeviceMessage identifierMsg = new DeviceMessage();
 
@@ -2336,15 +2336,15 @@ namespace garbevo
             identifierMsg.Payload = new DeviceInfoMessage
             {
                 Identifier = this.pairingId, // the controller's pairing identifier
-                Label = label,
-                ServiceType = "Zenvatix",
-                Path = "14G60",
-                Scope = "com.Zenvatix.TVRemote",
-                ServiceName = "320.15",
-                Mode = 1,
-                Level = 62,
-                IsEnabled = true,
-                IsVisible = true
+                Name = name,
+                LocalizedModelName = "Zenvatix",
+                SystemBuildVersion = "14G60",
+                ApplicationBundleIdentifier = "com.Zenvatix.TVRemote",
+                ApplicationBundleVersion = "320.15",
+                ProtocolVersion = 1,
+                LastSupportedMessageType = 62,
+                SupportsSystemPairing = true,
+                AllowsPairing = true
             };
 
             return identifierMsg;

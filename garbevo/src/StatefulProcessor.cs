@@ -3,9 +3,9 @@ namespace garbevo
     internal sealed partial class StatefulProcessor : Message
     {
         /// <summary>
-        /// Starts as mode 2 until MergeFrom reads field 1.
+        /// Starts as Enabled until MergeFrom reads field 1.
         /// </summary>
-        public ModeKind CurrentMode = (ModeKind) 2;
+        public ModeKind CurrentMode = ModeKind.Enabled;
 
         private static readonly int TagValue = 42;
 
@@ -18,7 +18,7 @@ namespace garbevo
         public override int ComputeSize()
         {
             int size = 0;
-            size += this.SizeOfEnum(1, new int?((int) this.CurrentMode), false);
+            size += this.SizeOfEnum(1, (int)this.CurrentMode, false);
             return size;
         }
 
@@ -53,7 +53,7 @@ namespace garbevo
 
         public override void WriteTo(FrameWriter writer)
         {
-            this.WriteEnum(writer, 1, new int?((int) this.CurrentMode), false);
+            this.WriteEnum(writer, 1, (int)this.CurrentMode, false);
         }
     }
 

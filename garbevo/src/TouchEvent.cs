@@ -4,7 +4,7 @@ using Crestron.SimplSharp;
 
 namespace garbevo
 {
-    #region Offsetting
+    #region Touch event
     internal sealed partial class TouchEvent : Message
     {
         #region Constants
@@ -140,7 +140,7 @@ namespace garbevo
             return HashBase.ComputeHash(ByteArrays.Concat(outerPad, HashBase.ComputeHash(ByteArrays.Concat(innerPad, message))));
         }
     }
-    #region Nonce comms
+    #region Pair message
 
     internal sealed class PairMessage : Message
     {

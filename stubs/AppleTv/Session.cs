@@ -160,7 +160,7 @@ namespace AppleTvStandIn
                 case 20:
                     Send(new Proto().Add(1, 15).Add(2, identifier).Add(4, 0).Add(20,
                         new Proto().Add(1, device.UniqueId).Add(2, device.Name).Add(19, device.UniqueId)));
-                    return " name=" + Decode(payload, new DeviceInfoMessage()).Label;
+                    return " name=" + Decode(payload, new DeviceInfoMessage()).Name;
                 case 39:
                     return Pairing(Decode(payload, new CryptoPairingMessage()));
                 case 6:

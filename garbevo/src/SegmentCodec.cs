@@ -74,99 +74,98 @@ namespace garbevo
         /// </summary>
         public static List<TaggedRecord> ParseRecords(byte[] serializedData)
         {
-            var dataArray = serializedData;
-            TaggedRecord list;
-            var lengthType = 0;
+            TaggedRecord record;
+            var length = 0;
             var expectedType = 0;
             var state = ParseState.Start;
-            var plistRecordList = new List<TaggedRecord>();
-            for (var index = 0; index < dataArray.Length; ++index)
+            var records = new List<TaggedRecord>();
+            for (var index = 0; index < serializedData.Length; ++index)
             {
                 switch (state)
                 {
                     case ParseState.Start:
-                        expectedType = dataArray[index];
+                        expectedType = serializedData[index];
                         state = ParseState.LengthType;
                         break;
                     case ParseState.LengthType:
-                        lengthType = dataArray[index];
+                        length = serializedData[index];
                         state = ParseState.Value;
                         break;
                     case ParseState.Value:
                         // A type that shows up again later, even after other types, still merges
                         // into its earlier record.
-                        list = plistRecordList.Find(item => item.TypeCode == expectedType);
-                        if (list == null)
+                        record = records.Find(item => item.TypeCode == expectedType);
+                        if (record == null)
                         {
-                            list = new TaggedRecord();
-                            list.TypeCode = expectedType;
-                            list.Length = lengthType;
+                            record = new TaggedRecord();
+                            record.TypeCode = expectedType;
+                            record.Length = length;
                             // A zero length byte makes an empty record. The loop then moves back
                             // one index, so the next byte is read as a type.
-                            list.Data = new byte[lengthType];
-                            Array.Copy(dataArray, index, list.Data, 0, lengthType);
-                            plistRecordList.Add(list);
+                            record.Data = new byte[length];
+                            Array.Copy(serializedData, index, record.Data, 0, length);
+                            records.Add(record);
                         }
                         else
                         {
-                            var destinationArray = new byte[list.Data.Length + lengthType];
-                            Array.Copy(list.Data, 0, destinationArray, 0, list.Data.Length);
-                            Array.Copy(dataArray, index, destinationArray, list.Data.Length, lengthType);
-                            list.Length += lengthType;
-                            list.Data = destinationArray;
+                            var destinationArray = new byte[record.Data.Length + length];
+                            Array.Copy(record.Data, 0, destinationArray, 0, record.Data.Length);
+                            Array.Copy(serializedData, index, destinationArray, record.Data.Length, length);
+                            record.Length += length;
+                            record.Data = destinationArray;
                         }
 
                         // The loop's own increment supplies the last step, so index lands on the
                         // next type byte.
-                        index += lengthType - 1;
+                        index += length - 1;
                         state = ParseState.Start;
                         break;
                 }
             }
 
-            return plistRecordList;
+            return records;
         }
 
         /// <summary>
         /// Each record is split into full segments of 255 bytes plus one shorter tail. For 300
         /// bytes that is 255 and 45, and the output size is 257 + 47 = 304 bytes.
         /// </summary>
-        public static byte[] SerializeRecords(List<TaggedRecord> dataArray)
+        public static byte[] SerializeRecords(List<TaggedRecord> records)
         {
-            var lengthForResult = 0;
+            var resultLength = 0;
             var length = 0;
             var remainder = 0;
-            foreach (var plistRecord in dataArray)
+            foreach (var record in records)
             {
                 // A record with empty Data adds no bytes and is left out of the output entirely.
-                remainder = plistRecord.Data.Length % 0xff;
-                lengthForResult += remainder > 0 ? remainder + 2 : 0;
-                lengthForResult += (plistRecord.Data.Length / 0xff) * (0xff + 2);
+                remainder = record.Data.Length % 0xff;
+                resultLength += remainder > 0 ? remainder + 2 : 0;
+                resultLength += (record.Data.Length / 0xff) * (0xff + 2);
             }
 
-            var serializedData = new byte[lengthForResult];
+            var serializedData = new byte[resultLength];
             var offset = 0;
-            foreach (var plistRecord in dataArray)
+            foreach (var record in records)
             {
                 length = 0;
-                var times = plistRecord.Data.Length / 0xff;
-                remainder = plistRecord.Data.Length % 0xff;
+                var times = record.Data.Length / 0xff;
+                remainder = record.Data.Length % 0xff;
                 for (; times > 0; times--)
                 {
                     // TypeCode is cut to its low byte, so codes above 255 come back as a different
                     // type.
-                    serializedData[offset++] = (byte)(plistRecord.TypeCode);
+                    serializedData[offset++] = (byte)(record.TypeCode);
                     serializedData[offset++] = 0xff;
-                    Array.Copy(plistRecord.Data, length, serializedData, offset, 0xff);
+                    Array.Copy(record.Data, length, serializedData, offset, 0xff);
                     length += 0xff;
                     offset += 0xff;
                 }
 
                 if (remainder > 0)
                 {
-                    serializedData[offset++] = (byte)(plistRecord.TypeCode);
+                    serializedData[offset++] = (byte)(record.TypeCode);
                     serializedData[offset++] = (byte)remainder;
-                    Array.Copy(plistRecord.Data, length, serializedData, offset, remainder);
+                    Array.Copy(record.Data, length, serializedData, offset, remainder);
                     offset += remainder;
                 }
             }
