@@ -1462,10 +1462,9 @@ namespace garbevo
             
             this.publicKey = KeyAgreement.GetPublicKey(this.privateKey);
             
-            List<TaggedRecord> p = new List<TaggedRecord>();
+            List<TaggedRecord> tlvs = new List<TaggedRecord>();
 
             // add the state record
-            List<TaggedRecord> tlvs = p;
 
             tlvs.Add(new TaggedRecord
                      {
@@ -1483,7 +1482,7 @@ namespace garbevo
 
             // The verify exchange is sent as an unencrypted frame. Encryption starts only after
             // step 2 succeeds.
-            DeviceMessage sendVerifyStep1 = this.CreatePairingMessage(SegmentCodec.SerializeRecords(p), 3, true, true);
+            DeviceMessage sendVerifyStep1 = this.CreatePairingMessage(SegmentCodec.SerializeRecords(tlvs), 3, true, true);
 			
             // The state is set before sending so the reply is routed to HandleVerifyStep1.
             this.pairingState = PairingState.VerifyStep1;
@@ -1503,13 +1502,13 @@ namespace garbevo
                 if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
                 {
                     // perform the verification
-					List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
+					List<TaggedRecord> records = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
 
                     // Record type 5 holds the encrypted block and type 3 holds the peer's public
                     // key. A missing record throws, and the catch below turns that into Failure.
-                    byte[] encryptedData = p.Find(f => f.TypeCode == 5).Data;
+                    byte[] encryptedData = records.Find(f => f.TypeCode == 5).Data;
 
-                    this.remotePublicKey = p.Find(f => f.TypeCode == 3).Data;
+                    this.remotePublicKey = records.Find(f => f.TypeCode == 3).Data;
                     
                     this.sharedSecret = KeyAgreement.ComputeSharedSecret(this.privateKey, this.remotePublicKey);
 
@@ -1528,9 +1527,9 @@ namespace garbevo
 
                     byte[] decrypted = AeadCipher.Open(this.verifyKey, null, encryptedData, nonce12);
 
-                    p = SegmentCodec.ParseRecords(decrypted);
+                    records = SegmentCodec.ParseRecords(decrypted);
 
-                    TaggedRecord identifierRecord = p.Find(c => c.TypeCode == 1);
+                    TaggedRecord identifierRecord = records.Find(c => c.TypeCode == 1);
                     string atvIdentifier = Encoding.UTF8.GetString(identifierRecord.Data, 0, identifierRecord.Data.Length);
 
                     // The identifier inside the decrypted block must equal the configured Apple TV
@@ -1540,7 +1539,7 @@ namespace garbevo
                         return PairResult.Failure;
                     }
 
-                    byte[] atvSignature = p.Find(d => d.TypeCode == 10).Data;
+                    byte[] atvSignature = records.Find(d => d.TypeCode == 10).Data;
 
                     // The signed data is the peer's key, then the identifier, then our public key.
                     // The order must match what the peer signed.
@@ -1643,9 +1642,9 @@ namespace garbevo
             {
                 if (responseMessage != null && this.remoteStatus == DeviceMessage.MessageStatus.Ok)
                 {
-                    List<TaggedRecord> p = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
+                    List<TaggedRecord> records = SegmentCodec.ParseRecords(((CryptoPairingMessage) responseMessage.Payload).PairingData);
 
-                    var errorRecord = p.Find(x => x.TypeCode == 7);
+                    var errorRecord = records.Find(x => x.TypeCode == 7);
 
                     // Record type 7 signals an error from the peer. Its first byte is returned as
                     // the result. The caller treats anything other than Success (0) as failure.

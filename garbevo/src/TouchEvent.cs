@@ -178,14 +178,14 @@ namespace garbevo
 
         public override int ComputeSize()
         {
-            int num = 0;
+            int size = 0;
 
-            num = num + VarintCodec.SizeOfLength(this.First.MessageTag() << 3) + VarintCodec.SizeOfLength(this.First.ComputeSize())
+            size = size + VarintCodec.SizeOfLength(this.First.MessageTag() << 3) + VarintCodec.SizeOfLength(this.First.ComputeSize())
                 + this.First.ComputeSize();
-            num = num + VarintCodec.SizeOfLength(this.Second.MessageTag() << 3) + VarintCodec.SizeOfLength(this.Second.ComputeSize())
+            size = size + VarintCodec.SizeOfLength(this.Second.MessageTag() << 3) + VarintCodec.SizeOfLength(this.Second.ComputeSize())
                 + this.Second.ComputeSize();
 
-            return num;
+            return size;
         }
 
         public override void MergeFrom(FrameDecoder reader)

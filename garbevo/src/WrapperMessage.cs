@@ -12,12 +12,11 @@ namespace garbevo
 
     /// <summary>
     /// Inner must be set before sizing or writing, and MergeFrom creates it only when field 1
-    /// appears. The size adds key and length-prefix bytes to Inner's body size num2.
+    /// appears. The size adds key and length-prefix bytes to Inner's body size.
     /// </summary>
     public override int ComputeSize() {
-      int num = 0;
-      int num2 = this.Inner.ComputeSize();
-      return num + VarintCodec.SizeOfLength(this.Inner.MessageTag() << 3) + VarintCodec.SizeOfLength(num2) + num2;
+      int innerSize = this.Inner.ComputeSize();
+      return VarintCodec.SizeOfLength(this.Inner.MessageTag() << 3) + VarintCodec.SizeOfLength(innerSize) + innerSize;
     }
 
     public override void MergeFrom(FrameDecoder reader) {
