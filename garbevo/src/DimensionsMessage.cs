@@ -4,9 +4,9 @@ namespace garbevo
   {
     private static readonly int Tag = 12;
 
-    public int Width;
+    public int ErrorCode;
 
-    public int Height;
+    public int DeviceIdentifier;
 
     [global::System.Runtime.CompilerServices.SpecialName]
     public override int MessageTag() {
@@ -19,8 +19,8 @@ namespace garbevo
     /// </summary>
     public override int ComputeSize() {
       int num = 0;
-      num += base.SizeOfInt32(1, this.Width, false);
-      return num + base.SizeOfInt32(2, this.Height, false);
+      num += base.SizeOfInt32(1, this.ErrorCode, false);
+      return num + base.SizeOfInt32(2, this.DeviceIdentifier, false);
     }
 
     public override void MergeFrom(FrameDecoder reader) {
@@ -28,11 +28,11 @@ namespace garbevo
       while ((num = reader.ReadTag() >> 3) != 0u) {
         switch (num) {
         case 1u:
-          // A missing field keeps the default 0, so an absent Width reads as zero.
-          this.Width = reader.ReadInt32();
+          // A missing field keeps the default 0, so an absent ErrorCode reads as zero.
+          this.ErrorCode = reader.ReadInt32();
           break;
         case 2u:
-          this.Height = reader.ReadInt32();
+          this.DeviceIdentifier = reader.ReadInt32();
           break;
         default:
           reader.SkipField();
@@ -42,8 +42,8 @@ namespace garbevo
     }
 
     public override void WriteTo(FrameWriter writer) {
-      base.WriteInt32(writer, 1, this.Width, false);
-      base.WriteInt32(writer, 2, this.Height, false);
+      base.WriteInt32(writer, 1, this.ErrorCode, false);
+      base.WriteInt32(writer, 2, this.DeviceIdentifier, false);
     }
   }
 }

@@ -1884,7 +1884,7 @@ namespace garbevo
                 touchLock.Enter();
 
                 // Touch needs a session and a nonzero touch device id, which comes from a
-                // dimensions message. Otherwise polling stops.
+                // register-HID-device result. Otherwise polling stops.
                 if (this.pairingState == PairingState.Connected && this.encrypted == true && this.touchDeviceId > 0)
                 {
                     switch (phase)
@@ -2307,11 +2307,11 @@ namespace garbevo
             {
                 DimensionsMessage hidDeviceResult = message.Payload as DimensionsMessage;
 
-                // A width of 0 means Height holds the touch device id. Any other width sets the id
-                // to 0, which disables touch input.
-                if (hidDeviceResult.Width == 0)
+                // An error code of 0 means DeviceIdentifier is the touch device id. Any other code
+                // sets the id to 0, which disables touch input.
+                if (hidDeviceResult.ErrorCode == 0)
                 {
-                    this.touchDeviceId = (ushort) hidDeviceResult.Height;
+                    this.touchDeviceId = (ushort) hidDeviceResult.DeviceIdentifier;
                 }
                 else
                 {
