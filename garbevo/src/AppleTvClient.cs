@@ -60,8 +60,8 @@ namespace Zenvatix.SimplSharp.AppleTvClient
                 }
             };
             client.SetConnectedHandler(() => Raise(UpdatePairingStatus));
-            client.SetReadyHandler(() => Raise(UpdatePlayerStatus));
-            client.SetVerifiedHandler(() => Raise(UpdatePlayerCapabilities));
+            client.SetNowPlayingHandler(() => Raise(UpdatePlayerStatus));
+            client.SetCapabilitiesHandler(() => Raise(UpdatePlayerCapabilities));
             client.SetKeyboardUpdateHandler(() => Raise(UpdateKeyboardStatus));
             device.AddressChanged = (address, port) => client.Connect(address, port);
             if (device.Address != null)
@@ -97,12 +97,12 @@ namespace Zenvatix.SimplSharp.AppleTvClient
 
         public string RadioStation
         {
-            get { return Text(c => c.GetAppName()); }
+            get { return Text(c => c.GetRadioStationName()); }
         }
 
         public string ArtworkUrl
         {
-            get { return Text(c => c.GetContentId()); }
+            get { return Text(c => c.GetArtworkUrl()); }
         }
 
         public string CurrentClientId

@@ -84,7 +84,7 @@ namespace garbevo
         public DeviceMessage.MessageStatus remoteStatus;
 
         // The registered event handlers
-		private NotifyHandler connectedHandler, readyHandler, verifiedHandler, hidUpdateHandler, keyboardUpdateHandler;
+		private NotifyHandler connectedHandler, nowPlayingHandler, capabilitiesHandler, hidUpdateHandler, keyboardUpdateHandler;
 		
         // The current pairing state of the connection
         private PairingState pairingState;
@@ -92,12 +92,12 @@ namespace garbevo
         // True while the position timer is running
         private bool positionTimerRunning;
 
-        private string title, artist, album, appName, keyboardText, bundleId, playerId;
+        private string title, artist, album, radioStationName, keyboardText, bundleId, playerId;
 
         // The current playback state
         private PlaybackUpdate.PlaybackState playbackState;
 
-        private string contentId;
+        private string artworkUrl;
 
 		private ulong? timestamp;
 
@@ -244,7 +244,7 @@ namespace garbevo
                 this.SetElapsedTime(this.GetElapsedTime() + 1);
             }
             
-            this.RaiseReady();
+            this.RaiseNowPlaying();
         }
 
         /// <summary>
@@ -741,25 +741,25 @@ namespace garbevo
         /// <summary>
         /// Holds the event handler for 'now-playing update'
         /// </summary>
-        public NotifyHandler GetReadyHandler()
+        public NotifyHandler GetNowPlayingHandler()
         {
-            return this.readyHandler;
+            return this.nowPlayingHandler;
         }
 
         /// <summary>
         /// Sets the event handler for 'now-playing update'
         /// </summary>
-		public void SetReadyHandler(NotifyHandler handler)
+		public void SetNowPlayingHandler(NotifyHandler handler)
         {
-            this.readyHandler = handler;
+            this.nowPlayingHandler = handler;
         }
 
         /// <summary>
         /// Raises the 'now-playing update' event
         /// </summary>
-		private void RaiseReady()
+		private void RaiseNowPlaying()
         {
-            NotifyHandler handler = this.GetReadyHandler();
+            NotifyHandler handler = this.GetNowPlayingHandler();
             if (handler != null)
             {
                 handler();
@@ -767,27 +767,27 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Holds the event handler for 'media controls updated / supported'
+        /// Holds the event handler for 'supported media controls updated'
         /// </summary>
-        public NotifyHandler GetVerifiedHandler()
+        public NotifyHandler GetCapabilitiesHandler()
         {
-            return this.verifiedHandler;
+            return this.capabilitiesHandler;
         }
 
         /// <summary>
-        /// Sets the event handler for 'media controls updated / supported'
+        /// Sets the event handler for 'supported media controls updated'
         /// </summary>
-		public void SetVerifiedHandler(NotifyHandler handler)
+		public void SetCapabilitiesHandler(NotifyHandler handler)
         {
-            this.verifiedHandler = handler;
+            this.capabilitiesHandler = handler;
         }
 
         /// <summary>
-        /// Raise the 'media controls updated / supported' event
+        /// Raise the 'supported media controls updated' event
         /// </summary>
-		private void RaiseVerified()
+		private void RaiseCapabilities()
         {
-            NotifyHandler handler = this.GetVerifiedHandler();
+            NotifyHandler handler = this.GetCapabilitiesHandler();
             if (handler != null)
             {
                 handler();
@@ -876,19 +876,19 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Holds the application name
+        /// Holds the radio station name of the media currently playing
         /// </summary>
-		public string GetAppName()
+		public string GetRadioStationName()
         {
-            return this.appName;
+            return this.radioStationName;
         }
 
         /// <summary>
-        /// Sets the application name
+        /// Sets the radio station name of the media currently playing
         /// </summary>
-		public void SetAppName(string value)
+		public void SetRadioStationName(string value)
         {
-            this.appName = value;
+            this.radioStationName = value;
         }
 
         /// <summary>
@@ -940,19 +940,19 @@ namespace garbevo
         }
 
         /// <summary>
-        /// Retrieve the content identifier
+        /// Retrieve the artwork URL of the media currently playing
         /// </summary>
-		public string GetContentId()
+		public string GetArtworkUrl()
         {
-            return this.contentId;
+            return this.artworkUrl;
         }
 
         /// <summary>
-        /// Sets the content identifier
+        /// Sets the artwork URL of the media currently playing
         /// </summary>
-		public void SetContentId(string value)
+		public void SetArtworkUrl(string value)
         {
-            this.contentId = value;
+            this.artworkUrl = value;
         }
 
         /// <summary>
@@ -1729,7 +1729,7 @@ namespace garbevo
 						this.SetPlaybackState(PlaybackUpdate.PlaybackState.Paused);
 						this.StopPositionTimer();
                         this.SetElapsedTime(position);
-                        this.RaiseReady();
+                        this.RaiseNowPlaying();
                         this.SendMessage(this.CreateSeekMessage(position));
 					}
 				}
@@ -2138,7 +2138,7 @@ namespace garbevo
                 {
                     this.SetPlaybackState(setState.GetPlaybackState());
                     this.UpdatePositionTimer();
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
 
                 if (setState.GetSupportedCommands() != null && setState.GetSupportedCommands().GetCommands() != null)
@@ -2154,7 +2154,7 @@ namespace garbevo
                         }
                     }
 
-                    this.RaiseVerified();
+                    this.RaiseCapabilities();
                 }
 
                 if (setState.GetNowPlayingInfo() != null)
@@ -2170,7 +2170,7 @@ namespace garbevo
                     this.SetMediaType(setState.GetMediaType());
 
                     this.UpdatePositionTimer();
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
             }
             else if (message.Payload is ButtonMessage)
@@ -2191,8 +2191,8 @@ namespace garbevo
                         this.SetAlbum(metadata.GetSeriesName());
                     }
 
-                    this.SetAppName(metadata.GetRadioStationName());
-                    this.SetContentId(metadata.ArtworkUrl);
+                    this.SetRadioStationName(metadata.GetRadioStationName());
+                    this.SetArtworkUrl(metadata.ArtworkUrl);
                     // These updates carry no position, so the timestamp is set to zero.
                     this.SetTimestamp(0);
                     this.SetPlayerId(metadata.GetContentId());
@@ -2219,7 +2219,7 @@ namespace garbevo
                     this.SetPlaybackState(isPlaying ? PlaybackUpdate.PlaybackState.Playing : PlaybackUpdate.PlaybackState.Paused);
 
                     this.UpdatePositionTimer();
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
             }
             else if (message.Payload is VolumeMessage)
@@ -2230,7 +2230,7 @@ namespace garbevo
                 {
                     this.SetBundleId(setPlayer.GetPlayerPath().Client.GetBundleId());
 
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
             }
             else if (message.Payload is AppLaunchUpdate)
@@ -2248,7 +2248,7 @@ namespace garbevo
 
                     this.SetBundleId(removePlayer.GetPlayerPath().Client.GetBundleId());
 
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
             }
             else if (message.Payload is ArtworkMessage)
@@ -2259,7 +2259,7 @@ namespace garbevo
                 {
                     this.SetBundleId(updateClient.GetClient().GetBundleId());
 
-                    this.RaiseReady();
+                    this.RaiseNowPlaying();
                 }
             }
             else if (message.Payload is KeyboardUpdate)
