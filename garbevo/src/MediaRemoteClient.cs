@@ -707,7 +707,7 @@ namespace garbevo
 		}
 
         /// <summary>
-        /// Holds the name of this device
+        /// Holds the Apple TV's pairing identifier
         /// </summary>
 		public string GetAtvPairingId()
         {
@@ -715,7 +715,7 @@ namespace garbevo
 		}
 
         /// <summary>
-        /// Holds the client password for this device
+        /// Holds the Apple TV's long-term public key, as hex
         /// </summary>
 		public string GetPublicKeyHex()
         {
