@@ -9,8 +9,8 @@ namespace garbevo
 
         public KeyDerivation()
         {
-            var hmac = new HmacSha512();
-            this.hmac = (a, b) => hmac.ComputeHmac(a, b);
+            var hmacSha512 = new HmacSha512();
+            this.hmac = (a, b) => hmacSha512.ComputeHmac(a, b);
         }
 
         public byte[] Extract(byte[] salt, byte[] inputKey)
